@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Copies the sprite of the GameUIMakeUpDragButton above it, mirrors only the first later change,
+/// and then disables itself.
+/// </summary>
+public class GameUiMakeupModifyUIScrpit : MonoBehaviour {
+    UISprite mParentUISprite;
+    UISprite mUISprite;
+    // Use this for initialization
+    void Start () {
+  
+        GameUIMakeUpDragButton temp = transform.GetComponentInParent<GameUIMakeUpDragButton>();
+
+        mParentUISprite = temp.gameObject.GetComponent<UISprite>();
+
+        mUISprite = transform.GetComponent<UISprite>();
+        mUISprite.spriteName = mParentUISprite.spriteName;
+
+    }
+	
+	void Update () {
+        if (mUISprite.spriteName != mParentUISprite.spriteName)
+        {
+            mUISprite.spriteName = mParentUISprite.spriteName;
+            this.transform.GetComponent<GameUiMakeupModifyUIScrpit>().enabled = false;
+        }
+	}
+}

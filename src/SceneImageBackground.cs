@@ -1,0 +1,148 @@
+using CocoCommon.GlobalCommon;
+using System.Collections.Generic;
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Shows the texture of one asset node on a UITexture, loading it once the asset reports downloaded
+/// and releasing its use on clean.
+/// </summary>
+internal class SceneImageBackground
+{
+	private UITexture mUiBackground;
+	private LinkedListNode<CocoAssetRefData> mLinkedAssetDataNode;
+	private bool mIsCleaned;
+	private GamePhotoSceneBgController mPhotoBgController;
+
+	public SceneImageBackground(GamePhotoSceneBgController pPhotoBgController, UITexture pUiBackground, LinkedListNode<CocoAssetRefData> pLinkedAssetDataNode)
+	{
+		this.mUiBackground = pUiBackground;
+		this.mLinkedAssetDataNode = pLinkedAssetDataNode;
+		this.mIsCleaned = false;
+		this.mPhotoBgController = pPhotoBgController;
+		this.mPhotoBgController.StartCoroutine(this.LoadBackgroundTexture());
+	}
+
+	public void CleanBackground()
+	{
+		// An empty texture means nothing was taken from the asset, so there is no use count to
+		// release and the cleaned flag stays as it was.
+		if (this.mUiBackground.mainTexture == null)
+		{
+			return;
+		}
+		this.mUiBackground.mainTexture = null;
+		CocoAssetRefData value = this.mLinkedAssetDataNode.Value;
+		if (value != null)
+		{
+			if (value is CocoAssetBundleAssetRefData<Texture2D>)
+			{
+				CocoAssetBundleAssetRefData<Texture2D> cocoAssetBundleAssetRefData = (CocoAssetBundleAssetRefData<Texture2D>)value;
+				cocoAssetBundleAssetRefData.UnuseAsset();
+			}
+			else if (value is CocoTextureRefData)
+			{
+				CocoTextureRefData cocoTextureRefData = (CocoTextureRefData)value;
+				cocoTextureRefData.UnuseTexture();
+			}
+			// Runs after the unuse call so the data just released can be freed along with other
+			// unused entries.
+			value.CleanAllUnusedDatas();
+		}
+		this.mIsCleaned = true;
+	}
+
+	public UITexture UiBackground
+	{
+		get
+		{
+			return this.mUiBackground;
+		}
+	}
+
+	public LinkedListNode<CocoAssetRefData> LinkedAssetDataNode
+	{
+		get
+		{
+			return this.mLinkedAssetDataNode;
+		}
+	}
+
+	public bool BackgroundIsUpdated
+	{
+		get
+		{
+			return this.mUiBackground.mainTexture != null;
+		}
+	}
+
+	public void SwitchLinkedAssetDataNode(LinkedListNode<CocoAssetRefData> pAssetDataNode)
+	{
+		// Re-linking the same node would release the texture and start a second load for nothing.
+		if (pAssetDataNode == this.mLinkedAssetDataNode)
+		{
+			return;
+		}
+		this.CleanBackground();
+		// Cleaning sets the flag, so it must be cleared before the new load starts, or the load
+		// would finish without applying its texture.
+		this.mIsCleaned = false;
+		this.mLinkedAssetDataNode = pAssetDataNode;
+		this.mPhotoBgController.StartCoroutine(this.LoadBackgroundTexture());
+	}
+
+	/// <summary>
+	/// Started from the constructor and from each node switch, so several loads may be waiting at
+	/// once; only those finishing while the flag is false apply their texture.
+	/// </summary>
+	private IEnumerator LoadBackgroundTexture()
+	{
+		if (this.mLinkedAssetDataNode == null)
+		{
+			yield break;
+		}
+		CocoAssetRefData assetData = this.mLinkedAssetDataNode.Value;
+		if (assetData == null)
+		{
+			yield break;
+		}
+		while (!assetData.IsDownloaded)
+		{
+			yield return new WaitForEndOfFrame();
+		}
+		// A clean during the wait sets the flag, which skips taking a use of a texture nobody will
+		// show.
+		if (!this.mIsCleaned)
+		{
+			this.UpdateBackgroundTexture();
+		}
+		// Requested whether or not the texture was applied, so assets dropped during the wait can
+		// still be freed.
+		GameMainController.SharedController.RequestCleanAssets();
+		yield break;
+	}
+
+	/// <summary>
+	/// Each branch takes one use of the asset, matched by the unuse call in CleanBackground.
+	/// </summary>
+	private void UpdateBackgroundTexture()
+	{
+		Texture2D texture2D = null;
+		if (this.mLinkedAssetDataNode.Value is CocoAssetBundleAssetRefData<Texture2D>)
+		{
+			CocoAssetBundleAssetRefData<Texture2D> cocoAssetBundleAssetRefData = (CocoAssetBundleAssetRefData<Texture2D>)this.mLinkedAssetDataNode.Value;
+			texture2D = cocoAssetBundleAssetRefData.UseAsset();
+		}
+		else if (this.mLinkedAssetDataNode.Value is CocoTextureRefData)
+		{
+			CocoTextureRefData cocoTextureRefData = (CocoTextureRefData)this.mLinkedAssetDataNode.Value;
+			texture2D = cocoTextureRefData.UseTexture();
+		}
+		if (texture2D != null && this.mUiBackground != null)
+		{
+			this.mUiBackground.mainTexture = texture2D;
+			this.mUiBackground.name = texture2D.name;
+			CocoGlobalDefs.NormalizeUITextureUVRect(this.mUiBackground, false);
+		}
+	}
+}

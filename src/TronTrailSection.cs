@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// One trail sample: its position, up direction and the time it was recorded.
+/// </summary>
+internal class TronTrailSection {
+	public Vector3 point ;
+	public Vector3 upDir ;
+	public float time ;
+
+	public TronTrailSection() {}
+
+	public TronTrailSection(Vector3 p, float t) {
+		point = p ;
+		time = t ;
+	}
+}
