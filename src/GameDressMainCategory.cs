@@ -1,0 +1,8 @@
+public enum GameDressMainCategory
+{
+	Dressup,
+	Makeup,
+	Spa,
+	Role,
+	Skins
+}

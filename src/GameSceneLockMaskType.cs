@@ -1,0 +1,5 @@
+public enum GameSceneLockMaskType
+{
+	ShowLockFirst,
+	ShowMiniStoreFirst
+}

@@ -1,0 +1,7 @@
+public enum GameSceneNames
+{
+	None,
+	DressUp,
+	MakeUp,
+	SPA
+}

@@ -1,0 +1,10 @@
+public enum GameStoreProductId
+{
+	Unlock_All,
+	SceneLimitation_Dance,
+	SceneLimitation_Spa,
+	SceneLimitation_Photo,
+	SceneLimitation_Home,
+	Dresses,
+	RemoveAds
+}

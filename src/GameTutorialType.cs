@@ -1,0 +1,5 @@
+public enum GameTutorialType
+{
+	Tutorial_1 = 0,
+	Tutorial_2
+}

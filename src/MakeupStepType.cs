@@ -1,0 +1,9 @@
+public enum MakeupStepType
+{
+	None,
+	LipGloss,
+	Rouge,
+	EyeShadow,
+	LipStick,
+	EyeLine
+}

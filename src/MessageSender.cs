@@ -1,0 +1,6 @@
+public enum MessageSender
+{
+	Bride,
+	Bridemaid,
+	Groom
+}

@@ -1,0 +1,7 @@
+public enum OperateMode
+{
+	none,
+	add,
+	update,
+	delete
+}

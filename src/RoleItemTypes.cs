@@ -1,0 +1,12 @@
+public enum RoleItemTypes
+{
+	LianDaXiao,
+	YanShangXia,
+	YanKuanZhai,
+	BiZiShangXia,
+	BiZiKuanZhai,
+	BiZiGaoDi,
+	ZuiHouBao,
+	ZuiKuanZhai,
+	XiaBaChangDuan
+}

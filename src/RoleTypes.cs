@@ -1,0 +1,8 @@
+public enum RoleTypes
+{
+	BiZi,
+	Lian,
+	XiaBa,
+	Yan,
+	Zui
+}

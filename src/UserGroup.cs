@@ -1,0 +1,5 @@
+public enum UserGroup
+{
+	Default,
+	B
+}

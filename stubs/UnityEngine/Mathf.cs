@@ -1,0 +1,136 @@
+// Stand-in for UnityEngine.Mathf and UnityEngine.Random (Unity is not rebuilt here).
+using System;
+
+namespace UnityEngine
+{
+    public static class Mathf
+    {
+        public const float PI = (float)Math.PI;
+        public const float Deg2Rad = PI / 180f;
+        public const float Rad2Deg = 180f / PI;
+        public const float Infinity = float.PositiveInfinity;
+        public const float NegativeInfinity = float.NegativeInfinity;
+        public static readonly float Epsilon = float.Epsilon;
+
+        public static float Abs(float f) { return Math.Abs(f); }
+        public static int Abs(int i) { return Math.Abs(i); }
+        public static float Min(float a, float b) { return a < b ? a : b; }
+        public static int Min(int a, int b) { return a < b ? a : b; }
+        public static float Min(params float[] values)
+        {
+            float tMin = values.Length > 0 ? values[0] : 0f;
+            foreach (float v in values) { tMin = Math.Min(tMin, v); }
+            return tMin;
+        }
+        public static float Max(float a, float b) { return a > b ? a : b; }
+        public static int Max(int a, int b) { return a > b ? a : b; }
+        public static float Max(params float[] values)
+        {
+            float tMax = values.Length > 0 ? values[0] : 0f;
+            foreach (float v in values) { tMax = Math.Max(tMax, v); }
+            return tMax;
+        }
+        public static int Max(params int[] values)
+        {
+            int tMax = values.Length > 0 ? values[0] : 0;
+            foreach (int v in values) { tMax = Math.Max(tMax, v); }
+            return tMax;
+        }
+        public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
+        public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
+        public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
+        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+        public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
+        public static float InverseLerp(float a, float b, float value) { return a != b ? Clamp01((value - a) / (b - a)) : 0f; }
+        public static float LerpAngle(float a, float b, float t) { return a + DeltaAngle(a, b) * Clamp01(t); }
+        public static float MoveTowards(float current, float target, float maxDelta)
+        {
+            return Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
+        }
+        public static float SmoothStep(float from, float to, float t)
+        {
+            t = Clamp01(t);
+            t = -2f * t * t * t + 3f * t * t;
+            return to * t + from * (1f - t);
+        }
+        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+        public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+        public static float Exp(float p) { return (float)Math.Exp(p); }
+        public static float Log(float f) { return (float)Math.Log(f); }
+        public static float Log10(float f) { return (float)Math.Log10(f); }
+        public static float Sin(float f) { return (float)Math.Sin(f); }
+        public static float Cos(float f) { return (float)Math.Cos(f); }
+        public static float Tan(float f) { return (float)Math.Tan(f); }
+        public static float Asin(float f) { return (float)Math.Asin(f); }
+        public static float Acos(float f) { return (float)Math.Acos(f); }
+        public static float Atan(float f) { return (float)Math.Atan(f); }
+        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+        public static float Floor(float f) { return (float)Math.Floor(f); }
+        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
+        public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
+        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+        public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
+        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+        public static bool Approximately(float a, float b)
+        {
+            return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
+        }
+        public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
+        public static float PingPong(float t, float length)
+        {
+            t = Repeat(t, length * 2f);
+            return length - Math.Abs(t - length);
+        }
+        public static float DeltaAngle(float current, float target)
+        {
+            float tDelta = Repeat(target - current, 360f);
+            return tDelta > 180f ? tDelta - 360f : tDelta;
+        }
+        public static bool IsPowerOfTwo(int value) { return value > 0 && (value & (value - 1)) == 0; }
+        public static int NextPowerOfTwo(int value)
+        {
+            int tPower = 1;
+            while (tPower < value) { tPower <<= 1; }
+            return tPower;
+        }
+    }
+
+    public static class Random
+    {
+        private static System.Random sRandom = new System.Random();
+
+        public static void InitState(int pSeed)
+        {
+            sRandom = new System.Random(pSeed);
+        }
+
+        public static int seed {
+            set { InitState(value); }
+        }
+
+        /// <summary>An integer from min up to but not including max (min when max is not greater).</summary>
+        public static int Range(int pMin, int pMax)
+        {
+            return pMax > pMin ? sRandom.Next(pMin, pMax) : pMin;
+        }
+
+        /// <summary>A float from min to max, both included.</summary>
+        public static float Range(float pMin, float pMax)
+        {
+            return pMin + (float)sRandom.NextDouble() * (pMax - pMin);
+        }
+
+        public static float value {
+            get { return (float)sRandom.NextDouble(); }
+        }
+
+        public static Vector2 insideUnitCircle {
+            get {
+                double tAngle = sRandom.NextDouble() * Math.PI * 2;
+                double tRadius = Math.Sqrt(sRandom.NextDouble());
+                return new Vector2((float)(Math.Cos(tAngle) * tRadius), (float)(Math.Sin(tAngle) * tRadius));
+            }
+        }
+    }
+}
