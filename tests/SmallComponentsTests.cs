@@ -28,4 +28,23 @@ public class SmallComponentsTests : World
         Assert.True(tMarks.AllFinished());
         Assert.False(tMarks.AllFinished());
     }
+
+    [Fact]
+    public void BallBounceSquashesTheStretchOnlyBelowTheGroundAndHoldsTheBallOnIt()
+    {
+        GameObject tBall = new GameObject("ball");
+        MegaStretch tStretch = tBall.AddComponent<MegaStretch>();
+        MegaModifyObject tModifier = tBall.AddComponent<MegaModifyObject>();
+        BallBounce tBounce = tBall.AddComponent<BallBounce>();
+
+        EngineLoop.Step();
+        Assert.False(tModifier.enabled);
+        Assert.Equal(0f, tStretch.amount);
+
+        Assert.True(EngineLoop.RunUntil(() => tBounce.py < -0.05f, 10f));
+        EngineLoop.Step();
+        Assert.True(tModifier.enabled);
+        Assert.Equal(tBounce.py / tBounce.radius, tStretch.amount, 3);
+        Assert.Equal(0f, tBall.transform.position.y);
+    }
 }

@@ -97,6 +97,7 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
             Resources.ResetAssets();
             Application.ResetState();
+            Unibiller.ResetState();
         }
 
         private static void StepFrame()
