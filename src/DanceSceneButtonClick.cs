@@ -29,7 +29,7 @@ public class DanceSceneButtonClick : DanceSceneButton
 	/// A button placed with canClick false cannot score and is shown with the miss sprite and a
 	/// zero-size collider.
 	/// </summary>
-	public void SetButtonPosition (TallenorCommon.EmbeddedAdvertising.TallenorDanceOneButtonClickData pButtonData, bool canClick)
+	public void SetButtonPosition (TallenorCommon.EmbeddedAdvertising.TallenorDanceOneButtonClickData pButtonData, bool canClick = true)
 	{
 		Vector3 tPos = new Vector3 (pButtonData.ButtonPosX, pButtonData.ButtonPosY, this.transform.localPosition.z);
 		this.transform.localPosition = tPos;

@@ -52,7 +52,7 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 		UIEventListener.Get (mDanceButton2).onPress = onButton2Press;
 	}
 	
-	public void setButtonPosition (TallenorCommon.EmbeddedAdvertising.TallenorDanceTwoButtonClickData pButtonData,bool canClick)
+	public void setButtonPosition (TallenorCommon.EmbeddedAdvertising.TallenorDanceTwoButtonClickData pButtonData,bool canClick = true)
 	{
 		Vector3 tPos1 = new Vector3 (pButtonData.Button1PosX, pButtonData.Button1PosY, mDanceButton1.transform.localPosition.z);
 		mDanceButton1.transform.localPosition = tPos1;

@@ -16,7 +16,7 @@ public class GPHelper
         return (itemCount < 2 && !alreadyUnlocked && ((index + row) % 2 == 1));
     }
 
-    public static void SetItemAvailability(GameUIDressIconSpriteButton item, int i, List<string> unlockedItems, bool zigzag)
+    public static void SetItemAvailability(GameUIDressIconSpriteButton item, int i, List<string> unlockedItems, bool zigzag = false)
     {
         // Zigzag adds a row offset that alternates the locking pattern on each pair of items.
         int row = zigzag ? i / 2 : 0;
@@ -34,7 +34,7 @@ public class GPHelper
         item.IsGetFreeShowed = (!isOffline && isReady && lockItem);
     }
 
-    public static void UpdateItemsAvailability(UIGrid grid, List<string> unlockedItems, GameObject unlockEffectPrefab, bool zigzag)
+    public static void UpdateItemsAvailability(UIGrid grid, List<string> unlockedItems, GameObject unlockEffectPrefab, bool zigzag = false)
     {
         if (grid == null)
             return;

@@ -4,7 +4,7 @@ using UnityEngine;
 using TallenorCommon.DressOrganization;
 using TallenorCommon.GlobalCommon;
 using TallenorCommon.SceneManagement;
-using XPTool;
+using GlobalCommon = TallenorCommon.GlobalCommon;
 using TallenorCommon;
 
 public class GameDressSceneManager : GameSceneManagerBase

@@ -428,12 +428,12 @@ public class GameMapSceneManager : GameSceneManagerBase
         }
     }
     /// <summary>
-    /// Clicks are ignored until the face controller reports OK. The face update requested in InitUI
-    /// must finish first.
+    /// Clicks are ignored until the face controller is back to Idle (ready). The face update requested
+    /// in InitUI must finish first.
     /// </summary>
     protected override bool ProcessButtonClick(IGameUIButtonIdentifier pButton)
 	{
-        if(GameFaceController.SharedController.ChanceFaceType!=GameFaceController.PlayStatus.OK)
+        if(GameFaceController.SharedController.ChanceFaceType!=GameFaceController.PlayStatus.Idle)
         {
             return false;
         }

@@ -353,7 +353,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		set
 		{
 			base.MainController = value;
-			if (GameSceneManagerBase.mGameMainController != null)
+			if (mGameMainController != null)
 			{
 				mPropRootTrans = GameObject.FindWithTag("Scene_Prop_Root").transform;
 				mNozzleRootTrans = GameObject.FindWithTag("Scene_Nozzle_Root").transform;
@@ -366,7 +366,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 	protected override void Init()
 	{
 		base.Init();
-		GameSceneManagerBase.mGameMainController.CopyDressStartPrepared = false;
+		mGameMainController.CopyDressStartPrepared = false;
 		mDressController = TallenorDressController.SharedController;
 		mDressAssetManager = TallenorDressAssetManager.SharedManager;
 		mData = GameData.SharedData;
@@ -567,7 +567,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		mCharacterAnimationPlayer.UpdateAnimationDatas(mData.CharacterSpaAnimPlayerData);
 		mCharacterRootTrans.transform.position = new Vector3(0.09f, -3.27f, 0f);
 		mCharacterRootTrans.transform.localScale = new Vector3(6f, 6f, 6f);
-		GameSceneManagerBase.mGameMainController.CopyDressStartPrepared = true;
+		mGameMainController.CopyDressStartPrepared = true;
 		// Restores the hair color, skin color and face/eyelash/eye morphs captured in InitContent
 		// from the dressed character onto the spa doll.
 		SkinnedMeshRenderer mHairSkinRenderer = FindCurDressedStyleMeshRenderer("hair");

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GameUnlockDefine;
-using ZenmeNia;
-using com.miroto.payment;
 
 public class UnlockableButton : MonoBehaviour
 {
