@@ -1,0 +1,203 @@
+using UnityEngine;
+using Xunit;
+
+public class UiComponentsTests : World
+{
+    [Fact]
+    public void SliderThumbSetsTheValueSidewaysScrollsTheListUpwardsAndFollowsTheSlider()
+    {
+        UISlider tSlider = new GameObject("slider").AddComponent<UISlider>();
+        GameObject tList = new GameObject("list");
+        tList.AddComponent<UIPanel>().baseClipRegion = new Vector4(0f, 0f, 400f, 300f);
+        GameObject tThumb = new GameObject("thumb");
+        tThumb.transform.localPosition = new Vector3(12f, 5f, 0f);
+        GameSliderDrag tDrag = tThumb.AddComponent<GameSliderDrag>();
+        tDrag.mSlider = tSlider;
+        tDrag.mScrollView = tList.AddComponent<UIScrollView>();
+        EngineLoop.Step(1);
+        tSlider.value = 0f;
+        Assert.Equal(12f, tThumb.transform.localPosition.x, 3);
+
+        UICamera.Drag(tThumb, new Vector2(140f, 10f));
+        Assert.Equal(0.5f, tSlider.value, 3);
+        Assert.Equal(new Vector3(152f, 5f, 0f), tThumb.transform.localPosition);
+
+        UICamera.Drag(tThumb, new Vector2(500f, 0f));
+        Assert.Equal(1f, tSlider.value, 3);
+        Assert.Equal(292f, tThumb.transform.localPosition.x, 3);
+
+        // A mostly upward drag, or an exact diagonal, scrolls the list and leaves the slider alone.
+        UICamera.Drag(tThumb, new Vector2(20f, 60f));
+        float tListY = tList.transform.localPosition.y;
+        Assert.True(tListY > 0f);
+        UICamera.Drag(tThumb, new Vector2(-30f, -30f));
+        Assert.True(tList.transform.localPosition.y < tListY);
+        Assert.Equal(1f, tSlider.value, 3);
+        UICamera.Press(tThumb, false);
+
+        tSlider.value = 0.25f;
+        Assert.Equal(82f, tThumb.transform.localPosition.x, 3);
+    }
+
+    [Fact]
+    public void RingFillsOverFiveSecondsOrByCountAndReportsFullOnce()
+    {
+        UISprite tTimeRing = new GameObject("time ring").AddComponent<UISprite>();
+        RingProgressBar tTimeBar = new GameObject("time bar").AddComponent<RingProgressBar>();
+        tTimeBar.ForeGround = tTimeRing.gameObject;
+        tTimeBar.mType = RingProgressBar.CountType.TimeCount;
+        int tTimeFull = 0;
+        tTimeBar.RingProgressBarFinlshed += () => tTimeFull++;
+        UISprite tCountRing = new GameObject("count ring").AddComponent<UISprite>();
+        RingProgressBar tCountBar = new GameObject("count bar").AddComponent<RingProgressBar>();
+        tCountBar.ForeGround = tCountRing.gameObject;
+        tCountBar.mType = RingProgressBar.CountType.NumCount;
+        int tCountFull = 0;
+        tCountBar.RingProgressBarFinlshed += () => tCountFull++;
+
+        EngineLoop.Step(75);
+        Assert.Equal(UIBasicSprite.Type.Filled, tTimeRing.type);
+        Assert.Equal(0.5f, tTimeRing.fillAmount, 2);
+        Assert.Equal(0f, tCountRing.fillAmount);
+
+        tCountBar.mStartNum = 3f;
+        EngineLoop.Step(1);
+        Assert.Equal(0.6f, tCountRing.fillAmount, 3);
+        tCountBar.mStartNum = 7f;
+        EngineLoop.Step(90);
+        Assert.Equal(1f, tTimeRing.fillAmount);
+        Assert.Equal(1f, tCountRing.fillAmount);
+        Assert.Equal(1, tTimeFull);
+        Assert.Equal(1, tCountFull);
+        Assert.Equal(RingProgressBar.RingStatus.Stop, tTimeBar.Status);
+        Assert.Equal(RingProgressBar.RingStatus.Stop, tCountBar.Status);
+    }
+
+    [Fact]
+    public void ScoreLabelPlaysItsEffectWhenItsTextChanges()
+    {
+        GameObject tScore = new GameObject("score");
+        UILabel tLabel = tScore.AddComponent<UILabel>();
+        tLabel.text = "0";
+        Animation tAnimation = tScore.AddComponent<Animation>();
+        tAnimation.clip = new AnimationClip { name = "score_add", length = 0.5f };
+        tScore.AddComponent<DancePlayerScoreAddEffect>();
+        EngineLoop.Step(2);
+        Assert.False(tAnimation.isPlaying);
+
+        tLabel.text = "100";
+        EngineLoop.Step(1);
+        Assert.True(tAnimation.isPlaying);
+        EngineLoop.Step(30);
+        Assert.False(tAnimation.isPlaying);
+    }
+
+    [Fact]
+    public void NavigationArrowHidesOnceThePanelHasScrolledToItsMark()
+    {
+        UIPanel tPanel = new GameObject("panel").AddComponent<UIPanel>();
+        NavManager tLeft = new GameObject("left").AddComponent<NavManager>();
+        UISprite tLeftArrow = tLeft.gameObject.AddComponent<UISprite>();
+        tLeft.panel = tPanel;
+        tLeft.val = 0f;
+        NavManager tRight = new GameObject("right").AddComponent<NavManager>();
+        UISprite tRightArrow = tRight.gameObject.AddComponent<UISprite>();
+        tRight.panel = tPanel;
+        tRight.val = -100f;
+        tRight.isLeft = false;
+
+        tPanel.transform.localPosition = new Vector3(-50f, 0f, 0f);
+        EngineLoop.Step(1);
+        Assert.True(tLeftArrow.enabled);
+        Assert.True(tRightArrow.enabled);
+
+        tPanel.transform.localPosition = Vector3.zero;
+        EngineLoop.Step(1);
+        Assert.False(tLeftArrow.enabled);
+        Assert.True(tRightArrow.enabled);
+
+        tPanel.transform.localPosition = new Vector3(-100f, 0f, 0f);
+        EngineLoop.Step(1);
+        Assert.True(tLeftArrow.enabled);
+        Assert.False(tRightArrow.enabled);
+    }
+
+    [Fact]
+    public void PhotoGridSpansTheVirtualScreenOfItsRoot()
+    {
+        GameObject tRoot = new GameObject("root");
+        tRoot.AddComponent<UIRoot>().manualHeight = 720;
+        GameObject tGridObject = new GameObject("grid");
+        tGridObject.transform.parent = tRoot.transform;
+        GamePhotoGrid tGrid = tGridObject.AddComponent<GamePhotoGrid>();
+        UISprite[] tSprites = new UISprite[8];
+        for (int i = 0; i < tSprites.Length; i++) {
+            tSprites[i] = new GameObject("part" + i).AddComponent<UISprite>();
+        }
+        tGrid.mShadowLeft = tSprites[0];
+        tGrid.mShadowRight = tSprites[1];
+        tGrid.mShadowTop = tSprites[2];
+        tGrid.mShadowBottom = tSprites[3];
+        tGrid.mLineLeft = tSprites[4];
+        tGrid.mLineRight = tSprites[5];
+        tGrid.mLineTop = tSprites[6];
+        tGrid.mLineBottom = tSprites[7];
+        EngineLoop.Step(1);
+
+        // 1024x768 pixels shown 720 units high are 960 units wide.
+        Assert.Equal(960, tGrid.mShadowTop.width);
+        Assert.Equal(960, tGrid.mShadowBottom.width);
+        Assert.Equal(960, tGrid.mLineTop.width);
+        Assert.Equal(960, tGrid.mLineBottom.width);
+        Assert.Equal(720, tGrid.mShadowLeft.height);
+        Assert.Equal(720, tGrid.mShadowRight.height);
+        Assert.Equal(720, tGrid.mLineLeft.height);
+        Assert.Equal(720, tGrid.mLineRight.height);
+    }
+
+    [Fact]
+    public void PhotoPopupStretchesToThePhotoAndKeepsItsFrameBorder()
+    {
+        GameObject tContent = new GameObject("photo");
+        UITexture tPhoto = tContent.AddComponent<UITexture>();
+        tPhoto.SetDimensions(100, 100);
+        UIWidget tFrame = new GameObject("frame").AddComponent<UIWidget>();
+        tFrame.SetDimensions(120, 130);
+        GameUIPopupPhotoContent tPopup = tContent.AddComponent<GameUIPopupPhotoContent>();
+        tPopup.photoBackground = tFrame.gameObject;
+
+        tPopup.TextureContent = new Texture2D(200, 100);
+        Assert.Equal(200, tPhoto.width);
+        Assert.Equal(100, tPhoto.height);
+        Assert.Equal(230, tFrame.width);
+
+        // Without a photo the screen's 1024x768 shape is used.
+        tPhoto.SetDimensions(300, 300);
+        tFrame.SetDimensions(320, 330);
+        tPopup.TextureContent = null;
+        Assert.Null(tPhoto.mainTexture);
+        Assert.Equal(400, tPhoto.width);
+        Assert.Equal(430, tFrame.width);
+    }
+
+    [Fact]
+    public void LabelsAndPicturesTakeTheirLocalizedTextAndPath()
+    {
+        Resources.Put("Localization", new TextAsset("KEY,English\ntxt_title,\"Bride, \"\"Queen\"\"\"\ntex_sign,sign_en\n"));
+        Texture2D tSign = new Texture2D(4, 4);
+        Resources.Put(Localization.Get("tex_sign"), tSign);
+
+        GameObject tTitle = new GameObject("title");
+        UILabel tLabel = tTitle.AddComponent<UILabel>();
+        tTitle.AddComponent<GameUILabelLocalization>().mTextTitleStr = "txt_title";
+        GameObject tPicture = new GameObject("picture");
+        tPicture.SetActive(false);
+        UITexture tTexture = tPicture.AddComponent<UITexture>();
+        tPicture.AddComponent<TextureMultipleLanguage>().languageKey = "tex_sign";
+        tPicture.SetActive(true);
+        EngineLoop.Step(1);
+
+        Assert.Equal(Localization.Get("txt_title"), tLabel.text);
+        Assert.Same(tSign, tTexture.mainTexture);
+    }
+}
