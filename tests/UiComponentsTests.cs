@@ -40,6 +40,49 @@ public class UiComponentsTests : World
     }
 
     [Fact]
+    public void ScoreEffectShowsOneSpritePerDigitAndPopsTheDigitsThatChanged()
+    {
+        GameUIScoreEffects tEffect = new GameObject("score effect").AddComponent<GameUIScoreEffects>();
+        GameObject[] tDigits = new GameObject[3];
+        for (int i = 0; i < tDigits.Length; i++) {
+            tDigits[i] = new GameObject("digit" + i);
+            tDigits[i].transform.parent = tEffect.transform;
+            tDigits[i].AddComponent<UISprite>();
+        }
+        tEffect.mFirstObj = tDigits[0];
+        tEffect.mSecondObj = tDigits[1];
+        tEffect.mThirdObj = tDigits[2];
+
+        tEffect.addScoreEffect(7);
+        Assert.Equal(new[] { "7", null, null }, Shown(tDigits));
+        tEffect.addScoreEffect(40);
+        Assert.Equal(new[] { "4", "0", null }, Shown(tDigits));
+        Assert.Equal(new[] { 2f, 2f }, new[] { tDigits[0].transform.localScale.x, tDigits[1].transform.localScale.x });
+
+        // Three digits: the ones always pop, the tens after a 0 in the ones, the hundreds after a 0 in the tens.
+        tEffect.addScoreEffect(120);
+        Assert.Equal(new[] { "1", "2", "0" }, Shown(tDigits));
+        Assert.Equal(new[] { 1f, 2f, 2f }, new[] { tDigits[0].transform.localScale.x, tDigits[1].transform.localScale.x, tDigits[2].transform.localScale.x });
+        tEffect.addScoreEffect(305);
+        Assert.Equal(new[] { "3", "0", "5" }, Shown(tDigits));
+        Assert.Equal(new[] { 2f, 1f, 2f }, new[] { tDigits[0].transform.localScale.x, tDigits[1].transform.localScale.x, tDigits[2].transform.localScale.x });
+        Assert.True(tEffect.IsEffectShowing());
+
+        tEffect.addScoreEffect(0);
+        Assert.False(tEffect.IsEffectShowing());
+    }
+
+    /// <summary>The sprite name of each active digit, null for a hidden one.</summary>
+    private static string[] Shown(GameObject[] pDigits)
+    {
+        string[] tShown = new string[pDigits.Length];
+        for (int i = 0; i < pDigits.Length; i++) {
+            tShown[i] = pDigits[i].activeSelf ? pDigits[i].GetComponent<UISprite>().spriteName : null;
+        }
+        return tShown;
+    }
+
+    [Fact]
     public void RingFillsOverFiveSecondsOrByCountAndReportsFullOnce()
     {
         UISprite tTimeRing = new GameObject("time ring").AddComponent<UISprite>();
