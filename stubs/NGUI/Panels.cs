@@ -123,7 +123,7 @@ public class SpringPanel : MonoBehaviour
     private void Update()
     {
         Vector3 tBefore = transform.localPosition;
-        Vector3 tAfter = Vector3.Lerp(tBefore, target, 1f - Mathf.Exp(-strength * Time.deltaTime));
+        Vector3 tAfter = Vector3.Lerp(tBefore, target, 1f - Mathf.Exp(-strength * Time.unscaledDeltaTime));
         bool tArrived = (tAfter - target).sqrMagnitude < 0.01f;
         if (tArrived) {
             tAfter = target;

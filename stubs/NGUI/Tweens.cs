@@ -1,6 +1,7 @@
 // Stand-in for NGUI's tweens (UITweener, TweenPosition, TweenScale, TweenRotation): while enabled a tween runs
-// from its `from` value to its `to` value (or back) over its duration with Time.deltaTime, then stops at the end
-// value, disables itself and runs its onFinished list.
+// from its `from` value to its `to` value (or back) over its duration in real time (as NGUI's tweens, it ignores
+// the time scale, so a paused game's popups still move), then stops at the end value, disables itself and runs
+// its onFinished list.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -34,7 +35,7 @@ public abstract class UITweener : MonoBehaviour
 
     private void Update()
     {
-        float tStep = duration > 0f ? Time.deltaTime / duration : 1f;
+        float tStep = duration > 0f ? Time.unscaledDeltaTime / duration : 1f;
         mFactor = Mathf.Clamp01(mFactor + (mReverse ? -tStep : tStep));
         OnUpdate(mFactor);
         if (mFactor == (mReverse ? 0f : 1f)) {
