@@ -25,7 +25,7 @@ public class DanceChartTests : World
     }
 
     [Fact]
-    public void ShippedChartsLoadWithPromptsInOrderOutsideTheShowTimes()
+    public void ShippedChartsLoadWithPromptsInOrderOutsideTheShowTimesAndPlaceTheButtons()
     {
         foreach (string tFile in new string[] { "dance_normal.json", "dance_hard.json" }) {
             TallenorDanceButtonIndexData tChart = Load(Path.Combine(Application.streamingAssetsPath, tFile));
@@ -40,6 +40,11 @@ public class DanceChartTests : World
                 tLast = tPrompt.ShowTime;
             }
         }
+        TallenorDanceButtonIndexData tNormal = Load(Path.Combine(Application.streamingAssetsPath, "dance_normal.json"));
+        DanceSceneButtonClick tButton = new GameObject("UI - Sprite Button - Dance - Click").AddComponent<DanceSceneButtonClick>();
+        tButton.SetButtonPosition(tNormal.AppDatas[0].oneButtonClickDatas[0], true);
+        Assert.Equal(new Vector3(-220f, 120f, 0f), tButton.transform.localPosition);
+
         TallenorDanceButtonData tPair = Load("file://" + Path.Combine(Application.streamingAssetsPath, "dance_normal.json")).AppDatas[3];
         Assert.Equal(-260f, tPair.twoButtonClickDatas[0].Button1PosX);
         Assert.Equal(140f, tPair.twoButtonClickDatas[0].Button2PosY);
