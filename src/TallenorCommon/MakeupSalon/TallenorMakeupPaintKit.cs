@@ -27,14 +27,16 @@ namespace TallenorCommon.MakeupSalon
             Material tMaterial = pTarget.GetComponent<Renderer>().material;
             string tProperty = pTextureProperty ?? "_MainTex";
             Texture2D tBase = tMaterial.GetTexture(tProperty) as Texture2D;
+            // The canvas keeps the covered texture's name, which the game reads to tell what is worn.
             if (tBase != null) {
                 mCanvas = new Texture2D(tBase.width, tBase.height);
+                mCanvas.name = tBase.name;
                 mBasePixels = tBase.GetPixels();
             } else {
                 mCanvas = new Texture2D(DefaultCanvasSize, DefaultCanvasSize);
+                mCanvas.name = pTarget.name + tProperty;
                 mBasePixels = new Color[DefaultCanvasSize * DefaultCanvasSize];
             }
-            mCanvas.name = pTarget.name + tProperty;
             mCanvas.SetPixels(mBasePixels);
             mCanvas.Apply();
             tMaterial.SetTexture(tProperty, mCanvas);
