@@ -226,21 +226,20 @@ public class UiComponentsTests : World
     [Fact]
     public void LabelsAndPicturesTakeTheirLocalizedTextAndPath()
     {
-        Resources.Put("Localization", new TextAsset("KEY,English\ntxt_title,\"Bride, \"\"Queen\"\"\"\ntex_sign,sign_en\n"));
         Texture2D tSign = new Texture2D(4, 4);
-        Resources.Put(Localization.Get("tex_sign"), tSign);
+        Resources.Put("photo_watermark_logo", tSign);
 
         GameObject tTitle = new GameObject("title");
         UILabel tLabel = tTitle.AddComponent<UILabel>();
-        tTitle.AddComponent<GameUILabelLocalization>().mTextTitleStr = "txt_title";
+        tTitle.AddComponent<GameUILabelLocalization>().mTextTitleStr = "txt_prompt_button_ok";
         GameObject tPicture = new GameObject("picture");
         tPicture.SetActive(false);
         UITexture tTexture = tPicture.AddComponent<UITexture>();
-        tPicture.AddComponent<TextureMultipleLanguage>().languageKey = "tex_sign";
+        tPicture.AddComponent<TextureMultipleLanguage>().languageKey = "texture_photo_watermark_logo";
         tPicture.SetActive(true);
         EngineLoop.Step(1);
 
-        Assert.Equal(Localization.Get("txt_title"), tLabel.text);
+        Assert.Equal("OK", tLabel.text);
         Assert.Same(tSign, tTexture.mainTexture);
     }
 }
