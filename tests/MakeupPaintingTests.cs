@@ -18,11 +18,11 @@ public class MakeupPaintingTests : World
         return tTexture;
     }
 
-    /// <summary>The bride's face: a renderer whose main texture is 32 white texels.</summary>
-    private static GameObject Face(out Texture2D pOriginal)
+    /// <summary>The bride's face: a renderer whose main texture is white texels, 32 unless said.</summary>
+    private static GameObject Face(out Texture2D pOriginal, int pSize = 32)
     {
         GameObject tFace = new GameObject("character_face");
-        pOriginal = Filled(32, Color.white, Color.white);
+        pOriginal = Filled(pSize, Color.white, Color.white);
         tFace.AddComponent<SkinnedMeshRenderer>().material.mainTexture = pOriginal;
         return tFace;
     }
@@ -37,8 +37,7 @@ public class MakeupPaintingTests : World
     public void SpaItemPaintsTheFaceWithinItsMaskAndItsEraserTakesThePaintOff()
     {
         Texture2D tOriginal;
-        GameObject tFace = Face(out tOriginal);
-        Resources.Put("brush/brush", Filled(8, Color.white, Color.white));
+        GameObject tFace = Face(out tOriginal, 128);
         Resources.Put("Spa/cream", Filled(32, Red, Color.clear));
         TallenorMakeupPaintKit tKit = new TallenorMakeupPaintKit(tFace);
         SpaItemPropModel tCream = new SpaItemPropModel { paintMask = "Spa/cream", brushSize = 0.5f, layer = 5 };
