@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using CocoCommon.DressOrganization;
-using CocoCommon.GlobalCommon;
+using TallenorCommon.DressOrganization;
+using TallenorCommon.GlobalCommon;
 using UnityEngine;
 
 /// <summary>
@@ -25,13 +25,13 @@ public class GameDressColorController
 
     // 会被保存的数据
     private SkinnedMeshRenderer mSkinnedMeshRenderer;
-    private CocoDressIconCategoryItemData mItemData;
+    private TallenorDressIconCategoryItemData mItemData;
 
     // 会被保存的数据
     private Dictionary<string, Color> mStyleItemDefaultColor;
     private Dictionary<string, float> mStyleItemColorSliderValue;
 
-    private CocoUITransitionPlayer mUiColorSliderTransition;
+    private TallenorUITransitionPlayer mUiColorSliderTransition;
 
     #region Singleton
 
@@ -88,15 +88,15 @@ public class GameDressColorController
         mStyleItemDefaultColor = new Dictionary<string, Color>();
         mStyleItemColorSliderValue = new Dictionary<string, float>();
 
-        mUiColorSliderTransition = CocoGlobalDefs.FindInParents<CocoUITransitionPlayer>(mColorSlider);
+        mUiColorSliderTransition = TallenorGlobalDefs.FindInParents<TallenorUITransitionPlayer>(mColorSlider);
         mUiColorSliderTransition.onUIAppeared += OnColorSliderPanelAppeared;
         mUiColorSliderTransition.onUIDisappeared += OnColorSliderPanelDisappeared;
 
-        mColorSlider.GetComponentInChildren<UIPlaySound>().enabled = CocoGlobalDefs.Settings_MusicIsOn;
+        mColorSlider.GetComponentInChildren<UIPlaySound>().enabled = TallenorGlobalDefs.Settings_MusicIsOn;
     }
 
     #region 颜色Slider接口
-    public CocoDressIconCategoryItemData ItemData
+    public TallenorDressIconCategoryItemData ItemData
     {
         get { return (mItemData); }
         // Setting an item drops the cached renderer so the next lookup finds the one linked to the
@@ -151,7 +151,7 @@ public class GameDressColorController
         IsSlideringBlock = false;
 
         // 颜色图被修改
-        string pCategoryName = ((CocoDressStyleCategoryItemData)(mItemData)).StyleItemInfo.category;
+        string pCategoryName = ((TallenorDressStyleCategoryItemData)(mItemData)).StyleItemInfo.category;
         string pateName = GameData.SharedData.GetDressColorSliderPalette(pCategoryName);
 
         if (!string.IsNullOrEmpty(pateName))
@@ -184,7 +184,7 @@ public class GameDressColorController
 
         foreach (string pCurStyleItemName in pStyleItemKeys)
         {
-            if (!CocoDressController.SharedController.mDressedSytleItemLinkedRenderers.ContainsKey(pCurStyleItemName))
+            if (!TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers.ContainsKey(pCurStyleItemName))
             {
                 mStyleItemColorSliderValue.Remove(pCurStyleItemName);
             }
@@ -311,7 +311,7 @@ public class GameDressColorController
             return;
         }
 
-        string pCategoryName = ((CocoDressStyleCategoryItemData)(mItemData)).StyleItemInfo.category;
+        string pCategoryName = ((TallenorDressStyleCategoryItemData)(mItemData)).StyleItemInfo.category;
         // 是否头发
         if (pCategoryName.Equals(GameData.SharedData.GetCategoryName(GameDressSubCategory.Hair)))
         {
@@ -350,9 +350,9 @@ public class GameDressColorController
         {
             if (mItemData != null)
             {
-                if (CocoDressController.SharedController.mDressedSytleItemLinkedRenderers.ContainsKey(mItemData.itemInfo.name))
+                if (TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers.ContainsKey(mItemData.itemInfo.name))
                 {
-                    mSkinnedMeshRenderer = CocoDressController.SharedController.mDressedSytleItemLinkedRenderers[mItemData.itemInfo.name];
+                    mSkinnedMeshRenderer = TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers[mItemData.itemInfo.name];
                 }
             }
         }
@@ -386,11 +386,11 @@ public class GameDressColorController
         }
     }
 
-    private void OnColorSliderPanelAppeared(CocoUITransitionPlayer pPanel)
+    private void OnColorSliderPanelAppeared(TallenorUITransitionPlayer pPanel)
     {
     }
 
-    private void OnColorSliderPanelDisappeared(CocoUITransitionPlayer pPanel)
+    private void OnColorSliderPanelDisappeared(TallenorUITransitionPlayer pPanel)
     {
     }
     #endregion

@@ -1,14 +1,14 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using CocoCommon.DressOrganization;
+using TallenorCommon.DressOrganization;
 
 /// <summary>
 /// 负责换脸的游戏脚本
 /// </summary>
 public class GameFaceController : MonoBehaviour
 {
-    CocoDressController mDressController;
+    TallenorDressController mDressController;
     GameData mData;
     private static GameFaceController mSharedController = null;
 
@@ -60,7 +60,7 @@ public class GameFaceController : MonoBehaviour
     /// </summary>
     void Start()
     {
-        mDressController = CocoDressController.SharedController;
+        mDressController = TallenorDressController.SharedController;
         mData = GameData.SharedData;
     }
 
@@ -78,7 +78,7 @@ public class GameFaceController : MonoBehaviour
                 {
                     // Shared controllers are read again here because Start may have run before
                     // they existed.
-                    mDressController = CocoDressController.SharedController;
+                    mDressController = TallenorDressController.SharedController;
                     mData = GameData.SharedData;
 
                     GamePlayerTypes tPlayerTypes = mData.CurrentPlayerType;
@@ -150,7 +150,7 @@ public class GameFaceController : MonoBehaviour
             SkinnedMeshRenderer targetRenderer = pair.Value;
             if (targetRenderer != null)
             {
-                CocoDressStyleCategoryItemData itemData = (CocoDressStyleCategoryItemData)mDressController.GetDressStyleCategoryItemData(targetRenderer.gameObject);
+                TallenorDressStyleCategoryItemData itemData = (TallenorDressStyleCategoryItemData)mDressController.GetDressStyleCategoryItemData(targetRenderer.gameObject);
                 // The category match ignores case, and the first matching renderer wins.
                 if (itemData != null && itemData.StyleItemInfo.category.Equals(categoryName, System.StringComparison.OrdinalIgnoreCase))
                 {
@@ -166,7 +166,7 @@ public class GameFaceController : MonoBehaviour
     /// </summary>
     public void SetDesignMegaMorph(GamePlayerDataModel pSelectFaceModes, Transform pTrans = null)
     {
-        mDressController = CocoDressController.SharedController;
+        mDressController = TallenorDressController.SharedController;
         mData = GameData.SharedData;
 
         SkinnedMeshRenderer tBody = FindCurDressedStyleMeshRenderer("body");
@@ -278,7 +278,7 @@ public class GameFaceController : MonoBehaviour
     {
         // Each call looks up face, eyelash and eye colour renderers even when only the head is
         // changed, so all three must be dressed.
-        mDressController = CocoDressController.SharedController;
+        mDressController = TallenorDressController.SharedController;
         mData = GameData.SharedData;
         // Only row 0 is read: column 0 and column 1 feed the two opposing channels of a pair.
         float[, ] tValue = mData.GetRoleValue(pTypes, pIndex);

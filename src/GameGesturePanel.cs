@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using CocoCommon.SceneManagement;
+using TallenorCommon.SceneManagement;
 using UnityEngine;
 
 /// <summary>
@@ -8,19 +8,19 @@ using UnityEngine;
 /// </summary>
 public class GameGesturePanel : MonoBehaviour
 {
-    public CocoGestureType[] gestureTypes;
+    public TallenorGestureType[] gestureTypes;
 
     public Transform[] gestureIconTranses;
 
     public float gestureIconSpacing = 110.0f;
 
-    private Dictionary<CocoGestureType, Transform> mGestureIconMaps;
+    private Dictionary<TallenorGestureType, Transform> mGestureIconMaps;
 
     /// <summary>
     /// Hides every icon, then shows the requested ones. A null or empty list leaves all hidden with
     /// no repositioning.
     /// </summary>
-    public void ResetShowedGestureTypes(CocoGestureType[] pGestureTypes)
+    public void ResetShowedGestureTypes(TallenorGestureType[] pGestureTypes)
     {
         foreach (Transform pTrans in gestureIconTranses)
         {
@@ -32,7 +32,7 @@ public class GameGesturePanel : MonoBehaviour
             return;
         }
 
-        foreach (CocoGestureType pGestureType in pGestureTypes)
+        foreach (TallenorGestureType pGestureType in pGestureTypes)
         {
             if (GestureIconMaps.ContainsKey(pGestureType))
             {
@@ -46,7 +46,7 @@ public class GameGesturePanel : MonoBehaviour
     /// <summary>
     /// Ignores unknown types and icons already hidden, so no repositioning starts for nothing.
     /// </summary>
-    public void HideGestureIcon(CocoGestureType pGestureType)
+    public void HideGestureIcon(TallenorGestureType pGestureType)
     {
         if (!GestureIconMaps.ContainsKey(pGestureType))
         {
@@ -67,14 +67,14 @@ public class GameGesturePanel : MonoBehaviour
     /// Built on first use by pairing gestureTypes[i] with gestureIconTranses[i] up to the shorter
     /// array. A repeated type throws in Add.
     /// </summary>
-    private Dictionary<CocoGestureType, Transform> GestureIconMaps
+    private Dictionary<TallenorGestureType, Transform> GestureIconMaps
     {
         get
         {
             if (mGestureIconMaps == null)
             {
                 int pArrayIndex = (gestureTypes.Length <= gestureIconTranses.Length) ? gestureTypes.Length : gestureIconTranses.Length;
-                mGestureIconMaps = new Dictionary<CocoGestureType, Transform>(pArrayIndex);
+                mGestureIconMaps = new Dictionary<TallenorGestureType, Transform>(pArrayIndex);
                 for (int i = 0; i < pArrayIndex; i++)
                 {
                     mGestureIconMaps.Add(gestureTypes[i], gestureIconTranses[i]);

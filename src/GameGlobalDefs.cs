@@ -1,19 +1,19 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CocoCommon.GlobalCommon;
+using TallenorCommon.GlobalCommon;
 using UnityEngine;
 
 /// <summary>
 /// The static constructor reads the character from GameMainController the first time this class is
 /// used, so the scene character must already exist by then.
 /// </summary>
-public class GameGlobalDefs : CocoGlobalDefs
+public class GameGlobalDefs : TallenorGlobalDefs
 {
     private static Transform mCharacterRootTrans;
     private static Transform mCharacterTrans;
 
-    private static CocoRoleIdleAnimationPlayer mCharacterAnimationPlayer = null;
+    private static TallenorRoleIdleAnimationPlayer mCharacterAnimationPlayer = null;
 
     static GameGlobalDefs()
     {
@@ -31,10 +31,10 @@ public class GameGlobalDefs : CocoGlobalDefs
         // one to stop and restart.
         if (mCharacterAnimationPlayer == null && mCharacterTrans != null)
         {
-            mCharacterAnimationPlayer = mCharacterTrans.GetComponent<CocoRoleIdleAnimationPlayer>();
+            mCharacterAnimationPlayer = mCharacterTrans.GetComponent<TallenorRoleIdleAnimationPlayer>();
             if (mCharacterAnimationPlayer == null)
             {
-                mCharacterAnimationPlayer = mCharacterTrans.gameObject.AddComponent<CocoRoleIdleAnimationPlayer>();
+                mCharacterAnimationPlayer = mCharacterTrans.gameObject.AddComponent<TallenorRoleIdleAnimationPlayer>();
             }
         }
     }
@@ -200,7 +200,7 @@ public class GameGlobalDefs : CocoGlobalDefs
     /// length. Only with pSwitchAnim does it hand back to idle, then it calls pAction. It returns
     /// at once if that clip is already playing.
     /// </summary>
-    public static IEnumerator PlayCharacterAnimationOnce(CocoRoleIdleAnimData pAnimData, float pAnimSpeed = 1f, bool pSwitchAnim = true, Action pAction = null)
+    public static IEnumerator PlayCharacterAnimationOnce(TallenorRoleIdleAnimData pAnimData, float pAnimSpeed = 1f, bool pSwitchAnim = true, Action pAction = null)
     {
         if (mCharacterTrans.gameObject.GetComponent<Animation>().IsPlaying(pAnimData.AnimName))
         {
@@ -234,7 +234,7 @@ public class GameGlobalDefs : CocoGlobalDefs
         }
     }
 
-    public static void PlayCharacterAnimationLoop(CocoRoleIdleAnimData pAnimData, float pAnimSpeed = 1f)
+    public static void PlayCharacterAnimationLoop(TallenorRoleIdleAnimData pAnimData, float pAnimSpeed = 1f)
     {
         if (mCharacterTrans.gameObject.GetComponent<Animation>().IsPlaying(pAnimData.AnimName))
         {
@@ -261,7 +261,7 @@ public class GameGlobalDefs : CocoGlobalDefs
     /// Length divided by speed; a 2 s clip at speed 2 gives 1 s. Returns 0 for null data or an
     /// unknown clip.
     /// </summary>
-    public static float CalcAnimationClipLength(CocoRoleIdleAnimData pAnimData, float pAnimSpeed = 1f)
+    public static float CalcAnimationClipLength(TallenorRoleIdleAnimData pAnimData, float pAnimSpeed = 1f)
     {
         if (pAnimData == null)
         {

@@ -125,7 +125,7 @@ public class GameInvitationController : MonoBehaviour
 
         if (!mData.IsSceneAllowEnter(GameSceneId.GroomDress) && !mData.isFristLockGroomScene)
         {
-            mRemainingTimeLabel = CocoCommon.GlobalCommon.CocoGlobalDefs.AddChild(InvitationParentObject, remainTimePrefab);
+            mRemainingTimeLabel = TallenorCommon.GlobalCommon.TallenorGlobalDefs.AddChild(InvitationParentObject, remainTimePrefab);
         }
 
         if (mRemainingTimeLabel != null)

@@ -1,7 +1,7 @@
 using UnityEngine;
-using CocoCommon.GlobalCommon;
+using TallenorCommon.GlobalCommon;
 
-public class GamePrinceCharacter : CocoUISpriteButton {
+public class GamePrinceCharacter : TallenorUISpriteButton {
 	public UISprite shadowTarget;
 	public UISprite snowTarget;
 	public UISprite shadowSelectedTarget;

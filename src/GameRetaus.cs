@@ -1,4 +1,4 @@
-using CocoCommon.GlobalCommon;
+using TallenorCommon.GlobalCommon;
 using UnityEngine;
 using System.Collections;
 
@@ -17,7 +17,7 @@ public class GameRetaus : MonoBehaviour
 	bool mRetausPopupIsShowing;
 	bool mFeedBackPopupIsShowing;
 	GameMainController mMainController;
-	CocoUITransitionPlayer mPreviewPopup, mFeedBackPopup;
+	TallenorUITransitionPlayer mPreviewPopup, mFeedBackPopup;
 	GameObject previewPopupObj, feedbackPopupObj;
 
 	bool mIsShowPopupLater = true;
@@ -69,8 +69,8 @@ public class GameRetaus : MonoBehaviour
 
 	private void showRetausPopup()
 	{
-		previewPopupObj = CocoGlobalDefs.AddChild(mMainController.ScreenRootTrans.gameObject, previewPopupObjectPrefab);
-		mPreviewPopup = previewPopupObj.GetComponent<CocoUITransitionPlayer>();
+		previewPopupObj = TallenorGlobalDefs.AddChild(mMainController.ScreenRootTrans.gameObject, previewPopupObjectPrefab);
+		mPreviewPopup = previewPopupObj.GetComponent<TallenorUITransitionPlayer>();
 		mPreviewPopup.onUIAppeared += OnPreviewPopupAppeared;
 		mPreviewPopup.onUIDisappeared += OnPreviewPopupDisappeared;
 		
@@ -125,7 +125,7 @@ public class GameRetaus : MonoBehaviour
 		mMainController.ScreenFadeMask(Color.clear, 0.3f);
 		Destroy(previewPopupObj);
 	}	
-	void OnPreviewPopupAppeared(CocoUITransitionPlayer pPanel)
+	void OnPreviewPopupAppeared(TallenorUITransitionPlayer pPanel)
 	{
 		mRetausPopupIsShowing = true;
 	}
@@ -133,7 +133,7 @@ public class GameRetaus : MonoBehaviour
 	/// <summary>
 	/// The choice is saved only here, so it keeps whatever the buttons set before the popup closed.
 	/// </summary>
-	void OnPreviewPopupDisappeared(CocoUITransitionPlayer pPanel)
+	void OnPreviewPopupDisappeared(TallenorUITransitionPlayer pPanel)
 	{
 		HideRetausPopup();
 		Debug.LogWarning("SetInt :" + mIsShowPopupLater);
@@ -142,7 +142,7 @@ public class GameRetaus : MonoBehaviour
 		mRetausPopupIsShowing = false;
 	}
 
-	private void OnPreviewPopupSwitchButtonClicked(CocoUIWidget<CocoUISwitchSpriteButtonData> pItem)
+	private void OnPreviewPopupSwitchButtonClicked(TallenorUIWidget<TallenorUISwitchSpriteButtonData> pItem)
 	{
 		// Input during the appear or disappear transition is ignored, since the flag is true only
 		// between those events.
@@ -164,7 +164,7 @@ public class GameRetaus : MonoBehaviour
 		}
 	}
 	
-	private void OnPreviewPopupSwitchButtonPressed(CocoUIWidget<CocoUISwitchSpriteButtonData> pItem, bool pIsDown)
+	private void OnPreviewPopupSwitchButtonPressed(TallenorUIWidget<TallenorUISwitchSpriteButtonData> pItem, bool pIsDown)
 	{
 		if (!mRetausPopupIsShowing)
 		{
@@ -174,7 +174,7 @@ public class GameRetaus : MonoBehaviour
 		pItem.Pressed = pIsDown;
 	}
 	
-	private void OnPreviewPopupButtonClicked(CocoUIWidget<CocoUISpriteButtonData> pItem)
+	private void OnPreviewPopupButtonClicked(TallenorUIWidget<TallenorUISpriteButtonData> pItem)
 	{
 		if (!mRetausPopupIsShowing)
 		{
@@ -211,7 +211,7 @@ public class GameRetaus : MonoBehaviour
 		}
 	}
 	
-	private void OnPreviewPopupButtonPressed(CocoUIWidget<CocoUISpriteButtonData> pItem, bool pIsDown)
+	private void OnPreviewPopupButtonPressed(TallenorUIWidget<TallenorUISpriteButtonData> pItem, bool pIsDown)
 	{
 		if (!mRetausPopupIsShowing)
 		{
@@ -230,8 +230,8 @@ public class GameRetaus : MonoBehaviour
 		{
 			yield return new WaitForEndOfFrame();
 		}
-		feedbackPopupObj = CocoGlobalDefs.AddChild(mMainController.ScreenRootTrans.gameObject, feedbackPopupObjectPrefab);
-		mFeedBackPopup = feedbackPopupObj.GetComponent<CocoUITransitionPlayer>();
+		feedbackPopupObj = TallenorGlobalDefs.AddChild(mMainController.ScreenRootTrans.gameObject, feedbackPopupObjectPrefab);
+		mFeedBackPopup = feedbackPopupObj.GetComponent<TallenorUITransitionPlayer>();
 		mFeedBackPopup.onUIAppeared += OnFeedBackPopupAppeared;
 		mFeedBackPopup.onUIDisappeared += OnFeedBackPopupDisappeared;
 		
@@ -271,18 +271,18 @@ public class GameRetaus : MonoBehaviour
 		Destroy(feedbackPopupObj);
 	}	
 
-	void OnFeedBackPopupAppeared(CocoUITransitionPlayer pPanel)
+	void OnFeedBackPopupAppeared(TallenorUITransitionPlayer pPanel)
 	{
 		mFeedBackPopupIsShowing = true;
 	}
 	
-	void OnFeedBackPopupDisappeared(CocoUITransitionPlayer pPanel)
+	void OnFeedBackPopupDisappeared(TallenorUITransitionPlayer pPanel)
 	{
 		hideFeedBackPopup();
 		mFeedBackPopupIsShowing = false;
 	}
 	
-	private void OnFeedBackPopupButtonClicked(CocoUIWidget<CocoUISpriteButtonData> pItem)
+	private void OnFeedBackPopupButtonClicked(TallenorUIWidget<TallenorUISpriteButtonData> pItem)
 	{
 		if (!mFeedBackPopupIsShowing)
 		{
@@ -302,7 +302,7 @@ public class GameRetaus : MonoBehaviour
 		}
 	}
 	
-	private void OnFeedBackPopupButtonPressed(CocoUIWidget<CocoUISpriteButtonData> pItem, bool pIsDown)
+	private void OnFeedBackPopupButtonPressed(TallenorUIWidget<TallenorUISpriteButtonData> pItem, bool pIsDown)
 	{
 		if (!mFeedBackPopupIsShowing)
 		{

@@ -1,4 +1,4 @@
-using CocoCommon.GlobalCommon;
+using TallenorCommon.GlobalCommon;
 using UnityEngine;
 
 [AddComponentMenu("Game/Common/Scene Content Auto-Evade")]
@@ -56,7 +56,7 @@ public class GameSceneContentAutoEvade : MonoBehaviour
 		}
 		
 		Vector3 evadedRootNewViewportPoint = mEvadedRootOriginViewportPoint + (Vector3)evadedOffset;
-		Vector3 evadedRootNewPos = CocoGlobalDefs.GetWorldPosFromViewport(mEvadedRootInCamera, evadedRootNewViewportPoint, mEvadedRootOriginPos.z);
+		Vector3 evadedRootNewPos = TallenorGlobalDefs.GetWorldPosFromViewport(mEvadedRootInCamera, evadedRootNewViewportPoint, mEvadedRootOriginPos.z);
 		
 		if (evadedHorizontally)
 		{

@@ -1,19 +1,19 @@
 using TabTale;
-using CocoCommon.GlobalCommon;
+using TallenorCommon.GlobalCommon;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using CocoCommon.SceneManagement;
+using TallenorCommon.SceneManagement;
 using System.Collections;
 
 /// <summary>
 /// 游戏共有部分需要说明一下：
 /// 可以通过AddDynamicChildObject的方式往一些节点加东西
 /// </summary>
-public abstract class GameSceneManagerBase : CocoSceneManagerBase {
+public abstract class GameSceneManagerBase : TallenorSceneManagerBase {
     public GameSceneId SceneId { get; set; }
 
-    public override ICocoSceneManagerController MainController {
+    public override ITallenorSceneManagerController MainController {
         set {
             base.MainController = value;
 
@@ -22,7 +22,7 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase {
                 mCharacterRootTrans = mGameMainController.SceneCharacterRootTrans;
                 mCharacterTrans = mGameMainController.SceneCharacterTrans;
                 mSceneRootTrans = mGameMainController.SceneRootTrans;
-                mCharacterAnimationPlayer = mCharacterTrans.GetComponent<CocoRoleIdleAnimationPlayer>();
+                mCharacterAnimationPlayer = mCharacterTrans.GetComponent<TallenorRoleIdleAnimationPlayer>();
             }
 
             mStoreController = GameStoreController.SharedController;
@@ -39,7 +39,7 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase {
     protected Transform mCharacterRootTrans;
     protected Transform mCharacterTrans;
     protected Transform mSceneRootTrans;
-    protected CocoRoleIdleAnimationPlayer mCharacterAnimationPlayer;
+    protected TallenorRoleIdleAnimationPlayer mCharacterAnimationPlayer;
 
     protected override void Init() {
         base.Init();
@@ -190,7 +190,7 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase {
         base.ResumeInitSceneInfos();
     }
 
-    protected virtual void OnSpriteButtonClicked(CocoUIWidget<CocoUISpriteButtonData> pButton) {
+    protected virtual void OnSpriteButtonClicked(TallenorUIWidget<TallenorUISpriteButtonData> pButton) {
         if (!AllowUITouch) {
             return;
         }
@@ -200,7 +200,7 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase {
         }
     }
 
-    protected virtual void OnSpriteButtonPressed(CocoUIWidget<CocoUISpriteButtonData> pButton, bool pIsDown) {
+    protected virtual void OnSpriteButtonPressed(TallenorUIWidget<TallenorUISpriteButtonData> pButton, bool pIsDown) {
         if (!AllowUITouch) {
             return;
         }
@@ -213,7 +213,7 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase {
         pButton.Pressed = pIsDown;
     }
 
-    protected virtual void OnSwitchSpriteButtonClicked(CocoUIWidget<CocoUISwitchSpriteButtonData> pButton) {
+    protected virtual void OnSwitchSpriteButtonClicked(TallenorUIWidget<TallenorUISwitchSpriteButtonData> pButton) {
         if (!AllowUITouch) {
             return;
         }
@@ -223,7 +223,7 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase {
         }
     }
 
-    protected virtual void OnSwitchSpriteButtonPressed(CocoUIWidget<CocoUISwitchSpriteButtonData> pButton, bool pIsDown) {
+    protected virtual void OnSwitchSpriteButtonPressed(TallenorUIWidget<TallenorUISwitchSpriteButtonData> pButton, bool pIsDown) {
         if (!AllowUITouch) {
             return;
         }
@@ -265,7 +265,7 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase {
 
                 // The category is "Cover_Page" only on the Main scene; every other scene reports
                 // as "Map".
-                CocoAdRewardController.SharedController.ActivitiesNumberCount(SceneId == GameSceneId.Main ? "Cover_Page" : "Map", new Dictionary<string, string> {
+                TallenorAdRewardController.SharedController.ActivitiesNumberCount(SceneId == GameSceneId.Main ? "Cover_Page" : "Map", new Dictionary<string, string> {
                     { "Clicks", mMainController.MusicIsOn ? "Sound_On" : "Sound_Off"}
                 }
                 );
@@ -348,7 +348,7 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase {
                         mSceneName += "_duration_unlocked";
                     }
 
-                    CocoAdRewardController.SharedController.ActivitiesTimeCountNotWithPara(mSceneName);
+                    TallenorAdRewardController.SharedController.ActivitiesTimeCountNotWithPara(mSceneName);
                 }
             }
         }
@@ -369,7 +369,7 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase {
                 } else {
                     mSceneName += "_duration_unlocked";
                 }
-                CocoAdRewardController.SharedController.EndActivitiesTimeCountNotWithPara(mSceneName);
+                TallenorAdRewardController.SharedController.EndActivitiesTimeCountNotWithPara(mSceneName);
             }
         }
 
@@ -455,11 +455,11 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase {
 
                     if (mSceneName != string.Empty) {
                         mSceneName = GameData.SharedData.mSceneName[SceneId] + "_duration_locked";
-                        CocoAdRewardController.SharedController.EndActivitiesTimeCountNotWithPara(mSceneName);
+                        TallenorAdRewardController.SharedController.EndActivitiesTimeCountNotWithPara(mSceneName);
 
 
                         mSceneName = GameData.SharedData.mSceneName[SceneId] + "_duration_unlocked";
-                        CocoAdRewardController.SharedController.ActivitiesTimeCountNotWithPara(mSceneName);
+                        TallenorAdRewardController.SharedController.ActivitiesTimeCountNotWithPara(mSceneName);
                     }
                 }
                 break;
@@ -490,7 +490,7 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase {
             mDynamicGenerateObjects = new List<GameObject>();
         }
 
-        var pObject = CocoGlobalDefs.AddChild(pParent, null, pPrefab);
+        var pObject = TallenorGlobalDefs.AddChild(pParent, null, pPrefab);
         mDynamicGenerateObjects.Add(pObject);
 
         T pComponent = pObject.GetComponentInChildren<T>();
@@ -531,10 +531,10 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase {
         mDynamicGenerateObjects.Clear();
     }
 
-    public void PlayAudio(CocoRoleIdleAnimAudioData pAudioData) {
+    public void PlayAudio(TallenorRoleIdleAnimAudioData pAudioData) {
 
         // Nothing plays while music is off, and no AudioSource is added in that case.
-        if (!CocoGlobalDefs.Settings_MusicIsOn) {
+        if (!TallenorGlobalDefs.Settings_MusicIsOn) {
             return;
         }
 
@@ -592,7 +592,7 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase {
         this.GetComponent<AudioSource>().Play();
     }
 
-    public void StopAudio(CocoRoleIdleAnimAudioData pAudioData) {
+    public void StopAudio(TallenorRoleIdleAnimAudioData pAudioData) {
         if (this.GetComponent<AudioSource>() == null || pAudioData == null) {
             return;
         }
@@ -627,7 +627,7 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase {
             return null;
         }
 
-        var pMirrorBackgroundGo = CocoGlobalDefs.AddChild(mBackgroundRootTrans.gameObject, pPrefab);
+        var pMirrorBackgroundGo = TallenorGlobalDefs.AddChild(mBackgroundRootTrans.gameObject, pPrefab);
         if (!pMirrorBackgroundGo) {
             return null;
         }
@@ -652,10 +652,10 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase {
         // Without a texture name, or when loading fails, the widget keeps no texture and stays at
         // its original position.
         if (!string.IsNullOrEmpty(pTextureResName)) {
-            var pTexture = CocoPlatformSpecialSettings.LoadResourceMatchDevice<Texture>(pTextureResName);
+            var pTexture = TallenorPlatformSpecialSettings.LoadResourceMatchDevice<Texture>(pTextureResName);
             if (pTexture != null) {
                 pUiTexture.mainTexture = pTexture;
-                CocoGlobalDefs.NormalizeUITextureUVRect(pUiTexture, false);
+                TallenorGlobalDefs.NormalizeUITextureUVRect(pUiTexture, false);
                 // This shifts by half of the signed full width so the two mirror faces meet in the
                 // middle. In the example, the left mirror moves to x = -400 and the right to x =
                 // +400.
@@ -716,6 +716,6 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase {
 
         pRecordDict.Add("Steps", pValName);
 
-        CocoAdRewardController.SharedController.ActivitiesNumberCount("Animation_Scene", pRecordDict);
+        TallenorAdRewardController.SharedController.ActivitiesNumberCount("Animation_Scene", pRecordDict);
     }
 }

@@ -1,4 +1,4 @@
-using CocoCommon.GlobalCommon;
+using TallenorCommon.GlobalCommon;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
@@ -10,11 +10,11 @@ using UnityEngine;
 internal class SceneImageBackground
 {
 	private UITexture mUiBackground;
-	private LinkedListNode<CocoAssetRefData> mLinkedAssetDataNode;
+	private LinkedListNode<TallenorAssetRefData> mLinkedAssetDataNode;
 	private bool mIsCleaned;
 	private GamePhotoSceneBgController mPhotoBgController;
 
-	public SceneImageBackground(GamePhotoSceneBgController pPhotoBgController, UITexture pUiBackground, LinkedListNode<CocoAssetRefData> pLinkedAssetDataNode)
+	public SceneImageBackground(GamePhotoSceneBgController pPhotoBgController, UITexture pUiBackground, LinkedListNode<TallenorAssetRefData> pLinkedAssetDataNode)
 	{
 		this.mUiBackground = pUiBackground;
 		this.mLinkedAssetDataNode = pLinkedAssetDataNode;
@@ -32,17 +32,17 @@ internal class SceneImageBackground
 			return;
 		}
 		this.mUiBackground.mainTexture = null;
-		CocoAssetRefData value = this.mLinkedAssetDataNode.Value;
+		TallenorAssetRefData value = this.mLinkedAssetDataNode.Value;
 		if (value != null)
 		{
-			if (value is CocoAssetBundleAssetRefData<Texture2D>)
+			if (value is TallenorAssetBundleAssetRefData<Texture2D>)
 			{
-				CocoAssetBundleAssetRefData<Texture2D> cocoAssetBundleAssetRefData = (CocoAssetBundleAssetRefData<Texture2D>)value;
+				TallenorAssetBundleAssetRefData<Texture2D> cocoAssetBundleAssetRefData = (TallenorAssetBundleAssetRefData<Texture2D>)value;
 				cocoAssetBundleAssetRefData.UnuseAsset();
 			}
-			else if (value is CocoTextureRefData)
+			else if (value is TallenorTextureRefData)
 			{
-				CocoTextureRefData cocoTextureRefData = (CocoTextureRefData)value;
+				TallenorTextureRefData cocoTextureRefData = (TallenorTextureRefData)value;
 				cocoTextureRefData.UnuseTexture();
 			}
 			// Runs after the unuse call so the data just released can be freed along with other
@@ -60,7 +60,7 @@ internal class SceneImageBackground
 		}
 	}
 
-	public LinkedListNode<CocoAssetRefData> LinkedAssetDataNode
+	public LinkedListNode<TallenorAssetRefData> LinkedAssetDataNode
 	{
 		get
 		{
@@ -76,7 +76,7 @@ internal class SceneImageBackground
 		}
 	}
 
-	public void SwitchLinkedAssetDataNode(LinkedListNode<CocoAssetRefData> pAssetDataNode)
+	public void SwitchLinkedAssetDataNode(LinkedListNode<TallenorAssetRefData> pAssetDataNode)
 	{
 		// Re-linking the same node would release the texture and start a second load for nothing.
 		if (pAssetDataNode == this.mLinkedAssetDataNode)
@@ -101,7 +101,7 @@ internal class SceneImageBackground
 		{
 			yield break;
 		}
-		CocoAssetRefData assetData = this.mLinkedAssetDataNode.Value;
+		TallenorAssetRefData assetData = this.mLinkedAssetDataNode.Value;
 		if (assetData == null)
 		{
 			yield break;
@@ -128,21 +128,21 @@ internal class SceneImageBackground
 	private void UpdateBackgroundTexture()
 	{
 		Texture2D texture2D = null;
-		if (this.mLinkedAssetDataNode.Value is CocoAssetBundleAssetRefData<Texture2D>)
+		if (this.mLinkedAssetDataNode.Value is TallenorAssetBundleAssetRefData<Texture2D>)
 		{
-			CocoAssetBundleAssetRefData<Texture2D> cocoAssetBundleAssetRefData = (CocoAssetBundleAssetRefData<Texture2D>)this.mLinkedAssetDataNode.Value;
+			TallenorAssetBundleAssetRefData<Texture2D> cocoAssetBundleAssetRefData = (TallenorAssetBundleAssetRefData<Texture2D>)this.mLinkedAssetDataNode.Value;
 			texture2D = cocoAssetBundleAssetRefData.UseAsset();
 		}
-		else if (this.mLinkedAssetDataNode.Value is CocoTextureRefData)
+		else if (this.mLinkedAssetDataNode.Value is TallenorTextureRefData)
 		{
-			CocoTextureRefData cocoTextureRefData = (CocoTextureRefData)this.mLinkedAssetDataNode.Value;
+			TallenorTextureRefData cocoTextureRefData = (TallenorTextureRefData)this.mLinkedAssetDataNode.Value;
 			texture2D = cocoTextureRefData.UseTexture();
 		}
 		if (texture2D != null && this.mUiBackground != null)
 		{
 			this.mUiBackground.mainTexture = texture2D;
 			this.mUiBackground.name = texture2D.name;
-			CocoGlobalDefs.NormalizeUITextureUVRect(this.mUiBackground, false);
+			TallenorGlobalDefs.NormalizeUITextureUVRect(this.mUiBackground, false);
 		}
 	}
 }

@@ -1,14 +1,14 @@
 using UnityEngine;
 using System.Collections;
 
-using CocoCommon.EmbeddedAdvertising;
+using TallenorCommon.EmbeddedAdvertising;
 
 /// <summary>
 /// 测试音游文件管理脚本
 /// </summary>
 public class TestDance : MonoBehaviour 
 {
-	private CocoDanceButtonIndexData mDanceIndexData;
+	private TallenorDanceButtonIndexData mDanceIndexData;
 	private int mCurDanceTime;
 	private GameObject mDanceClick;
 	private GameObject mDanceDoubleClick;
@@ -45,7 +45,7 @@ public class TestDance : MonoBehaviour
 		mDanceDoubleClick.SetActive(false);
 
 		// 载入索引文件
-		CocoDanceDataManager testDanceManager = new CocoDanceDataManager();
+		TallenorDanceDataManager testDanceManager = new TallenorDanceDataManager();
 		// Trims the last folder off the data path so the test file path starts from the project
 		// folder.
 		string tStrPath = Application.dataPath.Substring(0, Application.dataPath.LastIndexOf("/") + 1);
@@ -90,7 +90,7 @@ public class TestDance : MonoBehaviour
 			yield break;
 		}
 
-		foreach(CocoDanceButtonData appData in mDanceIndexData.AppDatas)
+		foreach(TallenorDanceButtonData appData in mDanceIndexData.AppDatas)
 		{
 			// Buttons show only when ShowTime equals the frame count exactly; counting starts even
 			// before the data has loaded.
@@ -99,7 +99,7 @@ public class TestDance : MonoBehaviour
 				if (appData.oneButtonClickDatas != null)
 				{
 					mDanceClick.SetActive(true);
-					foreach(CocoDanceOneButtonClickData oneBtnClickData in appData.oneButtonClickDatas)
+					foreach(TallenorDanceOneButtonClickData oneBtnClickData in appData.oneButtonClickDatas)
 					{
 						DanceSceneButtonClick tButton = mDanceClick.GetComponent<DanceSceneButtonClick>();
 						tButton.SetButtonPosition(oneBtnClickData);
@@ -109,7 +109,7 @@ public class TestDance : MonoBehaviour
 				if (appData.twoButtonClickDatas != null)
 				{
 					mDanceDoubleClick.SetActive(true);
-					foreach(CocoDanceTwoButtonClickData twoBtnClickData in appData.twoButtonClickDatas)
+					foreach(TallenorDanceTwoButtonClickData twoBtnClickData in appData.twoButtonClickDatas)
 					{
 						DanceSceneButtonDoubleClick tButton = mDanceDoubleClick.GetComponent<DanceSceneButtonDoubleClick>();
 						tButton.setButtonPosition(twoBtnClickData);
@@ -125,7 +125,7 @@ public class TestDance : MonoBehaviour
 	/// 索引文件读取完成
 	/// </summary>
 	/// <param name="pIndexData">P index data.</param>
-	void DanceDataDownloadFinished(CocoDanceButtonIndexData pIndexData)
+	void DanceDataDownloadFinished(TallenorDanceButtonIndexData pIndexData)
 	{
 		if (pIndexData == null)
 		{

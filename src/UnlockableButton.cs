@@ -95,7 +95,7 @@ public class UnlockableButton : MonoBehaviour
                 }
 
                 bool bIsNetOK = Application.internetReachability != NetworkReachability.NotReachable;
-                bool bRVReady =  CocoAdRewardController.SharedController.IsAdReady();
+                bool bRVReady =  TallenorAdRewardController.SharedController.IsAdReady();
 
                 this.mIsLocked = true;
                 // Group B with no purchase stays locked; the "get free" badge appears only with
@@ -119,7 +119,7 @@ public class UnlockableButton : MonoBehaviour
             // IsGetFreeShowed set; group B keeps the value set by Awake, Start or the property.
             if(GameData.SharedData.Group != UserGroup.B)
             {
-                mShowGetFree = CocoAdRewardController.SharedController.IsAdReady();
+                mShowGetFree = TallenorAdRewardController.SharedController.IsAdReady();
             }
 
             if(mShowGetFree)
@@ -199,7 +199,7 @@ public class UnlockableButton : MonoBehaviour
             string strValue = strSceneName + "_" + strItemName;
             Dictionary<string, string> d = new Dictionary<string, string>();
             d.Add("Video_Available_Impression", strValue);
-            CocoAdRewardController.SharedController.ActivitiesNumberCount("Rewarded_Videos", d);
+            TallenorAdRewardController.SharedController.ActivitiesNumberCount("Rewarded_Videos", d);
         }
     }
     
@@ -225,7 +225,7 @@ public class UnlockableButton : MonoBehaviour
             string strValue = strSceneName + "_" + strItemName;
             Dictionary<string, string> d = new Dictionary<string, string>();
             d.Add("Video_Clicked", strValue);
-            CocoAdRewardController.SharedController.ActivitiesNumberCount("Rewarded_Videos", d);
+            TallenorAdRewardController.SharedController.ActivitiesNumberCount("Rewarded_Videos", d);
         }
     }
 }
