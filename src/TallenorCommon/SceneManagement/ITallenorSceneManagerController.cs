@@ -1,0 +1,33 @@
+using UnityEngine;
+
+namespace TallenorCommon.SceneManagement {
+
+    /// <summary>
+    /// What a scene manager needs from the controller that runs the scenes: the lifecycle callbacks,
+    /// when it may go on, the shared gesture recognizers and scene roots, and the sound switch.
+    /// </summary>
+    public interface ITallenorSceneManagerController {
+        void OnSceneWillEnter(TallenorSceneManagerBase pSceneManager);
+        void OnSceneDidEnter(TallenorSceneManagerBase pSceneManager);
+        void OnSceneWillExit(TallenorSceneManagerBase pSceneManager);
+        void OnSceneDidExit(TallenorSceneManagerBase pSceneManager);
+
+        TapRecognizer GestureTapRecognizer { get; }
+        DragRecognizer GestureDragRecognizer { get; }
+        PinchRecognizer GesturePinchRecognizer { get; }
+        SwipeRecognizer GestureSwipeRecognizer { get; }
+        DragRecognizer GestureTwoFingerDragRecognizer { get; }
+        FingerDownDetector GestureFingerDownRecognizer { get; }
+        FingerUpDetector GestureFingerUpRecognizer { get; }
+
+        Transform SceneContentRootTrans { get; }
+        Transform SceneBackgroundRootTrans { get; }
+        Transform SceneUIRootTrans { get; }
+
+        bool IsReadyForSceneInit { get; }
+        bool IsReadyForScenePlay { get; }
+        bool IsReadyForSceneExit { get; }
+
+        bool MusicIsOn { get; set; }
+    }
+}
