@@ -30,7 +30,7 @@ namespace UnityEngine
         public override bool Equals(object other)
         {
             Object tOther = other as Object;
-            if (tOther == null && other != null) {
+            if (ReferenceEquals(tOther, null) && other != null) {
                 return false;
             }
             return CompareBaseObjects(this, tOther);
