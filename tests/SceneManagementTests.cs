@@ -97,9 +97,11 @@ public class SceneManagementTests : World
         protected override bool ProcessSceneUp(FingerUpEvent pUpEvent) { Log.Add("Up"); return true; }
     }
 
+    /// <summary>As the game's controller adds a scene: its prefab copied under the controller, then the controller set.</summary>
     private static Scene AddScene(Controller pController)
     {
-        Scene tScene = new GameObject("scene").AddComponent<Scene>();
+        GameObject tPrefab = Resources.PutPrefab("scene_manager_test", pRoot => pRoot.AddComponent<Scene>());
+        Scene tScene = TallenorCommon.GlobalCommon.TallenorGlobalDefs.AddChild(new GameObject("controller"), "scene_manager_test", tPrefab).GetComponent<Scene>();
         tScene.Log = pController.Log;
         tScene.MainController = pController;
         return tScene;
