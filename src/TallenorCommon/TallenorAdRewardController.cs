@@ -94,7 +94,11 @@ public class TallenorAdRewardController : MonoBehaviour {
         return false;
     }
 
+    /// <summary>
+    /// The app shelf is never ready here (see AppShelfLocationIsReady), so there is nothing to show.
+    /// </summary>
     public void AppShelfShow(string pLocation) {
+        Debug.Log("TallenorAdRewardController: no app shelf at " + pLocation);
     }
 
     public void ActivitiesNumberCount(string pEventName, Dictionary<string, string> pParams) {
