@@ -38,7 +38,7 @@ public class StoreProductTests : World
         tButton.UpdatePriceLabel();
         Assert.True(tProduct.IsPurchased());
         Assert.Equal(new[] { true }, tContent.Obtained);
-        Assert.Equal("txt_store_product_unlocked", tButton.priceLabel.text);
+        Assert.Equal("Unlocked", tButton.priceLabel.text);
 
         // Loading the records again gives the contents of a recorded purchase, not new.
         Content tLoadedContent = new Content();
