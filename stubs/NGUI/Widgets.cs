@@ -184,6 +184,7 @@ public class UITexture : UIBasicSprite
 {
     [SerializeField] private Texture mTexture;
     [SerializeField] private Rect mRect = new Rect(0f, 0f, 1f, 1f);
+    public Shader shader;
 
     public Texture mainTexture {
         get { return mTexture; }
