@@ -77,8 +77,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Destroys every object and clears the clock, input, saved prefs, put-in assets and levels.</summary>
-        public static void Reset()
+        /// <summary>Closes the app: destroys every object and clears the clock, input, put-in assets and levels. The app
+        /// then opens anew on the same device (keeping what PlayerPrefs saved and the store's purchases) or, by default,
+        /// on a new one.</summary>
+        public static void Reset(bool pKeepSavedPrefs = false)
         {
             foreach (GameObject tGo in sObjects.ToArray()) {
                 if (tGo.transform.parent == null) {
@@ -94,10 +96,12 @@ namespace UnityEngine
             Exceptions.Clear();
             Time.ResetClock();
             Input.ResetState();
-            PlayerPrefs.DeleteAll();
+            PlayerPrefs.Reload(pKeepSavedPrefs);
             Resources.ResetAssets();
             Application.ResetState();
-            Unibiller.ResetState();
+            if (!pKeepSavedPrefs) {
+                Unibiller.ResetState();
+            }
         }
 
         private static void StepFrame()

@@ -491,9 +491,9 @@ namespace UnityEngine
                 return false;
             }
             if (pType.IsValueType) {
-                return pType.Namespace == "UnityEngine" || pType.IsSerializable;
+                return pType.Namespace == "UnityEngine" || pType.IsDefined(typeof(SerializableAttribute), false);
             }
-            return pType.IsSerializable && !pType.IsGenericType;
+            return pType.IsDefined(typeof(SerializableAttribute), false) && !pType.IsGenericType;
         }
 
         public static void CopyFields(object pSource, object pTarget, Dictionary<Object, Object> pMap, int pDepth = 0)

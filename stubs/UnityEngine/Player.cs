@@ -322,9 +322,12 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Values set are read back at once; Save keeps them on the device, so that they are there again when
+    /// the app is opened anew (EngineLoop.Reset(true)), while values not saved are lost then.</summary>
     public static class PlayerPrefs
     {
         private static readonly Dictionary<string, object> sValues = new Dictionary<string, object>();
+        private static readonly Dictionary<string, object> sSaved = new Dictionary<string, object>();
 
         public static void SetInt(string pKey, int pValue) { sValues[pKey] = pValue; }
         public static void SetFloat(string pKey, float pValue) { sValues[pKey] = pValue; }
@@ -352,9 +355,24 @@ namespace UnityEngine
         public static void DeleteKey(string pKey) { sValues.Remove(pKey); }
         public static void DeleteAll() { sValues.Clear(); }
 
-        /// <summary>The values live for this run only.</summary>
         public static void Save()
         {
+            sSaved.Clear();
+            foreach (KeyValuePair<string, object> tPair in sValues) {
+                sSaved[tPair.Key] = tPair.Value;
+            }
+        }
+
+        /// <summary>The app opens anew: the saved values come back, or, on a new device, none.</summary>
+        internal static void Reload(bool pKeepSaved)
+        {
+            sValues.Clear();
+            if (!pKeepSaved) {
+                sSaved.Clear();
+            }
+            foreach (KeyValuePair<string, object> tPair in sSaved) {
+                sValues[tPair.Key] = tPair.Value;
+            }
         }
     }
 

@@ -1,0 +1,74 @@
+using TallenorCommon.GlobalCommon;
+using UnityEngine;
+
+/// <summary>
+/// Puts in, as the editor's asset database would, the scene prefabs the jobs load: each scene manager with the
+/// objects its code looks up. Art is left blank.
+/// </summary>
+public static class Scenes
+{
+    /// <summary>The map: its buildings (each with its "Sprite"), the phone badges, and the map itself that pans.</summary>
+    public static void PutMap()
+    {
+        Resources.PutPrefab("scene_manager_map", pRoot => {
+            pRoot.AddComponent<GameMapSceneManager>().firstGameTutorialPrefab = Prefab("Map Tutorial", pTutorial => {
+                StartScene.Button<GameUISpriteIDButton>(pTutorial, "Select Role", Vector3.zero).buttonId = GameButtonId.Map_Tutorial_SelectRole;
+                StartScene.Button<GameUISpriteIDButton>(pTutorial, "Phone News", Vector3.zero).buttonId = GameButtonId.Map_Tutorial_PhoneNews;
+            });
+            GameInvitationController tInvitations = pRoot.AddComponent<GameInvitationController>();
+            tInvitations.remainTimePrefab = Prefab("Remain Time", pTime => pTime.AddComponent<UILabel>());
+
+            GameObject tUi = new GameObject("UI Root (2D) - Map");
+            tUi.layer = StartScene.UILayer;
+            StartScene.Child(tUi, "BackGround").AddComponent<UITexture>();
+            GameObject tMap = StartScene.Child(tUi, "Map");
+            tMap.AddComponent<TallenorUITransitionPlayer>();
+            tMap.AddComponent<UITexture>().SetDimensions(1366, 768);
+            Building(tMap, GameButtonId.Map_PlayerChoose, new Vector3(-400f, 200f, 0f));
+            Building(tMap, GameButtonId.Map_SPA, new Vector3(-200f, 200f, 0f));
+            Building(tMap, GameButtonId.Map_Makeup, new Vector3(0f, 200f, 0f));
+            Building(tMap, GameButtonId.Map_Dressup, new Vector3(200f, 200f, 0f));
+            StartScene.Child(Building(tMap, GameButtonId.Map_Dance, new Vector3(400f, 200f, 0f)), "CardPosition");
+            Building(tMap, GameButtonId.Map_Role, new Vector3(-400f, -200f, 0f));
+            Building(tMap, GameButtonId.Map_Photo, new Vector3(-200f, -200f, 0f));
+            Building(tMap, GameButtonId.Map_Store, new Vector3(0f, -200f, 0f));
+            Building(tMap, GameButtonId.Map_PhoneNews, new Vector3(200f, -200f, 0f));
+            StartScene.Button<GameUISpriteIDButton>(tUi, "For Parents", new Vector3(-440f, 330f, 0f)).buttonId = GameButtonId.Main_ForParents;
+            GameObject tHasNews = StartScene.Child(tUi, "Phone - News");
+            tHasNews.tag = "Map_Phone_HasNews";
+            tHasNews.AddComponent<AudioSource>().playOnAwake = false;
+            StartScene.Child(tUi, "Phone - No News").tag = "Map_Phone_NoNews";
+            pRoot.GetComponent<GameMapSceneManager>().sceneUIObjectPrefab = tUi;
+        });
+    }
+
+    private static GameObject Building(GameObject pMap, GameButtonId pButtonId, Vector3 pPosition)
+    {
+        GameUISpriteIDButton tButton = StartScene.Button<GameUISpriteIDButton>(pMap, pButtonId.ToString(), pPosition);
+        tButton.buttonId = pButtonId;
+        StartScene.Child(tButton.gameObject, "Sprite").AddComponent<UISprite>();
+        return tButton.gameObject;
+    }
+
+    /// <summary>A prefab that is not a scene's own (a popup, a label), built by the action.</summary>
+    public static GameObject Prefab(string pName, System.Action<GameObject> pBuild)
+    {
+        return Resources.PutPrefab("Prefabs/" + pName, pBuild);
+    }
+
+    /// <summary>The scene's button with that id, found in the live scene UI.</summary>
+    public static GameObject Button(GameButtonId pButtonId)
+    {
+        foreach (GameUISpriteIDButton tButton in Object.FindObjectsOfType<GameUISpriteIDButton>()) {
+            if (tButton.buttonId == pButtonId) {
+                return tButton.gameObject;
+            }
+        }
+        foreach (GameUISwitchSpriteIDButton tButton in Object.FindObjectsOfType<GameUISwitchSpriteIDButton>()) {
+            if (tButton.buttonId == pButtonId) {
+                return tButton.gameObject;
+            }
+        }
+        return null;
+    }
+}

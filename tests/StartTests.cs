@@ -1,0 +1,67 @@
+using TallenorCommon.SceneManagement;
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void TheProgramStartsOnTheMainMenuWithItsMusic()
+    {
+        GameMainController tController = Game.Start();
+
+        Assert.Equal(GameSceneId.Main, tController.CurSceneId);
+        Assert.True(tController.BgMusicIsPlaying(GameData.SharedData.BgMusicResourceName(GameBgMusicType.CoverAndMap)));
+        Assert.True(Scenes.Button(GameButtonId.Main_Start).activeInHierarchy);
+        Assert.False(GameObject.FindWithTag("Scene_Character_Root"));
+        Assert.False(tController.MainScreenMask.GetComponent<Collider>().enabled);
+    }
+
+    [Fact]
+    public void StartGoesToTheMapThroughTheTransitionAndBackReturnsToTheMainMenu()
+    {
+        GameMainController tController = Game.Start();
+        Scenes.PutMap();
+
+        UICamera.Click(Scenes.Button(GameButtonId.Main_Start));
+        Game.RunUntil(() => GameObject.Find("light") != null);
+        Assert.False(tController.SceneSwitchTransitionFinished);
+        Game.RunUntil(() => Game.InScene(GameSceneId.Map));
+        Assert.Null(GameObject.Find("light"));
+        Assert.Single(tController.GetComponentsInChildren<GameSceneManagerBase>(true));
+        Assert.True(GameObject.FindWithTag("Scene_Character_Root"));
+
+        Input.PressKey(KeyCode.Escape);
+        Game.RunUntil(() => Game.InScene(GameSceneId.Main));
+        Assert.Null(Scenes.Button(GameButtonId.Map_SPA));
+        Assert.False(Application.isQuitting);
+
+        Input.PressKey(KeyCode.Escape);
+        EngineLoop.Step(1);
+        Assert.True(Application.isQuitting);
+    }
+
+    [Fact]
+    public void PausingSavesWhatTheGameRecordedSoItIsThereWhenTheAppOpensAgain()
+    {
+        foreach (bool tPause in new bool[] { false, true }) {
+            EngineLoop.Reset();
+            PlayerPrefs.SetInt("isFristOpenGame", 0);
+            PlayerPrefs.Save();
+            Game.Start(true);
+            Scenes.PutMap();
+            UICamera.Click(Scenes.Button(GameButtonId.Main_Start));
+            Game.RunUntil(() => Game.InScene(GameSceneId.Map));
+
+            DragRecognizer tDrag = GameObject.FindObjectOfType<DragRecognizer>();
+            foreach (ContinuousGesturePhase tPhase in new ContinuousGesturePhase[] { ContinuousGesturePhase.Started, ContinuousGesturePhase.Updated, ContinuousGesturePhase.Ended }) {
+                tDrag.Raise(new DragGesture { Phase = tPhase, Position = new Vector2(500f, 400f), DeltaMove = new Vector2(10f, 0f) });
+            }
+            if (tPause) {
+                EngineLoop.SendApplicationPause(true);
+            }
+
+            Game.Start(true);
+            Assert.Equal(tPause, GameData.SharedData.GestureIconIsUsed(GameSceneId.Map, TallenorGestureType.Drag));
+        }
+    }
+}
