@@ -61,12 +61,19 @@ public static class StartScene
         return tMainController;
     }
 
-    /// <summary>The bride: her root bone, her body, face, eyelashes and eye colour meshes (the face can be painted).</summary>
+    /// <summary>The bride: her clips (one second each), her root bone and the finger bones the dance puts trails on,
+    /// her body, face, eyelashes and eye colour meshes (the face can be painted).</summary>
     private static void Bride(GameObject pBride)
     {
-        pBride.AddComponent<Animation>();
+        Animation tAnimation = pBride.AddComponent<Animation>();
+        foreach (string tClip in new string[] { "breath_01", "photo_001", "photo_02_001", "photo_003", "daduan", "shengli", "dance_01", "dance_02" }) {
+            tAnimation.AddClip(new AnimationClip { name = tClip }, tClip);
+        }
         pBride.AddComponent<TallenorRoleIdleAnimationPlayer>();
-        Child(Child(pBride, "doll"), "doll Pelvis");
+        GameObject tDoll = Child(pBride, "doll");
+        foreach (string tBone in new string[] { "doll Pelvis", "doll L Finger4", "doll R Finger4" }) {
+            Child(tDoll, tBone);
+        }
         foreach (string tPart in new string[] { "character_body", "character_face", "eyelash_01_eyelash", "eyecolor_01_eyecolor" }) {
             SkinnedMeshRenderer tRenderer = Child(pBride, tPart).AddComponent<SkinnedMeshRenderer>();
             tRenderer.sharedMesh = Resources.Load<Mesh>(tPart);

@@ -1,6 +1,7 @@
 // Stand-in for Unity's legacy Animation (Unity is not rebuilt here): clips have lengths, states advance with the
 // clock, a clip that does not loop stops at its end, so scripts that poll isPlaying or wait a clip's length go on.
-// Bones are not moved.
+// A clip's events call their function on the animated object as the clock passes them, and its curves (set with
+// SetCurve) move the local position and scale of transforms under it. Bones are not moved.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,9 +14,66 @@ namespace UnityEngine
         public float frameRate = 30f;
         public WrapMode wrapMode = WrapMode.Default;
         public bool legacy = true;
+        internal readonly List<AnimationEvent> mEvents = new List<AnimationEvent>();
+        internal readonly List<KeyValuePair<string, AnimationCurve>> mCurves = new List<KeyValuePair<string, AnimationCurve>>();
 
         public void AddEvent(AnimationEvent pEvent)
         {
+            mEvents.Add(pEvent);
+        }
+
+        /// <summary>Animates a property of the Transform at the path under the animated object: "localPosition.x" or
+        /// "localScale.x" (and .y, .z).</summary>
+        public void SetCurve(string pRelativePath, Type pType, string pPropertyName, AnimationCurve pCurve)
+        {
+            mCurves.Add(new KeyValuePair<string, AnimationCurve>(pRelativePath + "|" + pPropertyName, pCurve));
+        }
+
+        internal void Sample(GameObject pTarget, float pTime)
+        {
+            foreach (KeyValuePair<string, AnimationCurve> tCurve in mCurves) {
+                string[] tParts = tCurve.Key.Split('|', '.');
+                Transform tTrans = tParts[0].Length == 0 ? pTarget.transform : pTarget.transform.Find(tParts[0]);
+                if (tTrans == null) {
+                    continue;
+                }
+                Vector3 tValue = tParts[1] == "localScale" ? tTrans.localScale : tTrans.localPosition;
+                tValue["xyz".IndexOf(tParts[2])] = tCurve.Value.Evaluate(pTime);
+                if (tParts[1] == "localScale") {
+                    tTrans.localScale = tValue;
+                } else {
+                    tTrans.localPosition = tValue;
+                }
+            }
+        }
+    }
+
+    /// <summary>A curve through keys joined by straight lines, held flat before the first and after the last.</summary>
+    public class AnimationCurve
+    {
+        private readonly float[] mTimes;
+        private readonly float[] mValues;
+
+        private AnimationCurve(float[] pTimes, float[] pValues)
+        {
+            mTimes = pTimes;
+            mValues = pValues;
+        }
+
+        public static AnimationCurve Linear(float pTimeStart, float pValueStart, float pTimeEnd, float pValueEnd)
+        {
+            return new AnimationCurve(new float[] { pTimeStart, pTimeEnd }, new float[] { pValueStart, pValueEnd });
+        }
+
+        public float Evaluate(float pTime)
+        {
+            int i = 1;
+            while (i < mTimes.Length - 1 && pTime > mTimes[i]) {
+                i++;
+            }
+            float tSpan = mTimes[i] - mTimes[i - 1];
+            float tLerp = tSpan > 0f ? Mathf.Clamp01((pTime - mTimes[i - 1]) / tSpan) : 1f;
+            return mValues[i - 1] + (mValues[i] - mValues[i - 1]) * tLerp;
         }
     }
 
@@ -54,7 +112,21 @@ namespace UnityEngine
 
         internal void Advance(float pDeltaTime)
         {
+            float tFrom = time;
             time += pDeltaTime * speed;
+            foreach (AnimationEvent tEvent in clip.mEvents.ToArray()) {
+                float tAt = tEvent.time;
+                if (length > 0f && (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong)) {
+                    tAt += Mathf.Floor(tFrom / length) * length;
+                    if (tAt <= tFrom) {
+                        tAt += length;
+                    }
+                }
+                if (tAt > tFrom && tAt <= time) {
+                    mOwner.gameObject.SendMessage(tEvent.functionName, tEvent.stringParameter, SendMessageOptions.RequireReceiver);
+                }
+            }
+            clip.Sample(mOwner.gameObject, time);
             WrapMode tMode = wrapMode;
             if (tMode == WrapMode.Loop || tMode == WrapMode.PingPong || tMode == WrapMode.ClampForever) {
                 return;

@@ -1,0 +1,63 @@
+using TallenorCommon.DressOrganization;
+using UnityEngine;
+using Xunit;
+
+public class WeddingTests
+{
+    /// <summary>The program on the Map, with the Wedding and Dance scenes put in, switched into the Wedding.</summary>
+    private static GameMainController EnterWedding(bool pAdReady = false)
+    {
+        GameMainController tController = Game.Start();
+        Scenes.PutMap();
+        WeddingScene.Put();
+        DanceScene.Put();
+        UICamera.Click(Scenes.Button(GameButtonId.Main_Start));
+        Game.RunUntil(() => Game.InScene(GameSceneId.Map));
+        if (pAdReady) {
+            TallenorAdRewardController.SharedController.StandInMakeAdReady();
+        }
+        WeddingScene.SwitchTo(GameSceneId.Wedding);
+        Game.RunUntil(() => Game.InScene(GameSceneId.Wedding));
+        return tController;
+    }
+
+    [Fact]
+    public void TheCeremonyPlaysThenTheChosenRingIsDressedAndTheDanceFollows()
+    {
+        GameMainController tController = EnterWedding(true);
+        Assert.Equal("Wedding", Application.loadedLevelName);
+        Assert.NotNull(GameObject.Find("WeddingSceneRoot").transform.Find("groom_001"));
+        Assert.True(tController.BgMusicIsPlaying(GameData.SharedData.BgMusicResourceName(GameBgMusicType.Wedding_Ceremony)));
+
+        Animation tCamera = GameObject.FindWithTag("weddingCameraAnim").GetComponent<Animation>();
+        Game.RunUntil(() => tCamera.IsPlaying("camera_part3"));
+        Assert.Equal(GameObject.FindWithTag("weddingCamera").transform.position, Camera.main.transform.position);
+        TweenPosition tRingPanel = GameObject.FindWithTag("UIPanel_DressIcon").GetComponent<TweenPosition>();
+        Assert.Equal(tRingPanel.from, tRingPanel.transform.localPosition);
+        Game.RunUntil(() => tRingPanel.transform.localPosition == tRingPanel.to);
+        Assert.False(tCamera.isPlaying);
+
+        GameUIDressIconSpriteButton[] tRings = GameObject.Find("Grid").GetComponentsInChildren<GameUIDressIconSpriteButton>();
+        Assert.Equal(3, tRings.Length);
+        Assert.True(tRings[0].Selected);
+        Assert.True(tRings[1].Locked && tRings[1].IsGetFreeShowed);
+        UICamera.Click(tRings[1].gameObject);
+        Game.RunUntil(() => !tRings[1].Locked);
+        Assert.True(tRings[2].Locked && !tRings[2].IsGetFreeShowed);
+
+        UICamera.Click(tRings[1].gameObject);
+        Game.RunUntil(() => GameObject.Find("RingEffect").GetComponent<ParticleSystem>().isPlaying);
+        Assert.True(tRings[1].Selected && !tRings[0].Selected);
+        Transform tDressed = GameObject.FindWithTag("Player").transform.Find("ring_002");
+        Assert.False(tDressed.gameObject.activeSelf);
+        Assert.Same(tDressed.GetComponent<SkinnedMeshRenderer>().sharedMesh, GameObject.FindWithTag("weddingBrideRing").GetComponentInChildren<SkinnedMeshRenderer>().sharedMesh);
+
+        UICamera.Click(Scenes.Button(GameButtonId.Common_Next));
+        Game.RunUntil(() => tCamera.IsPlaying("camera_part6"));
+        Assert.True(GameObject.FindWithTag("weddingGroomRing").GetComponent<Animation>().isPlaying);
+        Assert.True(GameObject.FindWithTag("weddingBrideRing").GetComponent<Animation>().isPlaying);
+        Game.RunUntil(() => Game.InScene(GameSceneId.Dance));
+        Assert.Equal("Dance", Application.loadedLevelName);
+        Assert.Null(GameObject.Find("WeddingSceneRoot"));
+    }
+}
