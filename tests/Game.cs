@@ -3,8 +3,8 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// Starts the program as a fresh process would: the engine's world emptied, the game's own singletons forgotten,
-/// the start scene built, and frames stepped until the Main menu plays.
+/// Starts the program as a fresh process would: the engine's world emptied, the game's own singletons and static
+/// events forgotten, the start scene built, and frames stepped until the Main menu plays.
 /// </summary>
 public static class Game
 {
@@ -13,7 +13,7 @@ public static class Game
         EngineLoop.Reset(pSameDevice);
         foreach (Type tType in typeof(GameData).Assembly.GetTypes()) {
             foreach (FieldInfo tField in tType.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
-                if (tField.FieldType == tType && !tField.IsInitOnly && !tField.IsLiteral) {
+                if ((tField.FieldType == tType || typeof(Delegate).IsAssignableFrom(tField.FieldType)) && !tField.IsInitOnly && !tField.IsLiteral) {
                     tField.SetValue(null, null);
                 }
             }

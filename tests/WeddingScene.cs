@@ -66,7 +66,7 @@ public static class WeddingScene
     {
         foreach (string tName in GameData.SharedData.GroomPerfabNames) {
             Resources.PutPrefab(tName, pGroom => {
-                Clips(pGroom, ClipLength, "breath_01", "photo_001", "photo_02_001", "photo_003", "shengli", "wedding_part1", "wedding_part6");
+                Clips(pGroom, ClipLength, "breath_01", "photo_001", "photo_02_001", "photo_003", "shengli", "dance_01", "dance_02", "wedding_part1", "wedding_part6");
                 StartScene.Child(pGroom, "head").AddComponent<SkinnedMeshRenderer>();
                 StartScene.Child(pGroom, "body").AddComponent<SkinnedMeshRenderer>();
             });

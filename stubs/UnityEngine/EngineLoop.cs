@@ -77,7 +77,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Closes the app: destroys every object and clears the clock, input, put-in assets and levels. The app
+        /// <summary>Closes the app: destroys every object and clears the clock (and FrameTime), input, put-in assets and levels. The app
         /// then opens anew on the same device (keeping what PlayerPrefs saved and the store's purchases) or, by default,
         /// on a new one.</summary>
         public static void Reset(bool pKeepSavedPrefs = false)
@@ -94,6 +94,7 @@ namespace UnityEngine
             sLevels.Clear();
             sPendingLevel = null;
             Exceptions.Clear();
+            FrameTime = 1f / 30f;
             Time.ResetClock();
             Input.ResetState();
             PlayerPrefs.Reload(pKeepSavedPrefs);
