@@ -6,9 +6,14 @@ public class DanceTests
 {
     /// <summary>The program on the Map, with the Dance scene put in, switched into the Dance; returns when the
     /// difficulty popup shows.</summary>
-    private static GameMainController EnterDance(bool pSameDevice = false)
+    private static GameMainController EnterDance(bool pDancedBefore = false)
     {
-        GameMainController tController = Game.Start(pSameDevice);
+        if (pDancedBefore) {
+            EngineLoop.Reset();
+            PlayerPrefs.SetInt("isFristOpenInvitation", 0);
+            PlayerPrefs.Save();
+        }
+        GameMainController tController = Game.Start(pDancedBefore);
         Scenes.PutMap();
         DanceScene.Put();
         UICamera.Click(Scenes.Button(GameButtonId.Main_Start));
@@ -31,6 +36,11 @@ public class DanceTests
     {
         float tEnd = Time.time + pSeconds;
         Game.RunUntil(() => Time.time >= tEnd, pSeconds + 1f);
+    }
+
+    private static bool StoreIsShowing()
+    {
+        return GameStoreController.SharedController.StoreManager != null && GameStoreController.SharedController.StoreManager.StoreIsProcessing;
     }
 
     private static string Score()
@@ -82,7 +92,7 @@ public class DanceTests
         Animation tShowTime = GameObject.FindWithTag("DanceShowTime").GetComponent<Animation>();
         EngineLoop.FrameTime = 0.25f;
         Game.RunUntil(() => tShowTime.isPlaying, 40f);
-        Game.RunUntil(() => GameStoreController.SharedController.StoreManager != null && GameStoreController.SharedController.StoreManager.StoreIsProcessing, 20f);
+        Game.RunUntil(() => StoreIsShowing(), 20f);
         Transform tPrompts = GameObject.FindWithTag("DanceButtonPos").transform;
         Wait(20f);
         Assert.Equal(0, tPrompts.childCount);
@@ -110,5 +120,112 @@ public class DanceTests
         Assert.Equal(118, PlayerPrefs.GetInt("HighScore"));
         Assert.Equal("Empty", Application.loadedLevelName);
         Assert.Equal(PopupMessageTypes.msg_LoseFromDance, tData.GetNextMessageType());
+    }
+
+    [Fact]
+    public void TheMasterChartsPromptsScoreByTimingAndThreeMissesInARowMakeTheBrideStumble()
+    {
+        EnterDance(true);
+        Transform tUi = GameObject.Find("UI Root (2D) - Dance").transform;
+        Game.RunUntil(() => tUi.Find("UI Panel - Popup DanceHardSelect").gameObject.activeSelf, 20f);
+        Assert.False(tUi.Find("UI Panel - Popup DanceHardSelect_Tutorial").gameObject.activeSelf);
+        UICamera.Click(Scenes.Button(GameButtonId.Dance_Master));
+
+        GameObject tPrompt = NextPrompt();
+        UICamera.Click(tPrompt);
+        Assert.Equal("1", Score());
+        Assert.True(tPrompt.transform.Find("Score - Good").gameObject.activeSelf);
+        tPrompt = NextPrompt();
+        Wait(0.6f);
+        UICamera.Click(tPrompt);
+        Assert.Equal("3", Score());
+        Assert.True(GameObject.Find("Sprite - Combo") != null);
+        tPrompt = NextPrompt();
+        Assert.Equal("UI - Sprite Button - Dance - DoubleClick1", tPrompt.name);
+        Wait(1f);
+        UICamera.Click(tPrompt);
+        UICamera.Click(NextPrompt());
+        Assert.Equal("9", Score());
+        Assert.Equal("3", GameObject.Find("Sprite - Combo").transform.Find("Digit 1").GetComponent<UISprite>().spriteName);
+
+        // The next single and double prompts pass unpressed: three misses.
+        Animation tBride = GameObject.FindWithTag("Player").GetComponent<Animation>();
+        tPrompt = NextPrompt();
+        Game.RunUntil(() => tPrompt.transform.Find("Score - Miss").gameObject.activeSelf, 3f);
+        Assert.Null(GameObject.Find("Sprite - Combo"));
+        Assert.False(tBride.IsPlaying("daduan"));
+        Game.RunUntil(() => tBride.IsPlaying("daduan"), 5f);
+        Assert.Equal("9", Score());
+    }
+
+    [Fact]
+    public void BackAndPauseHoldTheDanceInAPopupThatContinuesOrLeavesForTheMap()
+    {
+        GameMainController tController = EnterDance();
+        Transform tUi = GameObject.Find("UI Root (2D) - Dance").transform;
+        Game.RunUntil(() => tUi.Find("UI Panel - Popup DanceHardSelect_Tutorial").gameObject.activeSelf, 20f);
+        Transform tScreen = tController.ScreenRootTrans;
+
+        // Back on the first difficulty popup takes the beginner dance and its tutorial; back again starts it.
+        Input.PressKey(KeyCode.Escape);
+        Game.RunUntil(() => tScreen.Find("Popup Dance Tutorial") != null);
+        Input.PressKey(KeyCode.Escape);
+        Game.RunUntil(() => tScreen.Find("Popup Dance Tutorial") == null);
+        Assert.Equal(new Vector3(-220f, 120f, 0f), NextPrompt().transform.localPosition);
+
+        UICamera.Click(Scenes.Button(GameButtonId.Dance_Pause));
+        Assert.NotNull(tScreen.Find("Popup Dance Pause"));
+        Assert.Equal(0f, Time.timeScale);
+        float tTime = Time.time;
+        EngineLoop.Step(30);
+        Assert.Equal(tTime, Time.time);
+        UICamera.Click(Scenes.Button(GameButtonId.Dance_Continue));
+        Assert.Equal(1f, Time.timeScale);
+        Game.RunUntil(() => tScreen.Find("Popup Dance Pause") == null);
+
+        Input.PressKey(KeyCode.Escape);
+        Game.RunUntil(() => tScreen.Find("Popup Dance Pause") != null);
+        Input.PressKey(KeyCode.Escape);
+        Game.RunUntil(() => tScreen.Find("Popup Dance Pause") == null);
+        Assert.Equal(1f, Time.timeScale);
+
+        // Coming back to the app mid-dance pauses it; the popup's map button leaves, spending the invitation.
+        Assert.Equal(1, GameData.SharedData.InvitationRemainingTimes);
+        EngineLoop.SendApplicationPause(false);
+        Assert.Equal(0f, Time.timeScale);
+        UICamera.Click(Scenes.Button(GameButtonId.Dance_Map));
+        Game.RunUntil(() => Game.InScene(GameSceneId.Map));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(0, GameData.SharedData.InvitationRemainingTimes);
+        Assert.Equal(PopupMessageTypes.msg_FirstFromDance, GameData.SharedData.GetNextMessageType());
+    }
+
+    [Fact]
+    public void ClosingTheMidDanceStoreKeepsTheDanceHeldAndBackLeavesForTheMap()
+    {
+        GameMainController tController = EnterDance();
+        Transform tUi = GameObject.Find("UI Root (2D) - Dance").transform;
+        Game.RunUntil(() => tUi.Find("UI Panel - Popup DanceHardSelect_Tutorial").gameObject.activeSelf, 20f);
+        UICamera.Click(Scenes.Button(GameButtonId.Dance_Beginner));
+        UICamera.Click(Scenes.Button(GameButtonId.Dance_Tutorial_Close));
+        EngineLoop.FrameTime = 0.25f;
+        Game.RunUntil(() => StoreIsShowing(), 60f);
+        Transform tPrompts = GameObject.FindWithTag("DanceButtonPos").transform;
+
+        Input.PressKey(KeyCode.Escape);
+        Game.RunUntil(() => GameStoreController.SharedController.StoreManager == null);
+        Game.RunUntil(() => GameObject.Find("Scene Lock") != null);
+        UICamera.Click(Scenes.Button(GameButtonId.SceneLock_UnLock));
+        Game.RunUntil(() => StoreIsShowing());
+        UICamera.Click(Scenes.Button(GameButtonId.Store_Close));
+        Game.RunUntil(() => GameObject.Find("Scene Lock") != null);
+        Wait(20f);
+        Assert.Equal(0, tPrompts.childCount);
+        Assert.True(Game.InScene(GameSceneId.Dance));
+
+        Input.PressKey(KeyCode.Escape);
+        Game.RunUntil(() => Game.InScene(GameSceneId.Map));
+        Assert.Equal(0, GameData.SharedData.InvitationRemainingTimes);
+        Assert.Equal(1f, Time.timeScale);
     }
 }
