@@ -116,6 +116,7 @@ public class DanceTests
         Assert.Equal("115", tPanel.Find("UI - Label - ScoreDressUp").GetComponent<UILabel>().text);
         Assert.Equal("118", tPanel.Find("UI - Label - ScoreTotal").GetComponent<UILabel>().text);
         Game.RunUntil(() => tPanel.Find("UI - Sprite - NewHigh").gameObject.activeSelf, 10f);
+        Assert.True(tData.canShowRetausPopup);
         Game.RunUntil(() => Game.InScene(GameSceneId.Map), 20f);
         Assert.Equal(118, PlayerPrefs.GetInt("HighScore"));
         Assert.Equal("Empty", Application.loadedLevelName);

@@ -39,6 +39,10 @@ public class WeddingTests
 
         GameUIDressIconSpriteButton[] tRings = GameObject.Find("Grid").GetComponentsInChildren<GameUIDressIconSpriteButton>();
         Assert.Equal(3, tRings.Length);
+        Transform tBrideRing = GameObject.FindWithTag("weddingBrideRing").transform;
+        SkinnedMeshRenderer tRingCopy = tBrideRing.Find("ring_new").GetComponent<SkinnedMeshRenderer>();
+        Assert.Equal(new Transform[] { tBrideRing.Find("Bone_Ring") }, tRingCopy.bones);
+        Assert.Same(GameObject.Find("Pre_Ring_obj").GetComponent<SkinnedMeshRenderer>().sharedMesh, tRingCopy.sharedMesh);
         Assert.True(tRings[0].Selected);
         Assert.True(tRings[1].Locked && tRings[1].IsGetFreeShowed);
         UICamera.Click(tRings[1].gameObject);
@@ -59,5 +63,53 @@ public class WeddingTests
         Game.RunUntil(() => Game.InScene(GameSceneId.Dance));
         Assert.Equal("Dance", Application.loadedLevelName);
         Assert.Null(GameObject.Find("WeddingSceneRoot"));
+    }
+
+    [Fact]
+    public void ALockedRingWithoutAVideoOpensTheMiniStoreWhosePurchaseUnlocksTheRingsAndSkipGoesToTheDance()
+    {
+        EnterWedding();
+        TweenPosition tRingPanel = GameObject.FindWithTag("UIPanel_DressIcon").GetComponent<TweenPosition>();
+        Game.RunUntil(() => tRingPanel.transform.localPosition == tRingPanel.to);
+        GameUIDressIconSpriteButton[] tRings = GameObject.Find("Grid").GetComponentsInChildren<GameUIDressIconSpriteButton>();
+        Assert.True(tRings[2].Locked && !tRings[2].IsGetFreeShowed);
+
+        UICamera.Click(tRings[2].gameObject);
+        Game.RunUntil(() => GameStoreController.SharedController.StoreManager != null && GameStoreController.SharedController.StoreManager.StoreIsProcessing);
+        Assert.Equal(GameStoreProductId.Dresses, ((GameMiniStoreManager)GameStoreController.SharedController.StoreManager).SingleStoreProductId);
+        string tBundle = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.Dresses);
+        Unibiller.RecordPurchase(tBundle, tBundle);
+        UICamera.Click(GameObject.Find("Button - Dresses"));
+        Game.RunUntil(() => GameStoreController.SharedController.StoreManager == null);
+        Assert.DoesNotContain(tRings, pRing => pRing.Locked);
+        Assert.Null(GameObject.FindWithTag("Player").transform.Find("ring_003"));
+
+        UICamera.Click(Scenes.Button(GameButtonId.Map_Dance));
+        Game.RunUntil(() => Game.InScene(GameSceneId.Dance));
+    }
+
+    [Fact]
+    public void MapAndBackLeaveTheCeremonyForTheMapAndTheMapButtonEndsTheFirstGroomLock()
+    {
+        foreach (bool tBack in new bool[] { false, true }) {
+            EnterWedding();
+            GameData tData = GameData.SharedData;
+            Assert.True(tData.isFristLockGroomScene);
+            Assert.False(tData.IsSceneAllowEnter(GameSceneId.GroomDress));
+            Assert.Equal(0.01f, Camera.main.nearClipPlane);
+            if (tBack) {
+                Input.PressKey(KeyCode.Escape);
+            } else {
+                UICamera.Click(Scenes.Button(GameButtonId.Common_Map));
+            }
+            Game.RunUntil(() => Game.InScene(GameSceneId.Map));
+            Assert.Equal("Empty", Application.loadedLevelName);
+            Assert.Equal(0.3f, Camera.main.nearClipPlane);
+            if (!tBack) {
+                Assert.False(tData.isFristLockGroomScene);
+                Assert.Equal(0, PlayerPrefs.GetInt("isFristLockGroomScene", 1));
+                Assert.True(tData.IsSceneAllowEnter(GameSceneId.GroomDress));
+            }
+        }
     }
 }
