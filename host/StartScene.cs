@@ -41,7 +41,7 @@ public static class StartScene
         Tagged(tSceneRoot, "Background Root", "Scene_Background_Root").transform.localPosition = new Vector3(0f, 1f, 10f);
         GameObject tContentRoot = Tagged(tSceneRoot, "Content Root", "Scene_Content_Root");
         GameObject tCharacterRoot = Tagged(tContentRoot, "Character Root", "Scene_Character_Root");
-        tCharacterRoot.AddComponent<WindowAutoYaw>();
+        tCharacterRoot.AddComponent<WindowAutoYaw>().uiCamera = tMainCamera.GetComponent<Camera>();
         tCharacterRoot.AddComponent<CapsuleCollider>().center = Vector3.up;
         Bride(Tagged(tCharacterRoot, "bride", "Player"));
         Tagged(tCharacterRoot, "Suit Effect", "Scene_Character_ParticleEffect").AddComponent<ParticleSystem>().playOnAwake = false;
@@ -64,7 +64,11 @@ public static class StartScene
     /// <summary>The bride: her root bone, her body, face, eyelashes and eye colour meshes (the face can be painted).</summary>
     private static void Bride(GameObject pBride)
     {
-        pBride.AddComponent<Animation>();
+        Animation tAnimation = pBride.AddComponent<Animation>();
+        // The clips the scenes play on her: the dress-up poses, the photo poses alone and with the groom.
+        foreach (string tClip in new string[] { "breathe", "shang", "xia", "feiwen", "hi", "no", "pose1", "pose2", "pose3", "photo_001", "photo_02_001", "photo_003", "photo_004", "photo_005", "breath_01" }) {
+            tAnimation.AddClip(new AnimationClip(), tClip);
+        }
         pBride.AddComponent<TallenorRoleIdleAnimationPlayer>();
         Child(Child(pBride, "doll"), "doll Pelvis");
         foreach (string tPart in new string[] { "character_body", "character_face", "eyelash_01_eyelash", "eyecolor_01_eyecolor" }) {
