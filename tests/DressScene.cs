@@ -55,6 +55,29 @@ public static class DressScene
         });
     }
 
+    /// <summary>The mini store a locked icon opens: the whole bundle and the dresses, each with its price label.</summary>
+    public static void PutMiniStore()
+    {
+        Resources.PutPrefab("common_mini_store", pRoot => {
+            GameMiniStoreManager tStore = pRoot.AddComponent<GameMiniStoreManager>();
+            tStore.storeProductPurchaseObjectPrefab = Scenes.Prefab("Store Purchase", pPurchase => pPurchase.AddComponent<GameStoreProductPurchase>());
+            tStore.uiStoreObjectPrefab = Scenes.Prefab("Mini Store", pPopup => {
+                pPopup.layer = StartScene.UILayer;
+                pPopup.AddComponent<TallenorUITransitionPlayer>();
+                Product(pPopup, "Full", GameStoreProductId.Unlock_All);
+                Product(pPopup, "Dresses", GameStoreProductId.Dresses);
+                StartScene.Button<GameUISpriteIDButton>(pPopup, "Close", new Vector3(300f, 200f, 0f)).buttonId = GameButtonId.Store_Close;
+            });
+        });
+    }
+
+    private static void Product(GameObject pPopup, string pName, GameStoreProductId pProductId)
+    {
+        GameUIStoreProductSpriteButton tButton = StartScene.Button<GameUIStoreProductSpriteButton>(pPopup, pName, Vector3.zero);
+        tButton.storeProductId = pProductId;
+        tButton.priceLabel = StartScene.Child(tButton.gameObject, "Price").AddComponent<UILabel>();
+    }
+
     /// <summary>Opens the app again on a device where the game was played before (no first-launch tutorial), puts in
     /// the map, goes from the Main menu to the map and through the building into the scene.</summary>
     public static void EnterFromMap(GameButtonId pBuilding, GameSceneId pSceneId, System.Action pPutScene)
@@ -69,6 +92,12 @@ public static class DressScene
         Game.RunUntil(() => Game.InScene(GameSceneId.Map));
         UICamera.Click(Scenes.Button(pBuilding));
         Game.RunUntil(() => Game.InScene(pSceneId));
+    }
+
+    /// <summary>The scene the controller has been told to switch to.</summary>
+    public static GameSceneId NextSceneId()
+    {
+        return (GameSceneId)typeof(GameMainController).GetField("mWillEnteredSceneId", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(GameMainController.SharedController);
     }
 
     public static void Enter()
@@ -109,6 +138,15 @@ public static class DressScene
     public static GameUIDressIconSpriteButton Icon(string pItemName)
     {
         return System.Array.Find(Object.FindObjectsOfType<GameUIDressIconSpriteButton>(), pIcon => pIcon.ItemData != null && pIcon.ItemData.itemInfo.name == pItemName);
+    }
+
+    /// <summary>A dressed item's mesh: a 2 x 2 quad standing at the item's origin, so a tap can find it.</summary>
+    public static Mesh Quad()
+    {
+        Mesh tMesh = new Mesh();
+        tMesh.vertices = new Vector3[] { new Vector3(-1f, 0f, 0f), new Vector3(1f, 0f, 0f), new Vector3(1f, 2f, 0f), new Vector3(-1f, 2f, 0f) };
+        tMesh.triangles = new int[] { 0, 1, 2, 0, 2, 3 };
+        return tMesh;
     }
 
     private static void ColorButton(GameObject pParent, string pName, Color pColor, bool pIsDefault)
