@@ -38,7 +38,10 @@ public static class StartScene
         tMainCamera.AddComponent<Camera>().cullingMask = ~(1 << UILayer);
         tMainCamera.AddComponent<AudioListener>();
         tMainCamera.transform.localPosition = new Vector3(0f, 1f, -5f);
-        Tagged(tSceneRoot, "Background Root", "Scene_Background_Root").transform.localPosition = new Vector3(0f, 1f, 10f);
+        // The background rides on the camera, 15 in front of it, and takes the taps and swipes that miss the content.
+        GameObject tBackgroundRoot = Tagged(tMainCamera, "Background Root", "Scene_Background_Root");
+        tBackgroundRoot.transform.localPosition = new Vector3(0f, 0f, 15f);
+        tBackgroundRoot.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 0.01f);
         GameObject tContentRoot = Tagged(tSceneRoot, "Content Root", "Scene_Content_Root");
         GameObject tCharacterRoot = Tagged(tContentRoot, "Character Root", "Scene_Character_Root");
         tCharacterRoot.AddComponent<WindowAutoYaw>().uiCamera = tMainCamera.GetComponent<Camera>();
