@@ -209,4 +209,49 @@ public class DressOrganizationTests : World
         Assert.False(mAssets.DressModelPackIsLocked("model_veil_002"));
         Assert.False(mAssets.DressUICategoryData("veil").IsNew);
     }
+
+    [Fact]
+    public void OnTheWayToTheMapTheBrideIsDressedInHerDesignAndHerFaceIsShaped()
+    {
+        Game.Start();
+        Scenes.PutMap();
+        UICamera.Click(Scenes.Button(GameButtonId.Main_Start));
+        Game.RunUntil(() => Game.InScene(GameSceneId.Map) && GameFaceController.SharedController.ChanceFaceType == GameFaceController.PlayStatus.Idle);
+
+        // The bride wears what she was built with as her basic dress, and Julia's design over it.
+        Transform tBride = GameMainController.SharedController.SceneCharacterTrans;
+        TallenorDressController tController = TallenorDressController.SharedController;
+        foreach (string tItem in new[] { "body_001", "face_001", "eyelash_001", "eyebrow_001", "hair_002", "dress_001", "Shoes_007", "eyecolor_007" }) {
+            Assert.True(tController.StyleItemIsDressed(tItem), tItem);
+        }
+        Assert.Same(tBride.Find("character_face").GetComponent<SkinnedMeshRenderer>(), tController.mDressedSytleItemLinkedRenderers["face_001"]);
+        Assert.Equal(14.2f * 4, tBride.Find("character_face").GetComponent<MegaMorph>().GetPercent(1), 3);
+        Assert.Equal(9.55f * 4, tBride.Find("eyecolor_01_eyecolor").GetComponent<MegaMorph>().GetPercent(0), 3);
+        Assert.Equal(221f / 255f, tBride.Find("character_body").GetComponent<SkinnedMeshRenderer>().material.color.g, 3);
+    }
+
+    [Fact]
+    public void TheDressUpScoreOfAKnownOutfitComesFromTheScoreConfig()
+    {
+        Game.Start();
+        // Shown, as the scenes that score show her (the Main menu hides her).
+        GameMainController.SharedController.SceneCharacterRootTrans.gameObject.SetActive(true);
+        GameData tData = GameData.SharedData;
+        TallenorDressController tController = TallenorDressController.SharedController;
+        tController.PrepareDressDatas();
+        tController.SetDressCharacter(GameMainController.SharedController.SceneCharacterTrans, tData.CharacterRootBoneName);
+        tController.PrepareDesignStyleItems(tData.CurrentPlayerDatas(tData.CurrentPlayerType).designDresses);
+        tController.PrepareDesignStyleItems(new Dictionary<string, string> { { "jewelry", "jewelry_001" }, { "ring", "ring_001" } });
+        tController.UpdateStyleItems();
+
+        // Julia's own dress 55, hair 35 and shoes 25, jewelry 10, ring 10.
+        Assert.Equal(135, GameScoreManager.SharedScore.SceneScore(GameSceneNames.DressUp));
+
+        // The suit's pieces are not her design (50, 30, 20) but complete the suit (15); the jewelry is taken off.
+        tController.PrepareDesignStyleItems(new Dictionary<string, string> { { "dress", "dress_101" }, { "hair", "hair_101" }, { "shoes", "shoes_101" } });
+        tController.PrepareRemoveStyleItem("jewelry_001", tController.CurrStyleItemData("jewelry_001"));
+        tController.UpdateStyleItems();
+        Assert.Equal(125, GameScoreManager.SharedScore.SceneScore(GameSceneNames.DressUp));
+        Assert.Equal(125, GameScoreManager.SharedScore.TotalScore());
+    }
 }

@@ -10,8 +10,9 @@ namespace TallenorCommon.DressOrganization {
 	/// <summary>
 	/// Dresses one character at a time, the current dress character, and keeps for every character
 	/// what it wears and what is queued for it. A dressed style item is a child object of the
-	/// character named after its model item, whose SkinnedMeshRenderer (the pack's mesh and textures,
-	/// bound to the character's root bone) is listed under the item name. Changes are queued and
+	/// character named after its model item (the one it was built with, if any), whose
+	/// SkinnedMeshRenderer (given the pack's mesh and textures, bound to the character's root bone) is
+	/// listed under the item name. Changes are queued and
 	/// applied by UpdateStyleItems: removals first, then additions, each addition taking off the
 	/// dressed items of its category or of a clashing slot. The categories of the basic dress are
 	/// never left empty: their items are only replaced, and a character gets the basic item of any of
@@ -457,13 +458,22 @@ namespace TallenorCommon.DressOrganization {
 				}
 			}
 
+			// A character built with the model's object (as the bride is with her body and face) wears
+			// that object; otherwise it is made.
 			TallenorDressModelItemInfo tModelItemInfo = pItemData.linkedModelItemInfo;
 			TallenorDressModelPackBundleRefData tBundle = pItemData.linkedModelPackBundleData;
-			GameObject tItemObject = new GameObject(tModelItemInfo.name);
-			tItemObject.layer = pDress.character.gameObject.layer;
-			tItemObject.transform.SetParent(pDress.character, false);
+			Transform tItemTrans = pDress.character.Find(tModelItemInfo.name);
+			if (tItemTrans == null) {
+				tItemTrans = new GameObject(tModelItemInfo.name).transform;
+				tItemTrans.gameObject.layer = pDress.character.gameObject.layer;
+				tItemTrans.SetParent(pDress.character, false);
+			}
+			GameObject tItemObject = tItemTrans.gameObject;
 
-			SkinnedMeshRenderer tRenderer = tItemObject.AddComponent<SkinnedMeshRenderer>();
+			SkinnedMeshRenderer tRenderer = tItemObject.GetComponent<SkinnedMeshRenderer>();
+			if (tRenderer == null) {
+				tRenderer = tItemObject.AddComponent<SkinnedMeshRenderer>();
+			}
 			tRenderer.sharedMesh = tBundle.UseMesh(tModelItemInfo.name);
 			tRenderer.rootBone = pDress.rootBone;
 			Material[] tMaterials = new Material[tModelItemInfo.materialInfos.Count];
@@ -474,7 +484,7 @@ namespace TallenorCommon.DressOrganization {
 			tRenderer.sharedMaterials = tMaterials;
 			foreach (string tComponentName in tModelItemInfo.components) {
 				Type tComponentType = FindType(tComponentName);
-				if (tComponentType != null) {
+				if (tComponentType != null && tItemObject.GetComponent(tComponentType) == null) {
 					tItemObject.AddComponent(tComponentType);
 				}
 			}
