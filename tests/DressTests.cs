@@ -6,7 +6,7 @@ using Xunit;
 public class DressTests
 {
     [Fact]
-    public void AnIconUnlockedByAVideoDressesTheBrideTheColourButtonTintsItAndBackGoesToTheMap()
+    public void AnIconUnlockedByAVideoDressesTheBrideTheColourButtonTintsTheItemItsIconTakesItOffAndBackGoesToTheMap()
     {
         DressScene.Enter();
         TallenorDressController tDress = TallenorDressController.SharedController;
@@ -33,13 +33,16 @@ public class DressTests
 
         UICamera.Click(GameObject.Find("Red"));
         Assert.Equal(DressScene.Red, tHair.material.GetColor("_Graycolor"));
+        UICamera.Click(tIcon.gameObject);
+        Game.RunUntil(() => !tDress.StyleItemIsDressed("hair_014"));
+        EngineLoop.Step(1);
+        Assert.False(tHair);
 
         UICamera.Click(Scenes.Button(GameButtonId.Common_Back));
         Game.RunUntil(() => Game.InScene(GameSceneId.Map));
         Assert.True(GameData.SharedData.isEnterDressUp);
         Assert.Equal(0, PlayerPrefs.GetInt("isFristLockGroomScene"));
         Assert.Equal(PopupMessageTypes.msg_FirstFromCover, GameData.SharedData.GetNextMessageType());
-        Assert.True(tDress.StyleItemIsDressed("hair_014"));
     }
 
     [Fact]

@@ -96,7 +96,7 @@ public class PhotoTests
     }
 
     [Fact]
-    public void TheGroomJoinsInTheDoublePoseTheGesturesMoveTurnAndZoomThePairTheEffectsAlternateAndNextLeavesForTheGroom()
+    public void TheGroomJoinsInTheDoublePoseATapShowsTheFocusRingGesturesMoveTurnAndZoomThePairTheEffectsAlternateAndNextLeavesForTheGroom()
     {
         PhotoScene.Enter();
         Transform tRoot = GameObject.FindWithTag("Scene_Character_Root").transform;
@@ -112,6 +112,11 @@ public class PhotoTests
         string tPose = System.Array.Find(new string[] { "photo_001", "photo_02_001", "photo_003", "photo_004", "photo_005", "breath_01" }, pClip => tBride.IsPlaying(pClip));
         Assert.NotNull(tPose);
         Assert.True(tGroom.GetComponent<Animation>().IsPlaying(tPose));
+
+        GameObject.FindObjectOfType<TapRecognizer>().Raise(new TapGesture { Position = new Vector2(100f, 600f) });
+        GameObject tFocus = GameObject.Find("Focus");
+        Assert.True(tFocus.activeSelf);
+        Game.RunUntil(() => !tFocus.activeSelf);
 
         Vector3 tPosition = tRoot.position;
         Vector2 tOnPair = Camera.main.WorldToScreenPoint(tRoot.GetComponent<CapsuleCollider>().bounds.center);
@@ -138,6 +143,9 @@ public class PhotoTests
         Assert.True(tEffect.isPlaying);
         tEffect.Stop();
         UICamera.Click(Scenes.Button(GameButtonId.Common_Effect));
+        Assert.True(tEffect.isPlaying);
+        tEffect.Stop();
+        UICamera.Click(Scenes.Button(GameButtonId.Photo_Effect));
         Assert.True(tEffect.isPlaying);
 
         UICamera.Click(Scenes.Button(GameButtonId.Common_Next));

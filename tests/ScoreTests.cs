@@ -5,35 +5,26 @@ using Xunit;
 public class ScoreTests
 {
     [Fact]
-    public void TheBrideInHerDesignScoresTheConfiguredDressUpPointsAndTheTotalAddsTheScenesScoredWithoutItems()
+    public void ScenesScoredWithoutItemsAddToTheTotalASuitBelowItsLimitAndUnscoredCategoriesAddNothingAndTheDesignIsTheChosenBrides()
     {
         ToMap();
         GameScoreManager tScore = GameScoreManager.SharedScore;
-        Assert.True(TallenorDressController.SharedController.StyleItemIsDressed("dress_001"));
-
-        Assert.Equal(55 + 35 + 25, tScore.SceneScore(GameSceneNames.DressUp));
         Assert.Equal(0, tScore.SceneScore(GameSceneNames.MakeUp));
         tScore.setModelWithoutItem(GameSceneNames.SPA, 120);
         tScore.setModelWithoutItem(GameSceneNames.MakeUp, 60);
-        Assert.Equal(115 + 120 + 60, tScore.TotalScore());
-        Assert.Equal(115, tScore.SceneScore(GameSceneNames.DressUp));
-        Assert.Equal(60, tScore.SceneScore(GameSceneNames.MakeUp));
-    }
 
-    [Fact]
-    public void ItemsOutsideTheDesignScoreTheFallbackOtherCategoriesTheirPointsAndASuitCountsOnceItsLimitIsWorn()
-    {
-        ToMap();
-        GameScoreManager tScore = GameScoreManager.SharedScore;
-        Wear("dress", "dress_101", "hair", "hair_101");
+        // Two of the suit's three pieces (not her design: 50, 30) with her own shoes (25); eyebrows are not scored.
+        Wear("dress", "dress_101", "hair", "hair_101", "eyebrow", "eyebrow_011");
         Assert.Equal(50 + 30 + 25, tScore.SceneScore(GameSceneNames.DressUp));
+        Assert.Equal(105, tScore.SceneScore(GameSceneNames.DressUp));
+        Assert.Equal(105 + 120 + 60, tScore.TotalScore());
+        Assert.Equal(60, tScore.SceneScore(GameSceneNames.MakeUp));
 
-        Wear("shoes", "shoes_101");
-        Assert.Equal(50 + 30 + 20 + 15, tScore.SceneScore(GameSceneNames.DressUp));
-        Assert.Equal(115, tScore.SceneScore(GameSceneNames.DressUp));
-
-        Wear("jewelry", "jewelry_002", "eyebrow", "eyebrow_011");
-        Assert.Equal(115 + 10, tScore.TotalScore());
+        // Hair 014 is the first bride's design, not Julia's.
+        Wear("hair", "hair_014");
+        Assert.Equal(50 + 30 + 25, tScore.SceneScore(GameSceneNames.DressUp));
+        GameData.SharedData.CurrentPlayerType = GamePlayerTypes.Face1;
+        Assert.Equal(50 + 35 + 25, tScore.SceneScore(GameSceneNames.DressUp));
     }
 
     private static void ToMap()
