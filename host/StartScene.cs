@@ -61,10 +61,14 @@ public static class StartScene
         return tMainController;
     }
 
-    /// <summary>The bride: her root bone, her body, face, eyelashes and eye colour meshes (the face can be painted).</summary>
+    /// <summary>The bride: her head's tilt clips, her root bone, her body, face, eyelashes and eye colour meshes (the
+    /// face can be painted).</summary>
     private static void Bride(GameObject pBride)
     {
-        pBride.AddComponent<Animation>();
+        Animation tAnimation = pBride.AddComponent<Animation>();
+        foreach (string tClip in new string[] { "face_headup", "face_headup0", "face_headdown", "face_headdown0" }) {
+            tAnimation.AddClip(new AnimationClip { name = tClip }, tClip);
+        }
         pBride.AddComponent<TallenorRoleIdleAnimationPlayer>();
         Child(Child(pBride, "doll"), "doll Pelvis");
         foreach (string tPart in new string[] { "character_body", "character_face", "eyelash_01_eyelash", "eyecolor_01_eyecolor" }) {

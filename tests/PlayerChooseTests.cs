@@ -4,17 +4,6 @@ using Xunit;
 
 public class PlayerChooseTests
 {
-    /// <summary>Starts the game and goes from the Main menu to the Map.</summary>
-    private static GameMainController ToMap(bool pSameDevice = false)
-    {
-        GameMainController tController = Game.Start(pSameDevice);
-        Scenes.PutMap();
-        ChooseScenes.PutPlayerChoose();
-        UICamera.Click(Scenes.Button(GameButtonId.Main_Start));
-        Game.RunUntil(() => Game.InScene(GameSceneId.Map));
-        return tController;
-    }
-
     /// <summary>The four roles of the scene, once each is dressed.</summary>
     private static List<Transform> Roles(GameMainController pController)
     {
@@ -30,7 +19,7 @@ public class PlayerChooseTests
     [Fact]
     public void OnTheFirstLaunchTheTutorialLeadsToTheBridesAndTheTappedOneIsKept()
     {
-        GameMainController tController = ToMap();
+        GameMainController tController = ChooseScenes.ToMap(true);
         Game.RunUntil(() => Scenes.Button(GameButtonId.Map_Tutorial_SelectRole) != null);
         UICamera.Click(Scenes.Button(GameButtonId.Map_Tutorial_SelectRole));
         Game.RunUntil(() => Game.InScene(GameSceneId.PlayerChoose));

@@ -7,7 +7,8 @@ public enum ContinuousGesturePhase
     Started,
     Updated,
     Ended,
-    Finished
+    // The game names a continuous gesture's end both ways.
+    Finished = Ended
 }
 
 public abstract class Gesture
