@@ -20,6 +20,7 @@ public static class ChooseScenes
         Scenes.PutMap();
         PutPlayerChoose();
         PutRole();
+        PutGroomDress();
         UICamera.Click(Scenes.Button(GameButtonId.Main_Start));
         Game.RunUntil(() => Game.InScene(GameSceneId.Map) && GameFaceController.SharedController.ChanceFaceType == GameFaceController.PlayStatus.Idle);
         return tController;
@@ -98,6 +99,28 @@ public static class ChooseScenes
             Panel(StartScene.Child(tUi, "Icon Panel"), "UIPanel_RoleIcon").AddComponent<TallenorUITransitionPlayer>();
             StartScene.Button<GameUISpriteIDButton>(tUi, "Next", new Vector3(440f, -330f, 0f)).buttonId = GameButtonId.Common_Next;
             StartScene.Button<GameUISpriteIDButton>(tUi, "Map", new Vector3(-440f, 330f, 0f)).buttonId = GameButtonId.Common_Map;
+            tScene.sceneUIObjectPrefab = tUi;
+        });
+    }
+
+    /// <summary>The groom choice: the four grooms (entry and invitation clips, a body to tint), the effect under the
+    /// tapped one, the map and confirm buttons.</summary>
+    public static void PutGroomDress()
+    {
+        foreach (string tGroom in GameData.SharedData.GroomPerfabNames) {
+            Resources.PutPrefab(tGroom, pGroom => {
+                Clips(pGroom.AddComponent<Animation>(), 1f, "inviting_init", "inviting1", "inviting2");
+                StartScene.Child(pGroom, "body").AddComponent<SkinnedMeshRenderer>();
+            });
+        }
+        Resources.PutPrefab("scene_manager_groomdress", pRoot => {
+            GameGroomDressSceneManager tScene = pRoot.AddComponent<GameGroomDressSceneManager>();
+            tScene.backgroundResourceName = "groom_background";
+            tScene.groomClickEffect = Scenes.Prefab("Groom Click Effect", pEffect => pEffect.AddComponent<ParticleSystem>());
+            GameObject tUi = new GameObject("UI Root (2D) - GroomDress");
+            tUi.layer = StartScene.UILayer;
+            StartScene.Button<GameUISpriteIDButton>(tUi, "UI - Sprite Button (Id) - map", new Vector3(-440f, 330f, 0f)).buttonId = GameButtonId.Common_Map;
+            StartScene.Button<GameUISpriteIDButton>(tUi, "Confirm", new Vector3(440f, -300f, 0f)).buttonId = GameButtonId.Role_Confirm;
             tScene.sceneUIObjectPrefab = tUi;
         });
     }
