@@ -9,21 +9,26 @@ public static class ChooseScenes
 {
     /// <summary>Starts the game (on the first launch, or on a device where it was launched before) with the choosing
     /// scenes put in, and goes from the Main menu to the Map, ready for its buttons.</summary>
-    public static GameMainController ToMap(bool pFirstLaunch = false)
+    public static void ToMap(bool pFirstLaunch = false)
     {
         EngineLoop.Reset();
         if (!pFirstLaunch) {
             PlayerPrefs.SetInt("isFristOpenGame", 0);
             PlayerPrefs.Save();
         }
-        GameMainController tController = Game.Start(true);
+        Game.Start(true);
         Scenes.PutMap();
         PutPlayerChoose();
         PutRole();
         PutGroomDress();
         UICamera.Click(Scenes.Button(GameButtonId.Main_Start));
+        OnMap();
+    }
+
+    /// <summary>Steps until the Map plays and takes its buttons (once the bride's face is set).</summary>
+    public static void OnMap()
+    {
         Game.RunUntil(() => Game.InScene(GameSceneId.Map) && GameFaceController.SharedController.ChanceFaceType == GameFaceController.PlayStatus.Idle);
-        return tController;
     }
 
     /// <summary>Clicks the button and steps until the scene plays.</summary>
@@ -153,7 +158,7 @@ public static class ChooseScenes
     }
 
     /// <summary>Gives the animation clips of the given names and length.</summary>
-    public static void Clips(Animation pAnimation, float pLength, params string[] pNames)
+    private static void Clips(Animation pAnimation, float pLength, params string[] pNames)
     {
         foreach (string tName in pNames) {
             AnimationClip tClip = new AnimationClip();

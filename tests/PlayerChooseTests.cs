@@ -18,11 +18,6 @@ public class PlayerChooseTests
         return ChooseScenes.OnScreen(pRole.position + Vector3.up * 0.5f);
     }
 
-    private static void ToMap()
-    {
-        Game.RunUntil(() => Game.InScene(GameSceneId.Map) && GameFaceController.SharedController.ChanceFaceType == GameFaceController.PlayStatus.Idle);
-    }
-
     [Fact]
     public void OnTheFirstLaunchTheTutorialLeadsToTheBridesAndTheTappedOneIsKept()
     {
@@ -38,7 +33,7 @@ public class PlayerChooseTests
         Assert.Equal(GameData.SharedData.PlayerModels[GamePlayerTypes.Face3].lianxiao, tCharacter.Find("character_face").GetComponent<MegaMorph>().GetPercent(1));
 
         Object.FindObjectOfType<TapRecognizer>().Raise(new TapGesture { Position = OnScreen(tZoe) });
-        ToMap();
+        ChooseScenes.OnMap();
         Assert.Equal(GamePlayerTypes.Face3, GameData.SharedData.CurrentPlayerType);
         Assert.True(GameData.SharedData.IsSelectedBride);
         Assert.False(GameData.SharedData.isFristOpenGame);
@@ -61,7 +56,7 @@ public class PlayerChooseTests
         ChooseScenes.Enter(GameButtonId.Map_PlayerChoose, GameSceneId.PlayerChoose);
         Role("Julia");
         UICamera.Click(Scenes.Button(GameButtonId.Role_Confirm));
-        ToMap();
+        ChooseScenes.OnMap();
         Assert.Equal(GamePlayerTypes.Face2, tData.CurrentPlayerType);
         Assert.NotNull(tData.lastMakeupPainting);
         Assert.True(TallenorDressController.SharedController.StyleItemIsDressed("jewelry_001"));
@@ -70,7 +65,7 @@ public class PlayerChooseTests
 
         ChooseScenes.Enter(GameButtonId.Map_PlayerChoose, GameSceneId.PlayerChoose);
         Object.FindObjectOfType<TapRecognizer>().Raise(new TapGesture { Position = OnScreen(Role("Grace")) });
-        ToMap();
+        ChooseScenes.OnMap();
         Assert.Equal(GamePlayerTypes.Face1, tData.CurrentPlayerType);
         Assert.Null(tData.lastMakeupPainting);
         Assert.Null(tData.makeupMakeOptionResult);
@@ -96,13 +91,13 @@ public class PlayerChooseTests
 
         // On the first launch back only ends the first visit; later the map button also hands the groom lock over.
         Input.PressKey(KeyCode.Escape);
-        ToMap();
+        ChooseScenes.OnMap();
         Assert.False(GameData.SharedData.isFristOpenGame);
         Assert.False(GameData.SharedData.IsSelectedBride);
         Assert.True(GameData.SharedData.isFristLockGroomScene);
         ChooseScenes.Enter(GameButtonId.Map_PlayerChoose, GameSceneId.PlayerChoose);
         UICamera.Click(Scenes.Button(GameButtonId.Common_Map));
-        ToMap();
+        ChooseScenes.OnMap();
         Assert.False(GameData.SharedData.isFristLockGroomScene);
         Assert.Equal(GamePlayerTypes.Face2, GameData.SharedData.CurrentPlayerType);
     }
