@@ -7,7 +7,8 @@ using UnityEngine;
 /// </summary>
 public static class Scenes
 {
-    /// <summary>The map: its buildings (each with its "Sprite"), the phone badges, and the map itself that pans.</summary>
+    /// <summary>The map: its buildings (each with its "Sprite"), the phone badges, the map itself that pans, and the
+    /// popups it loads (the first-launch tutorial, the invitation, the rating).</summary>
     public static void PutMap()
     {
         Resources.PutPrefab("scene_manager_map", pRoot => {
@@ -17,6 +18,7 @@ public static class Scenes
             });
             GameInvitationController tInvitations = pRoot.AddComponent<GameInvitationController>();
             tInvitations.remainTimePrefab = Prefab("Remain Time", pTime => pTime.AddComponent<UILabel>());
+            tInvitations.dailyPresentObjectPrefab = MapScene.DailyPresent();
 
             GameObject tUi = new GameObject("UI Root (2D) - Map");
             tUi.layer = StartScene.UILayer;
@@ -40,6 +42,7 @@ public static class Scenes
             StartScene.Child(tUi, "Phone - No News").tag = "Map_Phone_NoNews";
             pRoot.GetComponent<GameMapSceneManager>().sceneUIObjectPrefab = tUi;
         });
+        MapScene.PutRetaus();
     }
 
     private static GameObject Building(GameObject pMap, GameButtonId pButtonId, Vector3 pPosition)
