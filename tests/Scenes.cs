@@ -38,7 +38,9 @@ public static class Scenes
             StartScene.Button<GameUISpriteIDButton>(tUi, "For Parents", new Vector3(-440f, 330f, 0f)).buttonId = GameButtonId.Main_ForParents;
             GameObject tHasNews = StartScene.Child(tUi, "Phone - News");
             tHasNews.tag = "Map_Phone_HasNews";
-            tHasNews.AddComponent<AudioSource>().playOnAwake = false;
+            AudioSource tNewsSound = tHasNews.AddComponent<AudioSource>();
+            tNewsSound.playOnAwake = false;
+            tNewsSound.clip = Resources.Load<AudioClip>("phone_news");
             StartScene.Child(tUi, "Phone - No News").tag = "Map_Phone_NoNews";
             pRoot.GetComponent<GameMapSceneManager>().sceneUIObjectPrefab = tUi;
         });

@@ -178,9 +178,11 @@ namespace TallenorCommon.SceneManagement {
                 yield return null;
             }
 
-            while (!mMainController.IsReadyForSceneExit || !IsSceneReadyForExit) {
+            // At least one frame's end between the end of play and the exit: what the scene winds up at the end
+            // of the frame (a tutorial it closes) runs before the scene goes.
+            do {
                 yield return null;
-            }
+            } while (!mMainController.IsReadyForSceneExit || !IsSceneReadyForExit);
 
             mMainController.OnSceneWillExit(this);
 
