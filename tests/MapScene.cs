@@ -46,7 +46,9 @@ public static class MapScene
             pPopup.AddComponent<TallenorUITransitionPlayer>();
             StartScene.Button<GameUISpriteIDButton>(pPopup, "Close", new Vector3(300f, 200f, 0f)).buttonId = GameButtonId.Gutaus_Close;
             StartScene.Button<GameUISpriteIDButton>(pPopup, "Rate", new Vector3(0f, -200f, 0f)).buttonId = GameButtonId.Gutaus_GoGutaus;
-            StartScene.Button<GameUISwitchSpriteIDButton>(pPopup, "Ask Later", new Vector3(0f, -300f, 0f)).buttonId = GameButtonId.Gutaus_Point;
+            GameUISwitchSpriteIDButton tAskLater = StartScene.Button<GameUISwitchSpriteIDButton>(pPopup, "Ask Later", new Vector3(0f, -300f, 0f));
+            tAskLater.buttonId = GameButtonId.Gutaus_Point;
+            tAskLater.isOn = true;
         });
         Resources.PutPrefab("common_retaus", pRoot => pRoot.AddComponent<GameRetaus>().previewPopupObjectPrefab = tPopup);
     }

@@ -93,6 +93,94 @@ public class MapTests
         Assert.False(tController.MainScreenMask.GetComponent<Collider>().enabled);
     }
 
+    [Fact]
+    public void TheRatingPopupComesAfterThreeScenesOrADanceAndAsksAgainUntilRatedOrToldNot()
+    {
+        MapScene.Start();
+        GamePluginManager.ShareManager.appLinkUrl = "market://details?id=wedding";
+        GameData tData = GameData.SharedData;
+        tData.canShowRetausPopup = true;
+        MapScene.Enter();
+        Game.RunUntil(() => Scenes.Button(GameButtonId.Gutaus_GoGutaus) != null);
+        UICamera.Click(Scenes.Button(GameButtonId.Gutaus_GoGutaus));
+        Assert.Equal("market://details?id=wedding", Application.lastOpenedURL);
+        Game.RunUntil(() => Scenes.Button(GameButtonId.Gutaus_GoGutaus) == null);
+        Assert.Equal(1, PlayerPrefs.GetInt("isShowPopupLater"));
+        tData.isEnterSpa = tData.isEnterMakeup = tData.isEnterDressUp = true;
+        Assert.False(ReturnToMapAsks());
+        Assert.Null(GameObject.FindObjectOfType<GameRetaus>());
+
+        MapScene.Start();
+        tData = GameData.SharedData;
+        tData.isEnterSpa = tData.isEnterRole = true;
+        MapScene.Enter();
+        EngineLoop.Step(5);
+        Assert.Null(Scenes.Button(GameButtonId.Gutaus_Close));
+        tData.isEnterPhoto = true;
+        Assert.True(ReturnToMapAsks());
+        Assert.False(tData.isEnterSpa || tData.isEnterRole || tData.isEnterPhoto);
+        // Back closes the popup, not the map; it asks again next time.
+        Input.PressKey(KeyCode.Escape);
+        Game.RunUntil(() => Scenes.Button(GameButtonId.Gutaus_Close) == null);
+        Assert.True(Game.InScene(GameSceneId.Map));
+        Assert.Equal(0, PlayerPrefs.GetInt("isShowPopupLater"));
+        tData.canShowRetausPopup = true;
+        Assert.True(ReturnToMapAsks());
+        UICamera.Click(Scenes.Button(GameButtonId.Gutaus_Point));
+        UICamera.Click(Scenes.Button(GameButtonId.Gutaus_Close));
+        Game.RunUntil(() => Scenes.Button(GameButtonId.Gutaus_Close) == null);
+        tData.canShowRetausPopup = true;
+        Assert.False(ReturnToMapAsks());
+    }
+
+    [Fact]
+    public void PanAndPinchKeepTheMapCoveringTheScreen()
+    {
+        MapScene.Start();
+        MapScene.Enter();
+        Transform tMap = GameObject.Find("Map").transform;
+        DragRecognizer tDrag = System.Array.Find(GameObject.FindObjectsOfType<DragRecognizer>(), pDrag => pDrag.RequiredFingerCount == 1);
+        PinchRecognizer tPinch = GameObject.FindObjectOfType<PinchRecognizer>();
+
+        // The map (1366 x 768 on a 1024 x 768 screen) pans no further than its edges.
+        Drag(tDrag, new Vector2(1000f, 1000f));
+        Assert.Equal(new Vector3(171f, 0f, 0f), tMap.localPosition);
+        // Zoomed in twice, it pans to its new edges; zoomed out, it never gets smaller than the screen.
+        Pinch(tPinch, 1000f);
+        Assert.Equal(Vector3.one * 2f, tMap.localScale);
+        Drag(tDrag, new Vector2(1000f, 1000f));
+        Assert.Equal(new Vector3(854f, 384f, 0f), tMap.localPosition);
+        Pinch(tPinch, -1000f);
+        Assert.Equal(Vector3.one, tMap.localScale);
+        Assert.Equal(new Vector3(171f, 0f, 0f), tMap.localPosition);
+        Assert.True(GameData.SharedData.GestureIconIsUsed(GameSceneId.Map, TallenorCommon.SceneManagement.TallenorGestureType.Pinch));
+    }
+
+    private static void Drag(DragRecognizer pDrag, Vector2 pMove)
+    {
+        Vector2 tFrom = new Vector2(500f, 400f);
+        pDrag.Raise(new DragGesture { Phase = ContinuousGesturePhase.Started, Position = tFrom });
+        pDrag.Raise(new DragGesture { Phase = ContinuousGesturePhase.Updated, Position = tFrom + pMove, DeltaMove = pMove });
+        pDrag.Raise(new DragGesture { Phase = ContinuousGesturePhase.Ended, Position = tFrom + pMove });
+    }
+
+    private static void Pinch(PinchRecognizer pPinch, float pDelta)
+    {
+        Vector2 tAt = new Vector2(500f, 400f);
+        pPinch.Raise(new PinchGesture { Phase = ContinuousGesturePhase.Started, Position = tAt });
+        pPinch.Raise(new PinchGesture { Phase = ContinuousGesturePhase.Updated, Position = tAt, Delta = pDelta });
+        pPinch.Raise(new PinchGesture { Phase = ContinuousGesturePhase.Ended, Position = tAt });
+    }
+
+    private static bool ReturnToMapAsks()
+    {
+        Input.PressKey(KeyCode.Escape);
+        Game.RunUntil(() => Game.InScene(GameSceneId.Main));
+        MapScene.Enter();
+        EngineLoop.Step(5);
+        return Scenes.Button(GameButtonId.Gutaus_Close) != null;
+    }
+
     private static bool Greyed(GameButtonId pButtonId)
     {
         Transform tButton = Scenes.Button(pButtonId).transform;
