@@ -197,6 +197,7 @@ public class GameInvitationController : MonoBehaviour
         if (pDailyPresentObject != null)
         {
             mInvitationPresent = pDailyPresentObject.GetComponent<GameInvitationPresent>();
+            mDailyPresentIsShowing = true;
             StartCoroutine(mInvitationPresent.PresentInvitation(1, Vector3.zero, OnPresentPopupClosed, pMessageType));
             mData.ResetInvitationData();
         }
