@@ -44,4 +44,60 @@ public class InvitationTests
         Game.Start(true);
         Assert.Equal(3, GameData.SharedData.InvitationRemainingTimes);
     }
+
+    [Fact]
+    public void TheGroomSceneOpensByTheFirstInvitationThenByTheDailyTimerOrAPurchase()
+    {
+        GameMainController tController = MapScene.Start();
+        GameData tData = GameData.SharedData;
+        Assert.False(tData.IsSceneAllowEnter(GameSceneId.GroomDress));
+        tData.isFristLockGroomScene = false;
+        Assert.True(tData.IsSceneAllowEnter(GameSceneId.GroomDress));
+        // After the first invitation, the daily present's timer opens it; none set yet, so it is ready.
+        tData.isFristOpenInvitation = false;
+        Assert.True(tData.IsSceneAllowEnter(GameSceneId.GroomDress));
+        tData.SetNextDailyPresentStartTime();
+        Assert.False(tData.NextDailyPresentCanUnlocked);
+        Assert.InRange(tData.UnlockRemainingTimespan.TotalHours, 7.99, 8);
+        Assert.False(tData.IsSceneAllowEnter(GameSceneId.GroomDress));
+
+        // The map greys the groom's building and counts the time down on it.
+        MapScene.Enter();
+        GameObject tDance = Scenes.Button(GameButtonId.Map_Dance);
+        Assert.Equal(new Color(0.61f, 0.61f, 0.61f), tDance.GetComponent<UISprite>().color);
+        UILabel tRemaining = null;
+        Game.RunUntil(() => (tRemaining = tDance.GetComponentInChildren<UILabel>()) != null && tRemaining.text != string.Empty);
+        Assert.StartsWith("07:59:", tRemaining.text);
+
+        // Bought: open for good, the invitations unlimited, the building lit and the countdown gone.
+        Unibiller.RecordPurchase("unlock_dance", "unlock_dance");
+        tController.StartCoroutine(GamePluginManager.ShareManager.StoreKitPurchaseProduct("unlock_dance"));
+        Game.RunUntil(() => tDance.GetComponentInChildren<UILabel>() == null);
+        Assert.Equal(Color.white, tDance.GetComponent<UISprite>().color);
+        Assert.True(tData.InvitationTimesLimitationIsReleased);
+        Assert.True(tData.IsSceneAllowEnter(GameSceneId.GroomDress));
+    }
+
+    [Fact]
+    public void MessagesComeByPriorityAndTheDaysInvitationOnce()
+    {
+        Game.Start();
+        GameData tData = GameData.SharedData;
+        Assert.Equal(PopupMessageTypes.msg_Empty, tData.GetNextMessageType());
+        tData.IdleTimeout = true;
+        tData.FromSpa = true;
+        Assert.Equal(PopupMessageTypes.msg_FromSpa, tData.GetNextMessageType());
+        tData.FirstFromCover = true;
+        Assert.Equal(PopupMessageTypes.msg_FirstFromCover, tData.GetNextMessageType());
+        tData.ResetInvitationData();
+        Assert.False(tData.HasNewMessage());
+
+        // After a dance, the next news brings the day's invitation first, while the groom scene is not bought.
+        tData.SetNextDailyPresentStartTime();
+        tData.FromMakeup = true;
+        Assert.Equal(PopupMessageTypes.msg_Invitation, tData.GetNextMessageType());
+        tData.ResetInvitationData();
+        tData.FromMakeup = true;
+        Assert.Equal(PopupMessageTypes.msg_FromMakeup, tData.GetNextMessageType());
+    }
 }

@@ -1,4 +1,5 @@
 using System;
+using TallenorCommon.SceneManagement;
 using UnityEngine;
 using Xunit;
 
@@ -153,7 +154,32 @@ public class MapTests
         Pinch(tPinch, -1000f);
         Assert.Equal(Vector3.one, tMap.localScale);
         Assert.Equal(new Vector3(171f, 0f, 0f), tMap.localPosition);
-        Assert.True(GameData.SharedData.GestureIconIsUsed(GameSceneId.Map, TallenorCommon.SceneManagement.TallenorGestureType.Pinch));
+        Assert.True(GameData.SharedData.GestureIconIsUsed(GameSceneId.Map, TallenorGestureType.Pinch));
+    }
+
+    [Fact]
+    public void AUsedGestureHidesItsHintAndTheOthersCloseUpTheRow()
+    {
+        GameMainController tController = Game.Start();
+        GameGesturePanel tPanel = GameObject.FindWithTag("UIPanel_GestureIcon").GetComponent<GameGesturePanel>();
+        Transform tDrag = tPanel.gestureIconTranses[0], tTwoFingers = tPanel.gestureIconTranses[1], tPinch = tPanel.gestureIconTranses[2];
+        tController.GesturePromptResetIcons(GameSceneId.Photo, TallenorGestureType.Drag, TallenorGestureType.TwoFingerDrag, TallenorGestureType.Pinch);
+        EngineLoop.Step(31);
+        Assert.Equal(new Vector3(220f, 0f, 0f), tPinch.localPosition);
+
+        tController.GesturePromptGestureUsed(GameSceneId.Photo, TallenorGestureType.Drag);
+        Assert.False(tDrag.gameObject.activeSelf);
+        EngineLoop.Step(31);
+        Assert.Equal(Vector3.zero, tTwoFingers.localPosition);
+        Assert.Equal(new Vector3(110f, 0f, 0f), tPinch.localPosition);
+        Assert.Equal(1, PlayerPrefs.GetInt("Photo_Drag"));
+
+        // Used in that scene, its hint is not shown there again; elsewhere it is.
+        tController.GesturePromptResetIcons(GameSceneId.Photo, TallenorGestureType.Drag, TallenorGestureType.Pinch);
+        Assert.False(tDrag.gameObject.activeSelf);
+        Assert.True(tPinch.gameObject.activeSelf);
+        tController.GesturePromptResetIcons(GameSceneId.Dress, TallenorGestureType.Drag);
+        Assert.True(tDrag.gameObject.activeSelf);
     }
 
     private static void Drag(DragRecognizer pDrag, Vector2 pMove)
