@@ -19,8 +19,10 @@ public class InvitationTests
         Assert.False(tMessage.inviterHeader.gameObject.activeSelf);
         Assert.True(tController.MainScreenMask.GetComponent<Collider>().enabled);
         EngineLoop.Step(11 * 30);
-        UICamera.Click(Scenes.Button(GameButtonId.Invitation_Close));
+        // Back closes the popup, not the map.
+        Input.PressKey(KeyCode.Escape);
         Game.RunUntil(() => Scenes.Button(GameButtonId.Invitation_Close) == null);
+        Assert.True(Game.InScene(GameSceneId.Map));
         Assert.False(tData.HasNewMessage());
         Assert.False(tController.MainScreenMask.GetComponent<Collider>().enabled);
         Assert.Equal(2, tData.InvitationRemainingTimes);

@@ -56,6 +56,18 @@ public class MapTests
         Assert.True(Greyed(GameButtonId.Map_SPA));
         Game.RunUntil(() => tNews.activeSelf, 0.1f);
         Assert.True(tNews.GetComponent<AudioSource>().isPlaying);
+
+        // The phone tells of it; the next idle spell only raises an idle message.
+        UICamera.Click(Scenes.Button(GameButtonId.Map_PhoneNews));
+        Game.RunUntil(() => Scenes.Button(GameButtonId.Invitation_Close) != null);
+        Assert.Equal(PopupMessageTypes.msg_FirstFromCover, GameObject.FindObjectOfType<GameUiInvitationAutoController>().PopupMessageType);
+        UICamera.Click(Scenes.Button(GameButtonId.Invitation_Close));
+        Game.RunUntil(() => !tNews.activeSelf);
+        Game.RunUntil(() => tNews.activeSelf, 10.5f);
+        UICamera.Click(Scenes.Button(GameButtonId.Map_PhoneNews));
+        Game.RunUntil(() => Scenes.Button(GameButtonId.Invitation_Close) != null);
+        Assert.Equal(PopupMessageTypes.msg_IdleTimeout, GameObject.FindObjectOfType<GameUiInvitationAutoController>().PopupMessageType);
+        Assert.False(Greyed(GameButtonId.Map_Dance));
     }
 
     [Fact]
