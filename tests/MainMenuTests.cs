@@ -23,6 +23,7 @@ public class MainMenuTests
         Assert.True(tController.BgMusicIsPlaying(GameData.SharedData.BgMusicResourceName(GameBgMusicType.CoverAndMap)));
         Assert.True(tStartSound.enabled);
         Assert.Contains("Analytics event Cover_Page: Clicks=Sound_On", tLog);
+        Assert.Empty(EngineLoop.Exceptions);
     }
 
     [Fact]
@@ -37,5 +38,6 @@ public class MainMenuTests
         Input.PressKey(KeyCode.Escape);
         EngineLoop.Step(1);
         Assert.True(Application.isQuitting);
+        Assert.Empty(EngineLoop.Exceptions);
     }
 }

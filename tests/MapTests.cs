@@ -144,6 +144,7 @@ public class MapTests
         Game.RunUntil(() => Scenes.Button(GameButtonId.Gutaus_Close) == null);
         tData.canShowRetausPopup = true;
         Assert.False(ReturnToMapAsks());
+        Assert.Empty(EngineLoop.Exceptions);
     }
 
     [Fact]
@@ -167,6 +168,7 @@ public class MapTests
         Assert.Equal(Vector3.one, tMap.localScale);
         Assert.Equal(new Vector3(171f, 0f, 0f), tMap.localPosition);
         Assert.True(GameData.SharedData.GestureIconIsUsed(GameSceneId.Map, TallenorGestureType.Pinch));
+        Assert.Empty(EngineLoop.Exceptions);
     }
 
     [Fact]
@@ -192,6 +194,7 @@ public class MapTests
         Assert.True(tPinch.gameObject.activeSelf);
         tController.GesturePromptResetIcons(GameSceneId.Dress, TallenorGestureType.Drag);
         Assert.True(tDrag.gameObject.activeSelf);
+        Assert.Empty(EngineLoop.Exceptions);
     }
 
     private static void Drag(DragRecognizer pDrag, Vector2 pMove)
