@@ -64,13 +64,15 @@ public static class StartScene
         return tMainController;
     }
 
-    /// <summary>The bride: her root bone, her body, face, eyelashes and eye colour meshes (the face can be painted).</summary>
+    /// <summary>The bride: the clips the scenes play on her, her root bone, her body, face, eyelashes and eye colour meshes (the
+    /// face can be painted).</summary>
     private static void Bride(GameObject pBride)
     {
         Animation tAnimation = pBride.AddComponent<Animation>();
-        // The clips the scenes play on her: the dress-up poses, the photo poses alone and with the groom.
-        foreach (string tClip in new string[] { "breathe", "shang", "xia", "feiwen", "hi", "no", "pose1", "pose2", "pose3", "photo_001", "photo_02_001", "photo_003", "photo_004", "photo_005", "breath_01" }) {
-            tAnimation.AddClip(new AnimationClip(), tClip);
+        // The clips the scenes play on her: face shaping, the dress-up poses, the photo poses alone and with the groom.
+        foreach (string tClip in new string[] { "face_headup", "face_headup0", "face_headdown", "face_headdown0", "breathe", "shang", "xia", "feiwen", "hi", "no",
+            "pose1", "pose2", "pose3", "photo_001", "photo_02_001", "photo_003", "photo_004", "photo_005", "breath_01" }) {
+            tAnimation.AddClip(new AnimationClip { name = tClip }, tClip);
         }
         pBride.AddComponent<TallenorRoleIdleAnimationPlayer>();
         Child(Child(pBride, "doll"), "doll Pelvis");

@@ -36,7 +36,7 @@ public static class PhotoScene
         Resources.PutPrefab("groom/groom_001", pGroom => {
             Animation tAnimation = pGroom.AddComponent<Animation>();
             foreach (string tClip in new string[] { "photo_001", "photo_02_001", "photo_003", "photo_004", "photo_005", "breath_01" }) {
-                tAnimation.AddClip(new AnimationClip(), tClip);
+                tAnimation.AddClip(new AnimationClip { name = tClip }, tClip);
             }
         });
         Resources.PutPrefab("common_scene_lock_mask", pRoot => {
