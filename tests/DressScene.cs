@@ -117,13 +117,13 @@ public static class DressScene
         return System.Array.Find(Object.FindObjectsOfType<GameUIDressCategoryFrameSpriteButton>(), pButton => pButton.ItemData.Name == pName).gameObject;
     }
 
-    /// <summary>The names of the item icons shown (the grid's fillers left out), in order.</summary>
+    /// <summary>The items of the icons shown (the grid's fillers left out), in order.</summary>
     public static string[] Icons()
     {
         List<string> tNames = new List<string>();
         foreach (GameUIDressIconSpriteButton tIcon in Object.FindObjectsOfType<GameUIDressIconSpriteButton>()) {
             if (tIcon.ItemData != null) {
-                tNames.Add(tIcon.name);
+                tNames.Add(tIcon.ItemData.itemInfo.name);
             }
         }
         return tNames.ToArray();

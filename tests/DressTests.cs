@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using TallenorCommon.DressOrganization;
 using UnityEngine;
 using Xunit;
@@ -11,7 +10,7 @@ public class DressTests
         DressScene.Enter();
         TallenorDressController tDress = TallenorDressController.SharedController;
         Assert.Equal(new string[] { "dress", "hair", "shoes", "jewelry", "veil", "bouquet" }, DressScene.Categories());
-        Assert.Equal(new string[] { "_dress_001", "_dress_011", "_dress_016", "_dress_017" }, DressScene.Icons());
+        Assert.Equal(new string[] { "dress_001", "dress_011", "dress_016", "dress_017" }, DressScene.Icons());
         Assert.True(DressScene.Icon("dress_001").Locked);
         Assert.Equal(PopupMessageTypes.msg_Empty, GameData.SharedData.GetNextMessageType());
 
@@ -107,7 +106,7 @@ public class DressTests
         Unibiller.RecordPurchase("unlock_dresses", "unlock_dresses");
         UICamera.Click(GameObject.Find("Dresses"));
         Game.RunUntil(() => !GameStoreController.SharedController.StoreIsProcessing);
-        Assert.All(DressScene.Icons(), pName => Assert.False(DressScene.Icon(pName.TrimStart('_')).Locked));
+        Assert.All(DressScene.Icons(), pName => Assert.False(DressScene.Icon(pName).Locked));
         UICamera.Click(tIcon.gameObject);
         Game.RunUntil(() => TallenorDressController.SharedController.StyleItemIsDressed("dress_011"));
 
