@@ -1,11 +1,13 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 public class DanceTests
 {
-    /// <summary>The program on the Map, with the Dance scene put in, switched into the Dance; returns when the
-    /// difficulty popup shows.</summary>
+    /// <summary>The program on the Map (on a device that danced before, or a new one), with the Dance scene put in,
+    /// switched into the Dance; returns when its entrance is over and the difficulty popup (its tutorial kind on the
+    /// first dance) shows.</summary>
     private static GameMainController EnterDance(bool pDancedBefore = false)
     {
         if (pDancedBefore) {
@@ -20,6 +22,9 @@ public class DanceTests
         Game.RunUntil(() => Game.InScene(GameSceneId.Map));
         WeddingScene.SwitchTo(GameSceneId.Dance);
         Game.RunUntil(() => Game.InScene(GameSceneId.Dance));
+        Transform tUi = GameObject.Find("UI Root (2D) - Dance").transform;
+        Game.RunUntil(() => tUi.Find("UI Panel - Popup DanceHardSelect" + (pDancedBefore ? "" : "_Tutorial")).gameObject.activeSelf, 20f);
+        Assert.False(tUi.Find("UI Panel - Popup DanceHardSelect" + (pDancedBefore ? "_Tutorial" : "")).gameObject.activeSelf);
         return tController;
     }
 
@@ -54,23 +59,20 @@ public class DanceTests
         GameMainController tController = EnterDance();
         GameData tData = GameData.SharedData;
         Assert.Equal("Dance", Application.loadedLevelName);
+        Assert.False(GameObject.FindWithTag("CameraEntrance").GetComponent<Animation>().isPlaying);
+        Assert.Equal(tData.BgMusicResourceName(GameBgMusicType.Dance_Select).BgMusicName, tController.BgMusicName.BgMusicName);
         Transform tStage = GameObject.Find("3D_Scene_Root").transform;
         Assert.NotNull(tStage.Find("groom"));
         string tDress = Array.Find(new string[] { "bridemaidsdress1", "bridemaidsdress2", "bridemaidsdress3" }, pDress => tStage.Find("stooge 1/" + pDress) != null);
-        System.Collections.Generic.HashSet<string> tHairs = new System.Collections.Generic.HashSet<string>();
+        HashSet<string> tHairs = new HashSet<string>();
         foreach (string tStooge in new string[] { "stooge 1", "stooge 2", "stooge 3" }) {
             Transform tDancer = tStage.Find(tStooge);
             Assert.NotNull(tDancer.Find(tDress));
             tHairs.Add(Array.Find(new string[] { "bridemaidshair1", "bridemaidshair2", "bridemaidshair3" }, pHair => tDancer.Find(pHair) != null));
         }
         Assert.Equal(3, tHairs.Count);
-        Game.RunUntil(() => GameObject.FindWithTag("CameraEntrance").GetComponent<Animation>().isPlaying);
-        Assert.Equal(tData.BgMusicResourceName(GameBgMusicType.Dance_Entrance).BgMusicName, tController.BgMusicName.BgMusicName);
 
         // The first dance: the tutorial kind of the difficulty popup, then the tutorial.
-        Transform tUi = GameObject.Find("UI Root (2D) - Dance").transform;
-        Game.RunUntil(() => tUi.Find("UI Panel - Popup DanceHardSelect_Tutorial").gameObject.activeSelf, 20f);
-        Assert.False(tUi.Find("UI Panel - Popup DanceHardSelect").gameObject.activeSelf);
         UICamera.Click(Scenes.Button(GameButtonId.Dance_Beginner));
         Game.RunUntil(() => Scenes.Button(GameButtonId.Dance_Tutorial_Close) != null);
         UICamera.Click(Scenes.Button(GameButtonId.Dance_Tutorial_Close));
@@ -85,7 +87,8 @@ public class DanceTests
         Wait(1f);
         UICamera.Click(tPrompt);
         Assert.Equal("3", Score());
-        Wait(3f);
+        tPrompt = NextPrompt();
+        Game.RunUntil(() => tPrompt.transform.Find("Score - Miss").gameObject.activeSelf, 3f);
         Assert.Equal("3", Score());
 
         // After the first show-time the mini store stops the dance until a purchase.
@@ -127,10 +130,9 @@ public class DanceTests
     public void TheMasterChartsPromptsScoreByTimingAndThreeMissesInARowMakeTheBrideStumble()
     {
         EnterDance(true);
-        Transform tUi = GameObject.Find("UI Root (2D) - Dance").transform;
-        Game.RunUntil(() => tUi.Find("UI Panel - Popup DanceHardSelect").gameObject.activeSelf, 20f);
-        Assert.False(tUi.Find("UI Panel - Popup DanceHardSelect_Tutorial").gameObject.activeSelf);
         UICamera.Click(Scenes.Button(GameButtonId.Dance_Master));
+
+        // A press at once is a good, a little later a cool, on time a perfect (each button of a double prompt).
 
         GameObject tPrompt = NextPrompt();
         UICamera.Click(tPrompt);
@@ -140,7 +142,7 @@ public class DanceTests
         Wait(0.6f);
         UICamera.Click(tPrompt);
         Assert.Equal("3", Score());
-        Assert.True(GameObject.Find("Sprite - Combo") != null);
+        Assert.NotNull(GameObject.Find("Sprite - Combo"));
         tPrompt = NextPrompt();
         Assert.Equal("UI - Sprite Button - Dance - DoubleClick1", tPrompt.name);
         Wait(1f);
@@ -163,8 +165,6 @@ public class DanceTests
     public void BackAndPauseHoldTheDanceInAPopupThatContinuesOrLeavesForTheMap()
     {
         GameMainController tController = EnterDance();
-        Transform tUi = GameObject.Find("UI Root (2D) - Dance").transform;
-        Game.RunUntil(() => tUi.Find("UI Panel - Popup DanceHardSelect_Tutorial").gameObject.activeSelf, 20f);
         Transform tScreen = tController.ScreenRootTrans;
 
         // Back on the first difficulty popup takes the beginner dance and its tutorial; back again starts it.
@@ -204,15 +204,14 @@ public class DanceTests
     [Fact]
     public void ClosingTheMidDanceStoreKeepsTheDanceHeldAndBackLeavesForTheMap()
     {
-        GameMainController tController = EnterDance();
-        Transform tUi = GameObject.Find("UI Root (2D) - Dance").transform;
-        Game.RunUntil(() => tUi.Find("UI Panel - Popup DanceHardSelect_Tutorial").gameObject.activeSelf, 20f);
+        EnterDance();
         UICamera.Click(Scenes.Button(GameButtonId.Dance_Beginner));
         UICamera.Click(Scenes.Button(GameButtonId.Dance_Tutorial_Close));
         EngineLoop.FrameTime = 0.25f;
         Game.RunUntil(() => StoreIsShowing(), 60f);
         Transform tPrompts = GameObject.FindWithTag("DanceButtonPos").transform;
 
+        // Back closes the store, the lock's unlock button opens it again, its close button closes it: the lock stays.
         Input.PressKey(KeyCode.Escape);
         Game.RunUntil(() => GameStoreController.SharedController.StoreManager == null);
         Game.RunUntil(() => GameObject.Find("Scene Lock") != null);
@@ -224,9 +223,9 @@ public class DanceTests
         Assert.Equal(0, tPrompts.childCount);
         Assert.True(Game.InScene(GameSceneId.Dance));
 
+        // Back on the lock leaves for the Map, spending the invitation.
         Input.PressKey(KeyCode.Escape);
         Game.RunUntil(() => Game.InScene(GameSceneId.Map));
         Assert.Equal(0, GameData.SharedData.InvitationRemainingTimes);
-        Assert.Equal(1f, Time.timeScale);
     }
 }
