@@ -8,7 +8,7 @@ public class DanceTests
     /// <summary>The program on the Map (on a device that danced before, or a new one), with the Dance scene put in,
     /// switched into the Dance; returns when its entrance is over and the difficulty popup (its tutorial kind on the
     /// first dance) shows.</summary>
-    private static GameMainController EnterDance(bool pDancedBefore = false)
+    private static GameMainController EnterDance(bool pDancedBefore = false, Action pPutMore = null)
     {
         if (pDancedBefore) {
             EngineLoop.Reset();
@@ -18,6 +18,9 @@ public class DanceTests
         GameMainController tController = Game.Start(pDancedBefore);
         Scenes.PutMap();
         DanceScene.Put();
+        if (pPutMore != null) {
+            pPutMore();
+        }
         UICamera.Click(Scenes.Button(GameButtonId.Main_Start));
         Game.RunUntil(() => Game.InScene(GameSceneId.Map));
         WeddingScene.SwitchTo(GameSceneId.Dance);
@@ -54,10 +57,15 @@ public class DanceTests
     }
 
     [Fact]
-    public void TheDanceRunsFromTheEntranceThroughThePromptsToTheScoreAndBackToTheMap()
+    public void TheDanceRunsFromTheEntranceThroughThePromptsToAWinningScoreItsScreenshotAndTheMap()
     {
-        GameMainController tController = EnterDance();
+        // The bride comes from the spa with its full score; the capture of a winning dance is the photo studio's.
+        GameMainController tController = EnterDance(false, () => {
+            PhotoScene.Put();
+            GameScoreManager.SharedScore.setModelWithoutItem(GameSceneNames.SPA, 180);
+        });
         GameData tData = GameData.SharedData;
+        System.IO.File.Delete(tController.ScreenshotPath);
         Assert.Equal("Dance", Application.loadedLevelName);
         Assert.False(GameObject.FindWithTag("CameraEntrance").GetComponent<Animation>().isPlaying);
         Assert.Equal(tData.BgMusicResourceName(GameBgMusicType.Dance_Select).BgMusicName, tController.BgMusicName.BgMusicName);
@@ -107,23 +115,28 @@ public class DanceTests
         Assert.True(tData.IsSceneReleasedAllowEnter(GameSceneId.GroomDress));
         NextPrompt();
 
-        // The end: the awards, the score panel with the new high score, then the Map.
+        // The end: the awards, the score panel with the new high score, the screenshot, then the Map.
         EngineLoop.FrameTime = 0.25f;
+        Game.RunUntil(() => GameObject.FindWithTag("BanJiangEffect") != null, 90f);
         Transform tScorePos = GameObject.FindWithTag("DanceScorePos").transform;
-        Game.RunUntil(() => tScorePos.childCount > 0, 90f);
+        Game.RunUntil(() => tScorePos.childCount > 0, 10f);
         Transform tPanel = tScorePos.GetChild(0);
         Game.RunUntil(() => tPanel.Find("UI - Obj - Stars").GetComponent<Animation>().isPlaying, 10f);
-        // The basic dress scores 115 (score config): (115 + 3) / (3 x 180 + 14 x 3) = 0.2, two stars, a loss.
-        Assert.True(tPanel.Find("UI - Obj - Stars").GetComponent<Animation>().IsPlaying("Dance_UI_Star2"));
+        // The basic dress scores 115 (score config): (115 + 180 + 3) / (3 x 180 + 14 x 3) = 0.51, two and a half stars.
+        Assert.True(tPanel.Find("UI - Obj - Stars").GetComponent<Animation>().IsPlaying("Dance_UI_Star2_5"));
         Assert.Equal("3", tPanel.Find("UI - Label - ScoreDance").GetComponent<UILabel>().text);
         Assert.Equal("115", tPanel.Find("UI - Label - ScoreDressUp").GetComponent<UILabel>().text);
-        Assert.Equal("118", tPanel.Find("UI - Label - ScoreTotal").GetComponent<UILabel>().text);
+        Assert.Equal("298", tPanel.Find("UI - Label - ScoreTotal").GetComponent<UILabel>().text);
         Game.RunUntil(() => tPanel.Find("UI - Sprite - NewHigh").gameObject.activeSelf, 10f);
         Assert.True(tData.canShowRetausPopup);
+        Game.RunUntil(() => System.IO.File.Exists(tController.ScreenshotPath), 20f);
+        Assert.Equal(298, PlayerPrefs.GetInt("HighScore"));
+        Game.RunUntil(() => Scenes.Button(GameButtonId.Share_Closed) != null);
+        Assert.True(Game.InScene(GameSceneId.Dance));
+        UICamera.Click(Scenes.Button(GameButtonId.Share_Closed));
         Game.RunUntil(() => Game.InScene(GameSceneId.Map), 20f);
-        Assert.Equal(118, PlayerPrefs.GetInt("HighScore"));
         Assert.Equal("Empty", Application.loadedLevelName);
-        Assert.Equal(PopupMessageTypes.msg_LoseFromDance, tData.GetNextMessageType());
+        Assert.Equal(PopupMessageTypes.msg_WinFromDance, tData.GetNextMessageType());
     }
 
     [Fact]
@@ -159,6 +172,13 @@ public class DanceTests
         Assert.False(tBride.IsPlaying("daduan"));
         Game.RunUntil(() => tBride.IsPlaying("daduan"), 5f);
         Assert.Equal("9", Score());
+
+        // Leaving through the pause popup spends the invitation and ends in a loss.
+        UICamera.Click(Scenes.Button(GameButtonId.Dance_Pause));
+        UICamera.Click(Scenes.Button(GameButtonId.Dance_Map));
+        Game.RunUntil(() => Game.InScene(GameSceneId.Map));
+        Assert.Equal(0, GameData.SharedData.InvitationRemainingTimes);
+        Assert.Equal(PopupMessageTypes.msg_LoseFromDance, GameData.SharedData.GetNextMessageType());
     }
 
     [Fact]
