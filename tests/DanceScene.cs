@@ -59,12 +59,12 @@ public static class DanceScene
         EngineLoop.PutLevel("Dance", () => {
             new GameObject("3D_Scene_Root");
             foreach (string tTag in new string[] { "ShowTimeEffect", "BanJiangEffect", "DanceScene", "DanceSceneEffect" }) {
-                Tagged(null, tTag, tTag);
+                WeddingScene.Tagged(tTag, tTag);
             }
             Rig("CameraEntrance", "entrance", 5.4f);
             Rig("CameraCelebrate", "celebrate", 3f);
             Rig("CameraDance", "dance", DanceLength);
-            WeddingScene.Clips(Tagged(null, "Award", "PositionAward"), 3f, "award");
+            WeddingScene.Clips(WeddingScene.Tagged("Award", "PositionAward"), 3f, "award");
         });
         Resources.PutPrefab("TrailBox", pTrail => pTrail.AddComponent<WeaponTrail>());
         Resources.PutPrefab("UI - GameObject - ScoreTotal - NO1", pPanel => {
@@ -89,8 +89,7 @@ public static class DanceScene
         tUi.layer = StartScene.UILayer;
         StartScene.Button<GameUISwitchSpriteIDButton>(tUi, "Pause", new Vector3(-440f, 330f, 0f)).buttonId = GameButtonId.Dance_Pause;
         StartScene.Button<GameUISpriteIDButton>(tUi, "UI - Sprite Button (map)", new Vector3(-440f, 200f, 0f)).buttonId = GameButtonId.Common_Map;
-        GameObject tContinue = StartScene.Child(tUi, "UI Panel - Popup DanceContinue");
-        StartScene.Button<GameUISpriteIDButton>(tContinue, "Try Again", Vector3.zero).buttonId = GameButtonId.Dance_TryAgain;
+        StartScene.Child(tUi, "UI Panel - Popup DanceContinue");
         StartScene.Child(tUi, "UI Panel - Popup DanceContinue_01");
         foreach (string tName in new string[] { "UI Panel - Popup DanceHardSelect", "UI Panel - Popup DanceHardSelect_Tutorial" }) {
             GameObject tSelect = StartScene.Child(tUi, tName);
@@ -100,7 +99,7 @@ public static class DanceScene
         WeddingScene.Clips(StartScene.Child(tUi, "UI - Texture - Score BG"), 0.5f, "Dance_UI_Ranking_Appear", "Dance_UI_Ranking_DisAppear");
         WeddingScene.Clips(StartScene.Child(tUi, "UI - Texture - Read GO"), 1f, "read_go");
         WeddingScene.Clips(StartScene.Child(tUi, "UI - Texture - 321"), 3f, "read_321");
-        StartScene.Child(tUi, "UI - Texture - Mask").AddComponent<UITexture>();
+        StartScene.Child(tUi, "UI - Texture - Mask");
         GameObject tCombo = StartScene.Child(tUi, "Sprite - Combo");
         GameUIScoreEffects tComboDigits = tCombo.AddComponent<GameUIScoreEffects>();
         tComboDigits.mFirstObj = Sprite(tCombo, "Digit 1");
@@ -110,9 +109,9 @@ public static class DanceScene
         StartScene.Child(tUi, "Label - Tallenor").AddComponent<UILabel>();
         StartScene.Child(tUi, "Label - Tallenor - Score").AddComponent<UILabel>();
         StartScene.Child(tUi, "Score - Tallenor");
-        Tagged(tUi, "Prompts", "DanceButtonPos");
-        Tagged(tUi, "Score Panel", "DanceScorePos");
-        GameObject tShowTime = Tagged(tUi, "Show Time", "DanceShowTime");
+        WeddingScene.Tagged("Prompts", "DanceButtonPos", tUi);
+        WeddingScene.Tagged("Score Panel", "DanceScorePos", tUi);
+        GameObject tShowTime = WeddingScene.Tagged("Show Time", "DanceShowTime", tUi);
         WeddingScene.Clips(tShowTime, 2f, "Dance_UI_ShowTime_Appear");
         tShowTime.AddComponent<AudioSource>().playOnAwake = false;
         StartScene.Child(tShowTime, "Stars").AddComponent<ParticleSystem>().playOnAwake = false;
@@ -167,11 +166,11 @@ public static class DanceScene
     /// the point it looks at.</summary>
     private static void Rig(string pTag, string pClip, float pLength)
     {
-        GameObject tRig = Tagged(null, pTag, pTag);
+        GameObject tRig = WeddingScene.Tagged(pTag, pTag);
         WeddingScene.Clips(tRig, pLength, pClip);
         tRig.AddComponent<AudioSource>().playOnAwake = false;
-        Tagged(tRig, pTag + "_Pos", pTag + "_Pos").transform.localPosition = new Vector3(0f, 1.5f, -4f);
-        Tagged(tRig, pTag + "_Focus", pTag + "_Focus").transform.localPosition = new Vector3(0f, 1f, 0f);
+        WeddingScene.Tagged(pTag + "_Pos", pTag + "_Pos", tRig).transform.localPosition = new Vector3(0f, 1.5f, -4f);
+        WeddingScene.Tagged(pTag + "_Focus", pTag + "_Focus", tRig).transform.localPosition = new Vector3(0f, 1f, 0f);
     }
 
     /// <summary>The scene lock mask (its map and unlock buttons) and the mini store it opens: the full bundle, the
@@ -203,12 +202,5 @@ public static class DanceScene
         GameObject tSprite = StartScene.Child(pParent, pName);
         tSprite.AddComponent<UISprite>();
         return tSprite;
-    }
-
-    private static GameObject Tagged(GameObject pParent, string pName, string pTag)
-    {
-        GameObject tObject = pParent == null ? new GameObject(pName) : StartScene.Child(pParent, pName);
-        tObject.tag = pTag;
-        return tObject;
     }
 }

@@ -66,7 +66,7 @@ public static class WeddingScene
     {
         foreach (string tName in GameData.SharedData.GroomPerfabNames) {
             Resources.PutPrefab(tName, pGroom => {
-                Clips(pGroom, ClipLength, "breath_01", "photo_001", "photo_02_001", "photo_003", "shengli", "dance_01", "dance_02", "wedding_part1", "wedding_part6");
+                Clips(pGroom, ClipLength, "breath_01", "photo_001", "photo_02_001", "photo_003", "shengli", "dance_01", "dance_02");
                 StartScene.Child(pGroom, "head").AddComponent<SkinnedMeshRenderer>();
                 StartScene.Child(pGroom, "body").AddComponent<SkinnedMeshRenderer>();
             });
@@ -100,9 +100,10 @@ public static class WeddingScene
             .Invoke(tController.GetComponentInChildren<GameSceneManagerBase>(), null);
     }
 
-    private static GameObject Tagged(string pName, string pTag)
+    /// <summary>A tagged object of the level (no parent) or under the parent.</summary>
+    public static GameObject Tagged(string pName, string pTag, GameObject pParent = null)
     {
-        GameObject tObject = new GameObject(pName);
+        GameObject tObject = pParent == null ? new GameObject(pName) : StartScene.Child(pParent, pName);
         tObject.tag = pTag;
         return tObject;
     }

@@ -114,19 +114,17 @@ namespace UnityEngine
         {
             float tFrom = time;
             time += pDeltaTime * speed;
+            bool tLoops = length > 0f && wrapMode == WrapMode.Loop;
             foreach (AnimationEvent tEvent in clip.mEvents.ToArray()) {
-                float tAt = tEvent.time;
-                if (length > 0f && (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong)) {
-                    tAt += Mathf.Floor(tFrom / length) * length;
-                    if (tAt <= tFrom) {
-                        tAt += length;
-                    }
+                float tAt = tEvent.time + (tLoops ? Mathf.Floor(tFrom / length) * length : 0f);
+                if (tLoops && tAt <= tFrom) {
+                    tAt += length;
                 }
                 if (tAt > tFrom && tAt <= time) {
                     mOwner.gameObject.SendMessage(tEvent.functionName, tEvent.stringParameter, SendMessageOptions.RequireReceiver);
                 }
             }
-            clip.Sample(mOwner.gameObject, time);
+            clip.Sample(mOwner.gameObject, tLoops ? Mathf.Repeat(time, length) : time);
             WrapMode tMode = wrapMode;
             if (tMode == WrapMode.Loop || tMode == WrapMode.PingPong || tMode == WrapMode.ClampForever) {
                 return;
