@@ -12,9 +12,9 @@ public static class StartScene
     /// <summary>Builds the start scene; the game starts on the frames stepped after it.</summary>
     public static GameMainController Build()
     {
-        // The screen: an orthographic UI camera, the screen mask, the scenes' UI root, gesture hints, app shelf.
+        // The screen: an orthographic UI camera over the screen mask, the scenes' UI root, gesture hints, app shelf.
         GameObject tScreenRoot = Tagged(null, "Screen Root", "Screen_Root");
-        GameObject tUiCamera = Child(tScreenRoot, "UI Camera");
+        GameObject tUiCamera = tScreenRoot;
         Camera tCamera = tUiCamera.AddComponent<Camera>();
         tCamera.orthographic = true;
         tCamera.orthographicSize = 384f;
