@@ -12,6 +12,8 @@ public static class SpaScene
     /// <summary>The face square's corners in the doll's space: UV (0,0) at FaceMin, (1,1) at FaceMin + FaceSize.</summary>
     public static readonly Vector3 FaceMin = new Vector3(-0.15f, 0.55f, 0f);
     public const float FaceSize = 0.3f;
+    /// <summary>The colour of the doll's skin, under the dirt the spa paints on at first.</summary>
+    public static readonly Color Skin = new Color(0.9f, 0.7f, 0.6f, 1f);
 
     public static void Put()
     {
@@ -20,6 +22,9 @@ public static class SpaScene
         tFace.uv = new Vector2[] { Vector2.zero, Vector2.right, Vector2.one, Vector2.up };
         tFace.triangles = new int[] { 0, 2, 1, 0, 3, 2 };
         Resources.Put("model_basic_002/character_face", tFace);
+        Texture2D tSkin = new Texture2D(64, 64);
+        tSkin.SetPixels(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(Skin, 64 * 64)));
+        Resources.Put("model_basic_002/face_001", tSkin);
 
         Resources.PutPrefab("scene_manager_spa", pRoot => {
             GameSpaSceneManager tSpa = pRoot.AddComponent<GameSpaSceneManager>();
@@ -142,7 +147,8 @@ public static class SpaScene
             ParticleSystem tParticles = pParticles.AddComponent<ParticleSystem>();
             tParticles.playOnAwake = false;
             tParticles.loop = false;
-            tParticles.duration = 0.5f;
+            tParticles.duration = 0.3f;
+            tParticles.startLifetime = 0.2f;
         });
     }
 }
@@ -169,11 +175,22 @@ public static class SpaHands
         return null;
     }
 
-    /// <summary>Picks the tool up from the tray (the finger moves a little).</summary>
-    public static void PickUp(GameObject pTool)
+    /// <summary>The face's paint canvas of a texture property ("_MainTex", or "_DetailTex1" where tools paint).</summary>
+    public static Texture2D Canvas(string pProperty)
     {
-        UICamera.Press(pTool, true);
-        UICamera.Drag(pTool, new Vector2(-5f, 5f));
+        return (Texture2D)GameObject.Find("stooge").transform.Find("character_face").GetComponent<Renderer>().material.GetTexture(pProperty);
+    }
+
+    /// <summary>Picks the tool up from the tray (the finger moves a little), works it at the face's UVs, lets go.</summary>
+    public static void Use(string pItemName, float[,] pMarks, params int[] pOrders)
+    {
+        GameObject tTool = Tool(pItemName);
+        UICamera.Press(tTool, true);
+        UICamera.Drag(tTool, new Vector2(-5f, 5f));
+        foreach (int i in pOrders) {
+            Aim(tTool, Face(pMarks[i, 0], pMarks[i, 1]));
+        }
+        UICamera.Press(tTool, false);
     }
 
     /// <summary>Moves the finger so that the held tool's working point comes onto the screen point.</summary>
@@ -182,5 +199,20 @@ public static class SpaHands
         Transform tPoint = pTool.GetComponent<GameUIDragButton>().propPoint.transform;
         Vector2 tAt = NGUITools.FindCameraForLayer(pTool.layer).WorldToScreenPoint(tPoint.position);
         UICamera.Drag(pTool, pScreen - tAt);
+    }
+
+    /// <summary>Drags the nozzle out and sprays (70 px above the finger) at the face's UVs, a fifth of a second
+    /// apart, then lets it go.</summary>
+    public static void Rinse(float[,] pMarks, params int[] pOrders)
+    {
+        Transform tNozzle = GameObject.FindWithTag("Scene_Nozzle_Root").transform.GetChild(0);
+        DragRecognizer tDrag = Object.FindObjectOfType<DragRecognizer>();
+        Vector2 tAt = Camera.main.WorldToScreenPoint(tNozzle.position);
+        tDrag.Raise(new DragGesture { Phase = ContinuousGesturePhase.Started, Position = tAt });
+        foreach (int i in pOrders) {
+            EngineLoop.Step(6);
+            tDrag.Raise(new DragGesture { Phase = ContinuousGesturePhase.Updated, Position = Face(pMarks[i, 0], pMarks[i, 1]) - new Vector2(0f, 70f) });
+        }
+        tDrag.Raise(new DragGesture { Phase = ContinuousGesturePhase.Ended, Position = tAt });
     }
 }

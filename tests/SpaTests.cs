@@ -4,7 +4,11 @@ using Xunit;
 
 public class SpaTests
 {
-    private static void EnterSpa()
+    private static readonly int[] All6 = { 0, 1, 2, 3, 4, 5 };
+
+    /// <summary>From the Main menu through the map into the spa, which is locked until bought; with a purchase on
+    /// the store's record, the lock's own purchase flow completes and the spa opens.</summary>
+    private static void EnterSpa(bool pBought)
     {
         EngineLoop.Reset();
         PlayerPrefs.SetInt("isFristOpenGame", 0);
@@ -12,46 +16,131 @@ public class SpaTests
         Game.Start(true);
         Scenes.PutMap();
         SpaScene.Put();
-        Unibiller.RecordPurchase("unlock_spa", "unlock_spa");
+        if (pBought) {
+            Unibiller.RecordPurchase("unlock_spa", "unlock_spa");
+        }
         UICamera.Click(Scenes.Button(GameButtonId.Main_Start));
         Game.RunUntil(() => Game.InScene(GameSceneId.Map));
         EngineLoop.Step(30);
+        Assert.False(GameData.SharedData.IsSceneAllowEnter(GameSceneId.Spa));
         UICamera.Click(Scenes.Button(GameButtonId.Map_SPA));
-        Game.RunUntil(() => Game.InScene(GameSceneId.Spa), 60f);
-        Game.RunUntil(() => GameData.SharedData.IsSceneAllowEnter(GameSceneId.Spa), 60f);
+        Game.RunUntil(() => Game.InScene(GameSceneId.Spa));
+    }
+
+    /// <summary>Steps until the tray holds the item's tool and takes touches.</summary>
+    private static void WaitForTool(string pItemName)
+    {
+        Game.RunUntil(() => SpaHands.Tool(pItemName) != null);
+        EngineLoop.Step(30);
     }
 
     [Fact]
-    public void Reach()
+    public void TheSpaBoughtAtItsLockCleansesTheFaceAndScoresTheStepOnLeaving()
     {
-        EnterSpa();
-        Game.RunUntil(() => SpaHands.Tool("spa_01_cleanser_01") != null);
-        EngineLoop.Step(30);
-        GameObject tCleanser = SpaHands.Tool("spa_01_cleanser_01");
+        EnterSpa(true);
+        Game.RunUntil(() => GameData.SharedData.IsSceneAllowEnter(GameSceneId.Spa));
+        WaitForTool("spa_01_cleanser_01");
         float[,] tMarks = GameData.SharedData.mRandMaskMarkPos;
-        SpaHands.PickUp(tCleanser);
-        for (int i = 0; i < 6; i++) {
-            SpaHands.Aim(tCleanser, SpaHands.Face(tMarks[i, 0], tMarks[i, 1]));
-        }
-        UICamera.Press(tCleanser, false);
-        EngineLoop.Step(30);
+        Texture2D tDetail = SpaHands.Canvas("_DetailTex1");
+        Assert.Equal(0f, tDetail.GetPixelBilinear(tMarks[0, 0], tMarks[0, 1]).a);
 
-        GameObject tNozzle = GameObject.FindWithTag("Scene_Nozzle_Root").transform.GetChild(0).gameObject;
-        DragRecognizer tDrag = GameObject.FindObjectOfType<DragRecognizer>();
-        Vector2 tAt = Camera.main.WorldToScreenPoint(tNozzle.transform.position);
-        tDrag.Raise(new DragGesture { Phase = ContinuousGesturePhase.Started, Position = tAt });
-        for (int i = 0; i < 6; i++) {
-            EngineLoop.Step(4);
-            Vector2 tMark = SpaHands.Face(tMarks[i, 0], tMarks[i, 1]);
-            tDrag.Raise(new DragGesture { Phase = ContinuousGesturePhase.Updated, Position = tMark - new Vector2(0f, 70f) });
-        }
-        tDrag.Raise(new DragGesture { Phase = ContinuousGesturePhase.Ended, Position = tAt });
+        SpaHands.Use("spa_01_cleanser_01", tMarks, All6);
+        Assert.Equal(1f, tDetail.GetPixelBilinear(tMarks[0, 0], tMarks[0, 1]).a, 2);
         EngineLoop.Step(30);
+        SpaHands.Rinse(tMarks, All6);
+        WaitForTool("spa_01_mask_01");
+        Assert.Equal(0f, tDetail.GetPixelBilinear(tMarks[0, 0], tMarks[0, 1]).a);
 
         Assert.False(GameData.SharedData.HasNewMessage());
         Input.PressKey(KeyCode.Escape);
         Game.RunUntil(() => Game.InScene(GameSceneId.Map));
         Assert.Equal(20, GameScoreManager.SharedScore.SceneScore(GameSceneNames.SPA));
         Assert.True(GameData.SharedData.HasNewMessage());
+    }
+
+    [Fact]
+    public void EachStepFinishesByItsOwnRuleAndAllEightScoreTheMostWithTheFaceCleanAgain()
+    {
+        EnterSpa(true);
+        GameData tData = GameData.SharedData;
+        float[,] tMarks = tData.mRandMaskMarkPos;
+        float[,] tPimples = tData.mRandPimplePos;
+        float[,] tCentre = { { 0.5f, 0.5f }, { 0.05f, 0.95f } };
+        WaitForTool("spa_01_cleanser_01");
+        Texture2D tFace = SpaHands.Canvas("_MainTex");
+        Assert.Equal(Color.white, tFace.GetPixelBilinear(0.5f, 0.5f));
+        SpaHands.Use("spa_01_cleanser_01", tMarks, All6);
+        EngineLoop.Step(30);
+        SpaHands.Rinse(tMarks, All6);
+
+        // Mask: rinsing counts only once both cucumbers have lain on the eyes.
+        WaitForTool("spa_01_mask_01");
+        SpaHands.Use("spa_01_mask_01", tMarks, All6);
+        EngineLoop.Step(30);
+        SpaHands.Rinse(tMarks, All6);
+        EngineLoop.Step(60);
+        Assert.NotNull(SpaHands.Tool("spa_01_mask_04"));
+        SpaHands.Use("spa_01_mask_04", tCentre, 0);
+        EngineLoop.Step(30);
+        SpaHands.Use("spa_01_mask_04", tCentre, 0);
+        EngineLoop.Step(30);
+        SpaHands.Rinse(tMarks, All6);
+
+        // Pimples: squeezed and then dabbed with cotton, all six, each hit close.
+        WaitForTool("spa_01_pimple_01");
+        SpaHands.Use("spa_01_pimple_01", tPimples, All6);
+        EngineLoop.Step(30);
+        float[,] tNearMiss = { { tPimples[5, 0] + 0.02f, tPimples[5, 1] } };
+        SpaHands.Use("spa_01_pimple_02", tPimples, 0, 1, 2, 3, 4);
+        EngineLoop.Step(30);
+        SpaHands.Use("spa_01_pimple_02", tNearMiss, 0);
+        EngineLoop.Step(60);
+        Assert.NotNull(SpaHands.Tool("spa_01_pimple_02"));
+        SpaHands.Use("spa_01_pimple_02", tPimples, 5);
+
+        // Nose strip: put on the nose, then peeled off.
+        WaitForTool("spa_01_corneum_01");
+        SpaHands.Use("spa_01_corneum_01", tCentre, 0);
+        EngineLoop.Step(30);
+        GameObject tStrip = GameObject.Find("Spa Strip 1");
+        UICamera.Drag(tStrip, new Vector2(-60f, 0f));
+        UICamera.Press(tStrip, false);
+
+        // Steam: its ring fills over five seconds while the steam is on the face, and pauses off it.
+        WaitForTool("spa_01_steam_01");
+        GameObject tSteam = SpaHands.Tool("spa_01_steam_01");
+        UICamera.Press(tSteam, true);
+        UICamera.Drag(tSteam, new Vector2(-5f, 5f));
+        SpaHands.Aim(tSteam, SpaHands.Face(0.5f, 0.5f));
+        EngineLoop.Step(60);
+        SpaHands.Aim(tSteam, new Vector2(150f, 600f));
+        EngineLoop.Step(150);
+        UISprite tRing = tSteam.GetComponentInChildren<RingProgressBar>().ForeGround.GetComponent<UISprite>();
+        Assert.InRange(tRing.fillAmount, 0.35f, 0.45f);
+        SpaHands.Aim(tSteam, SpaHands.Face(0.5f, 0.5f));
+        EngineLoop.Step(95);
+        Assert.Equal(1f, tRing.fillAmount);
+        UICamera.Press(tSteam, false);
+
+        WaitForTool("spa_01_pouch_01");
+        SpaHands.Use("spa_01_pouch_01", tData.mRandPouchMarkPos, 0, 1);
+        WaitForTool("spa_01_concealer_01");
+        SpaHands.Use("spa_01_concealer_01", tData.mRandconcealerMarkPos, 0, 1);
+
+        // Perfume: five puffs, each once the last one has blown away.
+        WaitForTool("spa_01_perfume_01");
+        GameObject tPerfume = SpaHands.Tool("spa_01_perfume_01");
+        UICamera.Press(tPerfume, true);
+        for (int i = 0; i < 5; i++) {
+            UICamera.Drag(tPerfume, new Vector2(-5f, 5f));
+            EngineLoop.Step(20);
+        }
+        UICamera.Press(tPerfume, false);
+        EngineLoop.Step(60);
+
+        Assert.Equal(SpaScene.Skin, tFace.GetPixelBilinear(0.5f, 0.5f));
+        Input.PressKey(KeyCode.Escape);
+        Game.RunUntil(() => Game.InScene(GameSceneId.Map));
+        Assert.Equal(180, GameScoreManager.SharedScore.SceneScore(GameSceneNames.SPA));
     }
 }
