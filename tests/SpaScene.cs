@@ -77,7 +77,12 @@ public static class SpaScene
             GameObject tIcons = StartScene.Child(tUi, "Icons");
             tIcons.tag = "UIPanel_DressIcon";
             tIcons.transform.localPosition = new Vector3(300f, -280f, 0f);
-            tIcons.AddComponent<TallenorUITransitionPlayer>();
+            TallenorUITransitionPlayer tIconsTransition = tIcons.AddComponent<TallenorUITransitionPlayer>();
+            tIconsTransition.appearAnimationClip = "icons_in";
+            tIconsTransition.disappearAnimationClip = "icons_out";
+            Animation tIconsAnimation = tIcons.AddComponent<Animation>();
+            tIconsAnimation.AddClip(new AnimationClip { length = 0.3f }, "icons_in");
+            tIconsAnimation.AddClip(new AnimationClip { length = 0.3f }, "icons_out");
             StartScene.Child(tIcons, "Tray").tag = "SpaTray_Item";
             StartScene.Button<GameUISpriteIDButton>(tUi, "Next", new Vector3(450f, 300f, 0f)).buttonId = GameButtonId.Common_Next;
             tSpa.sceneUIObjectPrefab = tUi;
@@ -127,6 +132,7 @@ public static class SpaScene
             pTool.AddComponent<AudioSource>().playOnAwake = false;
             tButton.propButtonAtlas = StartScene.Child(pTool, "Prop").AddComponent<UISprite>();
             tButton.propPoint = StartScene.Child(tButton.propButtonAtlas.gameObject, "Point");
+            pTool.AddComponent<UnlockableButton>();
             tButton.isCuke = pIsCucumbers;
             tButton.isNoseStrip = pIsNoseStrip;
         });

@@ -6,12 +6,15 @@ public class SpaTests
 {
     private static readonly int[] All6 = { 0, 1, 2, 3, 4, 5 };
 
-    /// <summary>From the Main menu through the map into the spa, which is locked until bought; with a purchase on
-    /// the store's record, the lock's own purchase flow completes and the spa opens.</summary>
-    private static void EnterSpa(bool pBought)
+    /// <summary>From the Main menu through the map into the spa, on a device past its first launch and first lock
+    /// (so that leaving raises no message of those). The spa is locked until bought (open in group B); with a
+    /// purchase on the store's record, the lock's own purchase flow completes and the spa opens.</summary>
+    private static void EnterSpa(bool pBought, UserGroup pGroup = UserGroup.Default)
     {
         EngineLoop.Reset();
+        PlayerPrefs.SetInt("UserGroup", (int)pGroup);
         PlayerPrefs.SetInt("isFristOpenGame", 0);
+        PlayerPrefs.SetInt("isFristLockGroomScene", 0);
         PlayerPrefs.Save();
         Game.Start(true);
         Scenes.PutMap();
@@ -22,7 +25,7 @@ public class SpaTests
         UICamera.Click(Scenes.Button(GameButtonId.Main_Start));
         Game.RunUntil(() => Game.InScene(GameSceneId.Map));
         EngineLoop.Step(30);
-        Assert.False(GameData.SharedData.IsSceneAllowEnter(GameSceneId.Spa));
+        Assert.Equal(pGroup == UserGroup.B, GameData.SharedData.IsSceneAllowEnter(GameSceneId.Spa));
         UICamera.Click(Scenes.Button(GameButtonId.Map_SPA));
         Game.RunUntil(() => Game.InScene(GameSceneId.Spa));
     }
@@ -142,5 +145,51 @@ public class SpaTests
         Input.PressKey(KeyCode.Escape);
         Game.RunUntil(() => Game.InScene(GameSceneId.Map));
         Assert.Equal(180, GameScoreManager.SharedScore.SceneScore(GameSceneNames.SPA));
+    }
+
+    [Fact]
+    public void UnboughtTheSpaStaysLockedBehindItsMaskWhichLeadsToTheMapWithNothingScored()
+    {
+        EnterSpa(false);
+        Game.RunUntil(() => Scenes.Button(GameButtonId.SceneLock_UnLock) != null && Scenes.Button(GameButtonId.SceneLock_UnLock).activeInHierarchy);
+        UICamera.Click(Scenes.Button(GameButtonId.Common_Next));
+        UICamera.Click(Scenes.Button(GameButtonId.SceneLock_UnLock));
+        EngineLoop.Step(60);
+        Assert.True(Game.InScene(GameSceneId.Spa));
+        Assert.False(GameData.SharedData.IsSceneAllowEnter(GameSceneId.Spa));
+
+        UICamera.Click(Scenes.Button(GameButtonId.Common_Map));
+        Game.RunUntil(() => Game.InScene(GameSceneId.Map));
+        Assert.Equal(0, GameScoreManager.SharedScore.SceneScore(GameSceneNames.SPA));
+        Assert.False(GameData.SharedData.HasNewMessage());
+    }
+
+    [Fact]
+    public void InGroupBTheSpaIsOpenButItsToolsWorkOnlyOnceEverythingIsBought()
+    {
+        EnterSpa(false, UserGroup.B);
+        WaitForTool("spa_01_cleanser_01");
+        Assert.Null(Object.FindObjectOfType<GameSceneLockMask>());
+        float[,] tMarks = GameData.SharedData.mRandMaskMarkPos;
+        Texture2D tDetail = SpaHands.Canvas("_DetailTex1");
+        SpaHands.Use("spa_01_cleanser_01", tMarks, 0);
+        Assert.Equal(0f, tDetail.GetPixelBilinear(tMarks[0, 0], tMarks[0, 1]).a);
+        Assert.True(SpaHands.Tool("spa_01_cleanser_01").GetComponent<UnlockableButton>().Locked);
+
+        // Pressing a locked tool buys everything; with that purchase on the store's record it completes.
+        Unibiller.RecordPurchase("unlock_all_b", "unlock_all_b");
+        UICamera.Press(SpaHands.Tool("spa_01_cleanser_01"), true);
+        UICamera.Press(SpaHands.Tool("spa_01_cleanser_01"), false);
+        EngineLoop.Step(5);
+        Assert.True(GameData.SharedData.HasAnyStorePurchase());
+        foreach (GameUIDressCategoryFrameSpriteButton tCategory in Object.FindObjectsOfType<GameUIDressCategoryFrameSpriteButton>()) {
+            if (tCategory.ItemData.Name == "mask") {
+                UICamera.Click(tCategory.gameObject);
+            }
+        }
+        WaitForTool("spa_01_mask_01");
+        Assert.False(SpaHands.Tool("spa_01_mask_01").GetComponent<UnlockableButton>().Locked);
+        SpaHands.Use("spa_01_mask_01", tMarks, 0);
+        Assert.Equal(1f, tDetail.GetPixelBilinear(tMarks[0, 0], tMarks[0, 1]).a, 2);
     }
 }
