@@ -33,14 +33,7 @@ public static class SpaScene
             tNozzleRoot.tag = "Scene_Nozzle_Root";
             tNozzleRoot.transform.localPosition = new Vector3(0.3f, 0.8f, -4f);
             tSpa.mDollPrefab = Scenes.Prefab("Spa Doll", Doll);
-            tSpa.uiCategoryButtonObjectPrefab = Scenes.Prefab("Spa Category", pButton => {
-                pButton.layer = StartScene.UILayer;
-                pButton.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
-                pButton.AddComponent<UIPlaySound>();
-                GameUIDressCategoryFrameSpriteButton tButton = pButton.AddComponent<GameUIDressCategoryFrameSpriteButton>();
-                tButton.target = pButton.AddComponent<UISprite>();
-                tButton.frameTarget = StartScene.Child(pButton, "Frame").AddComponent<UISprite>();
-            });
+            tSpa.uiCategoryButtonObjectPrefab = CategoryButton("Spa Category");
             tSpa.UiSpriteButtonSpaCleanserIcon = Tool("Cleanser", false, false);
             tSpa.UiSpriteButtonSpaMaskIcon = Tool("Mask", false, false);
             tSpa.UiSpriteButtonSpaCukeIcon = Tool("Cucumbers", true, false);
@@ -106,6 +99,19 @@ public static class SpaScene
                 StartScene.Button<GameUISpriteIDButton>(pLock, "Map", new Vector3(-200f, 0f, 0f)).buttonId = GameButtonId.Common_Map;
                 StartScene.Button<GameUISpriteIDButton>(pLock, "Unlock", new Vector3(200f, 0f, 0f)).buttonId = GameButtonId.SceneLock_UnLock;
             });
+        });
+    }
+
+    /// <summary>A category button of a scene's category grid: its icon in a frame, touchable, with its click sound.</summary>
+    public static GameObject CategoryButton(string pName)
+    {
+        return Scenes.Prefab(pName, pButton => {
+            pButton.layer = StartScene.UILayer;
+            pButton.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+            pButton.AddComponent<UIPlaySound>();
+            GameUIDressCategoryFrameSpriteButton tButton = pButton.AddComponent<GameUIDressCategoryFrameSpriteButton>();
+            tButton.target = pButton.AddComponent<UISprite>();
+            tButton.frameTarget = StartScene.Child(pButton, "Frame").AddComponent<UISprite>();
         });
     }
 

@@ -1,0 +1,65 @@
+using TallenorCommon.DressOrganization;
+using UnityEngine;
+using Xunit;
+
+public class MakeupTests
+{
+    /// <summary>From the Main menu through the map into the make-up, on a device past its first launch and first
+    /// lock; steps until its first icons show.</summary>
+    private static void EnterMakeup()
+    {
+        EngineLoop.Reset();
+        PlayerPrefs.SetInt("isFristOpenGame", 0);
+        PlayerPrefs.SetInt("isFristLockGroomScene", 0);
+        PlayerPrefs.Save();
+        Game.Start(true);
+        Scenes.PutMap();
+        MakeupScene.Put();
+        UICamera.Click(Scenes.Button(GameButtonId.Main_Start));
+        Game.RunUntil(() => Game.InScene(GameSceneId.Map));
+        EngineLoop.Step(30);
+        UICamera.Click(Scenes.Button(GameButtonId.Map_Makeup));
+        Game.RunUntil(() => Game.InScene(GameSceneId.Makeup));
+    }
+
+    /// <summary>Clicks the category and steps until its icons have slid in.</summary>
+    private static void OpenCategory(string pCategory, string pFirstIcon)
+    {
+        Game.RunUntil(() => MakeupHands.Category(pCategory) != null);
+        EngineLoop.Step(30);
+        UICamera.Click(MakeupHands.Category(pCategory));
+        Game.RunUntil(() => MakeupHands.Icon(pFirstIcon) != null);
+        EngineLoop.Step(60);
+    }
+
+    /// <summary>Makes a rewarded video ready, opens the category, and unlocks the item by watching it (its
+    /// pack is locked until bought); then picks the item.</summary>
+    private static void UnlockAndPick(string pCategory, string pItem)
+    {
+        TallenorAdRewardController.SharedController.StandInMakeAdReady();
+        OpenCategory(pCategory, pItem);
+        Assert.True(MakeupHands.Icon(pItem).GetComponent<GameUIDressIconSpriteButton>().Locked);
+        UICamera.Click(MakeupHands.Icon(pItem));
+        Game.RunUntil(() => !MakeupHands.Icon(pItem).GetComponent<GameUIDressIconSpriteButton>().Locked);
+        UICamera.Click(MakeupHands.Icon(pItem));
+        EngineLoop.Step(20);
+    }
+
+    [Fact]
+    public void AnUnlockedLipstickPaintsTheFaceItsCleanerWipesItAndTheCategoryScoresOnLeaving()
+    {
+        EnterMakeup();
+        UnlockAndPick("lipstick", "lipstick_001");
+        Assert.Equal(Color.white, MakeupHands.FaceColor(0.5f, 0.9f));
+        Assert.False(GameData.SharedData.HasNewMessage());
+        MakeupHands.Paint(new Vector2(0.5f, 0.9f));
+        Assert.Equal(MakeupScene.Lipstick, MakeupHands.FaceColor(0.5f, 0.9f));
+        UICamera.Click(MakeupHands.Icon("__lipstick_cleaner"));
+        Assert.Equal(Color.white, MakeupHands.FaceColor(0.5f, 0.9f));
+
+        Input.PressKey(KeyCode.Escape);
+        Game.RunUntil(() => Game.InScene(GameSceneId.Map));
+        Assert.Equal(20, GameScoreManager.SharedScore.SceneScore(GameSceneNames.MakeUp));
+        Assert.True(GameData.SharedData.HasNewMessage());
+    }
+}
