@@ -9,12 +9,12 @@ using UnityEngine;
 public static class MakeupScene
 {
     public static readonly Color Lipstick = new Color(0.8f, 0.1f, 0.2f, 1f);
+    public static readonly Color Rouge = new Color(1f, 0.6f, 0.7f, 1f);
 
     public static void Put()
     {
-        Texture2D tLipstick = new Texture2D(64, 64);
-        tLipstick.SetPixels(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(Lipstick, 64 * 64)));
-        Resources.Put("model_makeup_002/lipstick_001", tLipstick);
+        Resources.Put("model_makeup_002/lipstick_001", SpaScene.Plain(Lipstick));
+        Resources.Put("model_makeup_002/cheek_001", SpaScene.Plain(Rouge));
 
         Resources.PutPrefab("scene_manager_makeup", pRoot => {
             GameMakeUpSceneManager tMakeup = pRoot.AddComponent<GameMakeUpSceneManager>();

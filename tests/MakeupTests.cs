@@ -62,4 +62,32 @@ public class MakeupTests
         Assert.Equal(20, GameScoreManager.SharedScore.SceneScore(GameSceneNames.MakeUp));
         Assert.True(GameData.SharedData.HasNewMessage());
     }
+
+    [Fact]
+    public void EachVisitStartsCleanWithItsPaintedCategoriesUnusedButKeepsTheDressedOnesAndACleanerWipesOnlyItsLayer()
+    {
+        EnterMakeup();
+        UnlockAndPick("lipstick", "lipstick_001");
+        MakeupHands.Paint(new Vector2(0.2f, 0.9f));
+        UnlockAndPick("cheek", "cheek_001");
+        MakeupHands.Paint(new Vector2(0.8f, 0.9f));
+        Assert.Equal(MakeupScene.Rouge, MakeupHands.FaceColor(0.8f, 0.9f));
+        UICamera.Click(MakeupHands.Icon("__cheek_cleaner"));
+        Assert.Equal(Color.white, MakeupHands.FaceColor(0.8f, 0.9f));
+        Assert.Equal(MakeupScene.Lipstick, MakeupHands.FaceColor(0.2f, 0.9f));
+        UnlockAndPick("eyelash", "eyelash_002");
+        Game.RunUntil(() => TallenorDressController.SharedController.StyleItemIsDressed("eyelash_002"));
+        Input.PressKey(KeyCode.Escape);
+        Game.RunUntil(() => Game.InScene(GameSceneId.Map));
+        Assert.Equal(60, GameScoreManager.SharedScore.SceneScore(GameSceneNames.MakeUp));
+
+        EngineLoop.Step(30);
+        UICamera.Click(Scenes.Button(GameButtonId.Map_Makeup));
+        Game.RunUntil(() => Game.InScene(GameSceneId.Makeup));
+        Assert.Equal(Color.white, MakeupHands.FaceColor(0.2f, 0.9f));
+        Input.PressKey(KeyCode.Escape);
+        Game.RunUntil(() => Game.InScene(GameSceneId.Map));
+        Assert.Equal(20, GameScoreManager.SharedScore.SceneScore(GameSceneNames.MakeUp));
+        Assert.True(TallenorDressController.SharedController.StyleItemIsDressed("eyelash_002"));
+    }
 }

@@ -22,9 +22,7 @@ public static class SpaScene
         tFace.uv = new Vector2[] { Vector2.zero, Vector2.right, Vector2.one, Vector2.up };
         tFace.triangles = new int[] { 0, 2, 1, 0, 3, 2 };
         Resources.Put("model_basic_002/character_face", tFace);
-        Texture2D tSkin = new Texture2D(64, 64);
-        tSkin.SetPixels(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(Skin, 64 * 64)));
-        Resources.Put("model_basic_002/face_001", tSkin);
+        Resources.Put("model_basic_002/face_001", Plain(Skin));
 
         Resources.PutPrefab("scene_manager_spa", pRoot => {
             GameSpaSceneManager tSpa = pRoot.AddComponent<GameSpaSceneManager>();
@@ -100,6 +98,14 @@ public static class SpaScene
                 StartScene.Button<GameUISpriteIDButton>(pLock, "Unlock", new Vector3(200f, 0f, 0f)).buttonId = GameButtonId.SceneLock_UnLock;
             });
         });
+    }
+
+    /// <summary>A texture of one colour.</summary>
+    public static Texture2D Plain(Color pColor)
+    {
+        Texture2D tTexture = new Texture2D(64, 64);
+        tTexture.SetPixels(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(pColor, 64 * 64)));
+        return tTexture;
     }
 
     /// <summary>A category button of a scene's category grid: its icon in a frame, touchable, with its click sound.</summary>
