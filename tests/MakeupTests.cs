@@ -46,7 +46,7 @@ public class MakeupTests
     }
 
     [Fact]
-    public void AnUnlockedLipstickPaintsTheFaceItsCleanerWipesItAndTheCategoryScoresOnLeaving()
+    public void AnUnlockedLipstickPaintsTheFaceItsCleanerWipesItAndTheCategoryScoresOnTheWayToThePhotos()
     {
         EnterMakeup();
         UnlockAndPick("lipstick", "lipstick_001");
@@ -57,8 +57,9 @@ public class MakeupTests
         UICamera.Click(MakeupHands.Icon("__lipstick_cleaner"));
         Assert.Equal(Color.white, MakeupHands.FaceColor(0.5f, 0.9f));
 
-        Input.PressKey(KeyCode.Escape);
-        Game.RunUntil(() => Game.InScene(GameSceneId.Map));
+        PhotoScene.Put();
+        UICamera.Click(Scenes.Button(GameButtonId.Common_Next));
+        Game.RunUntil(() => Game.InScene(GameSceneId.Photo));
         Assert.Equal(20, GameScoreManager.SharedScore.SceneScore(GameSceneNames.MakeUp));
         Assert.True(GameData.SharedData.HasNewMessage());
     }
@@ -77,12 +78,13 @@ public class MakeupTests
         Assert.Equal(MakeupScene.Lipstick, MakeupHands.FaceColor(0.2f, 0.9f));
         UnlockAndPick("eyelash", "eyelash_002");
         Game.RunUntil(() => TallenorDressController.SharedController.StyleItemIsDressed("eyelash_002"));
-        Input.PressKey(KeyCode.Escape);
-        Game.RunUntil(() => Game.InScene(GameSceneId.Map));
+        DressScene.Put();
+        UICamera.Click(Scenes.Button(GameButtonId.Common_Back));
+        Game.RunUntil(() => Game.InScene(GameSceneId.Dress));
         Assert.Equal(60, GameScoreManager.SharedScore.SceneScore(GameSceneNames.MakeUp));
 
-        EngineLoop.Step(30);
-        UICamera.Click(Scenes.Button(GameButtonId.Map_Makeup));
+        Game.RunUntil(DressScene.IconsShown);
+        UICamera.Click(Scenes.Button(GameButtonId.Common_Next));
         Game.RunUntil(() => Game.InScene(GameSceneId.Makeup));
         Assert.Equal(Color.white, MakeupHands.FaceColor(0.2f, 0.9f));
         Input.PressKey(KeyCode.Escape);

@@ -38,7 +38,7 @@ public class SpaTests
     }
 
     [Fact]
-    public void TheSpaBoughtAtItsLockCleansesTheFaceAndScoresTheStepOnLeaving()
+    public void TheSpaBoughtAtItsLockCleansesTheFaceAndScoresTheStepOnTheWayToTheDressUp()
     {
         EnterSpa(true);
         Game.RunUntil(() => GameData.SharedData.IsSceneAllowEnter(GameSceneId.Spa));
@@ -55,8 +55,9 @@ public class SpaTests
         Assert.Equal(0f, tDetail.GetPixelBilinear(tMarks[0, 0], tMarks[0, 1]).a);
 
         Assert.False(GameData.SharedData.HasNewMessage());
-        Input.PressKey(KeyCode.Escape);
-        Game.RunUntil(() => Game.InScene(GameSceneId.Map));
+        DressScene.Put();
+        UICamera.Click(Scenes.Button(GameButtonId.Common_Next));
+        Game.RunUntil(() => Game.InScene(GameSceneId.Dress));
         Assert.Equal(20, GameScoreManager.SharedScore.SceneScore(GameSceneNames.SPA));
         Assert.True(GameData.SharedData.HasNewMessage());
     }
@@ -68,10 +69,10 @@ public class SpaTests
         GameData tData = GameData.SharedData;
         float[,] tMarks = tData.mRandMaskMarkPos;
         float[,] tPimples = tData.mRandPimplePos;
-        float[,] tCentre = { { 0.5f, 0.5f }, { 0.05f, 0.95f } };
+        float[,] tCentre = { { 0.5f, 0.5f } };
         WaitForTool("spa_01_cleanser_01");
         Texture2D tFace = SpaHands.Canvas("_MainTex");
-        Assert.Equal(Color.white, tFace.GetPixelBilinear(0.5f, 0.5f));
+        Assert.All(tFace.GetPixels(), pDirt => Assert.Equal(Color.white, pDirt));
         SpaHands.Use("spa_01_cleanser_01", tMarks, All6);
         EngineLoop.Step(30);
         SpaHands.Rinse(tMarks, All6);
@@ -141,7 +142,7 @@ public class SpaTests
         UICamera.Press(tPerfume, false);
         EngineLoop.Step(60);
 
-        Assert.Equal(SpaScene.Skin, tFace.GetPixelBilinear(0.5f, 0.5f));
+        Assert.All(tFace.GetPixels(), pSkin => Assert.Equal(SpaScene.Skin, pSkin));
         Input.PressKey(KeyCode.Escape);
         Game.RunUntil(() => Game.InScene(GameSceneId.Map));
         Assert.Equal(180, GameScoreManager.SharedScore.SceneScore(GameSceneNames.SPA));
@@ -182,11 +183,7 @@ public class SpaTests
         UICamera.Press(SpaHands.Tool("spa_01_cleanser_01"), false);
         EngineLoop.Step(5);
         Assert.True(GameData.SharedData.HasAnyStorePurchase());
-        foreach (GameUIDressCategoryFrameSpriteButton tCategory in Object.FindObjectsOfType<GameUIDressCategoryFrameSpriteButton>()) {
-            if (tCategory.ItemData.Name == "mask") {
-                UICamera.Click(tCategory.gameObject);
-            }
-        }
+        UICamera.Click(MakeupHands.Category("mask"));
         WaitForTool("spa_01_mask_01");
         Assert.False(SpaHands.Tool("spa_01_mask_01").GetComponent<UnlockableButton>().Locked);
         SpaHands.Use("spa_01_mask_01", tMarks, 0);
