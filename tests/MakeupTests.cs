@@ -92,4 +92,27 @@ public class MakeupTests
         Assert.Equal(20, GameScoreManager.SharedScore.SceneScore(GameSceneNames.MakeUp));
         Assert.True(TallenorDressController.SharedController.StyleItemIsDressed("eyelash_002"));
     }
+
+    [Fact]
+    public void WithoutAVideoALockedIconOpensTheDressesStoreWhosePurchaseUnlocksTheIconsForTheTool()
+    {
+        EnterMakeup();
+        DressScene.PutMiniStore();
+        OpenCategory("lipstick", "lipstick_001");
+        GameUIDressIconSpriteButton tIcon = MakeupHands.Icon("lipstick_001").GetComponent<GameUIDressIconSpriteButton>();
+        UICamera.Click(tIcon.gameObject);
+        Game.RunUntil(() => GameObject.Find("Dresses") != null && GameStoreController.SharedController.StoreManager.StoreIsProcessing);
+        Assert.Equal(GameStoreProductId.Dresses, ((GameMiniStoreManager)GameStoreController.SharedController.StoreManager).SingleStoreProductId);
+
+        Unibiller.RecordPurchase("unlock_dresses", "unlock_dresses");
+        EngineLoop.Step(2);
+        UICamera.Click(GameObject.Find("Dresses"));
+        Game.RunUntil(() => !GameStoreController.SharedController.StoreIsProcessing);
+        Assert.False(tIcon.Locked);
+        Assert.False(MakeupHands.Icon("lipstick_002").GetComponent<GameUIDressIconSpriteButton>().Locked);
+        UICamera.Click(tIcon.gameObject);
+        EngineLoop.Step(20);
+        MakeupHands.Paint(new Vector2(0.5f, 0.9f));
+        Assert.Equal(MakeupScene.Lipstick, MakeupHands.FaceColor(0.5f, 0.9f));
+    }
 }
