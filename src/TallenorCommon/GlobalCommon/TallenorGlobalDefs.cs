@@ -16,7 +16,7 @@ namespace TallenorCommon.GlobalCommon {
 
         /// <summary>
         /// Instantiates pPrefab under pParent with an identity local transform and the parent's
-        /// layer, and returns it; null when there is no prefab.
+        /// layer, and returns it; an empty child when there is no prefab.
         /// </summary>
         public static GameObject AddChild(GameObject pParent, GameObject pPrefab) {
             return AddChild(pParent, null, pPrefab);
@@ -36,7 +36,7 @@ namespace TallenorCommon.GlobalCommon {
         /// </summary>
         public static GameObject AddChild(GameObject pParent, string pName, GameObject pPrefab) {
             if (pPrefab == null) {
-                return null;
+                return AddChild(pParent, pName ?? "GameObject");
             }
 
             GameObject tChild = (GameObject)UnityEngine.Object.Instantiate(pPrefab);
