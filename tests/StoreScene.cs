@@ -29,8 +29,8 @@ public static class StoreScene
     }
 
     /// <summary>The mini store: the "full" bundle button, one button per single product (named as the manager matches
-    /// them), the shop button, the name sprite, the bundle's "Party_buy" parts and the background.</summary>
-    public static void PutMiniStore()
+    /// them) when asked, the shop button, the name sprite, the bundle's "Party_buy" parts and the background.</summary>
+    public static void PutMiniStore(bool pWithSingles)
     {
         Resources.PutPrefab("common_mini_store", pRoot => {
             GameMiniStoreManager tManager = pRoot.AddComponent<GameMiniStoreManager>();
@@ -42,10 +42,12 @@ public static class StoreScene
             StartScene.Child(StartScene.Child(tUi, "Party_buy"), "Label - Bundle").SetActive(false);
             StartScene.Button<GameUISpriteIDButton>(tUi, "UI - Sprite Button (Id) Shop", new Vector3(300f, -300f, 0f)).buttonId = GameButtonId.Store_Shop;
             ProductButton(tUi, "Button - Full", GameStoreProductId.Unlock_All, new Vector3(-200f, 0f, 0f));
-            ProductButton(tUi, "Button - Dresses", GameStoreProductId.Dresses, new Vector3(200f, 0f, 0f));
-            ProductButton(tUi, "Button - Dance", GameStoreProductId.SceneLimitation_Dance, new Vector3(200f, 0f, 0f));
-            ProductButton(tUi, "Button - Spa", GameStoreProductId.SceneLimitation_Spa, new Vector3(200f, 0f, 0f));
-            ProductButton(tUi, "Button - Photo", GameStoreProductId.SceneLimitation_Photo, new Vector3(200f, 0f, 0f));
+            if (pWithSingles) {
+                ProductButton(tUi, "Button - Dresses", GameStoreProductId.Dresses, new Vector3(200f, 0f, 0f));
+                ProductButton(tUi, "Button - Dance", GameStoreProductId.SceneLimitation_Dance, new Vector3(200f, 0f, 0f));
+                ProductButton(tUi, "Button - Spa", GameStoreProductId.SceneLimitation_Spa, new Vector3(200f, 0f, 0f));
+                ProductButton(tUi, "Button - Photo", GameStoreProductId.SceneLimitation_Photo, new Vector3(200f, 0f, 0f));
+            }
             tManager.uiStoreObjectPrefab = tUi;
         });
     }
