@@ -13,7 +13,6 @@ public class StoreTests
         Game.Start(true);
         Scenes.PutMap();
         StoreScene.PutNormalStore();
-        StoreScene.PutMiniStore(true);
         UICamera.Click(Scenes.Button(GameButtonId.Main_Start));
         Game.RunUntil(() => Game.InScene(GameSceneId.Map));
         List<GameStoreController.EventState> tEvents = new List<GameStoreController.EventState>();
@@ -24,6 +23,11 @@ public class StoreTests
     internal static void OpenStore(GameButtonId pButtonId)
     {
         UICamera.Click(Scenes.Button(pButtonId));
+        StoreShown();
+    }
+
+    internal static void StoreShown()
+    {
         Game.RunUntil(() => StoreScene.ProductButton(GameStoreProductId.Unlock_All) != null);
         EngineLoop.Step(2);
     }
