@@ -64,8 +64,10 @@ public class StoreTests
         Assert.False(GameData.SharedData.AdsIsRemoved);
         Assert.Equal(string.Empty, Price(GameStoreProductId.Unlock_All));
 
-        UICamera.Click(Scenes.Button(GameButtonId.Store_Close));
+        // The back key closes the store, not the Map.
+        Input.PressKey(KeyCode.Escape);
         Game.RunUntil(() => !tStore.StoreIsProcessing);
+        Assert.True(Game.InScene(GameSceneId.Map));
         Assert.Null(StoreScene.ProductButton(GameStoreProductId.Unlock_All));
         Assert.False(GameMainController.SharedController.MainScreenMask.GetComponent<Collider>().enabled);
         Assert.Equal(GameStoreController.EventState.Closed, tEvents[2]);
