@@ -38,10 +38,13 @@ public static class StartScene
         tMainCamera.AddComponent<Camera>().cullingMask = ~(1 << UILayer);
         tMainCamera.AddComponent<AudioListener>();
         tMainCamera.transform.localPosition = new Vector3(0f, 1f, -5f);
-        Tagged(tSceneRoot, "Background Root", "Scene_Background_Root").transform.localPosition = new Vector3(0f, 1f, 10f);
+        // The background rides on the camera, 15 in front of it, and takes the taps and swipes that miss the content.
+        GameObject tBackgroundRoot = Tagged(tMainCamera, "Background Root", "Scene_Background_Root");
+        tBackgroundRoot.transform.localPosition = new Vector3(0f, 0f, 15f);
+        tBackgroundRoot.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 0.01f);
         GameObject tContentRoot = Tagged(tSceneRoot, "Content Root", "Scene_Content_Root");
         GameObject tCharacterRoot = Tagged(tContentRoot, "Character Root", "Scene_Character_Root");
-        tCharacterRoot.AddComponent<WindowAutoYaw>();
+        tCharacterRoot.AddComponent<WindowAutoYaw>().uiCamera = tMainCamera.GetComponent<Camera>();
         tCharacterRoot.AddComponent<CapsuleCollider>().center = Vector3.up;
         Bride(Tagged(tCharacterRoot, "bride", "Player"));
         Tagged(tCharacterRoot, "Suit Effect", "Scene_Character_ParticleEffect").AddComponent<ParticleSystem>().playOnAwake = false;
@@ -61,10 +64,16 @@ public static class StartScene
         return tMainController;
     }
 
-    /// <summary>The bride: her root bone, her body, face, eyelashes and eye colour meshes (the face can be painted).</summary>
+    /// <summary>The bride: the clips the scenes play on her, her root bone, her body, face, eyelashes and eye colour meshes (the
+    /// face can be painted).</summary>
     private static void Bride(GameObject pBride)
     {
-        pBride.AddComponent<Animation>();
+        Animation tAnimation = pBride.AddComponent<Animation>();
+        // The clips the scenes play on her: face shaping, the dress-up poses, the photo poses alone and with the groom.
+        foreach (string tClip in new string[] { "face_headup", "face_headup0", "face_headdown", "face_headdown0", "breathe", "shang", "xia", "feiwen", "hi", "no",
+            "pose1", "pose2", "pose3", "photo_001", "photo_02_001", "photo_003", "photo_004", "photo_005", "breath_01" }) {
+            tAnimation.AddClip(new AnimationClip { name = tClip }, tClip);
+        }
         pBride.AddComponent<TallenorRoleIdleAnimationPlayer>();
         Child(Child(pBride, "doll"), "doll Pelvis");
         foreach (string tPart in new string[] { "character_body", "character_face", "eyelash_01_eyelash", "eyecolor_01_eyecolor" }) {
