@@ -39,13 +39,7 @@ public static class PhotoScene
                 tAnimation.AddClip(new AnimationClip { name = tClip }, tClip);
             }
         });
-        Resources.PutPrefab("common_scene_lock_mask", pRoot => {
-            pRoot.AddComponent<GameSceneLockMask>().lockMaskObjectPrefab = Scenes.Prefab("Scene Lock", pLock => {
-                pLock.layer = StartScene.UILayer;
-                StartScene.Button<GameUISpriteIDButton>(pLock, "Map", new Vector3(-100f, 0f, 0f)).buttonId = GameButtonId.Common_Map;
-                StartScene.Button<GameUISpriteIDButton>(pLock, "Unlock", new Vector3(100f, 0f, 0f)).buttonId = GameButtonId.SceneLock_UnLock;
-            });
-        });
+        StoreScene.PutLockMask(GameSceneLockMaskType.ShowLockFirst);
         Resources.PutPrefab("common_screenshot_capture", pRoot => {
             pRoot.AddComponent<Animation>().AddClip(new AnimationClip(), "ScreenshotCapture_Flash");
             pRoot.AddComponent<AudioSource>().playOnAwake = false;

@@ -91,13 +91,7 @@ public static class SpaScene
         foreach (string tSign in new string[] { "sign_yandai", "sign_queban", "sign_bitie" }) {
             Resources.PutPrefab(tSign, pSign => pSign.AddComponent<UISprite>());
         }
-        Resources.PutPrefab("common_scene_lock_mask", pMask => {
-            pMask.AddComponent<GameSceneLockMask>().lockMaskObjectPrefab = Scenes.Prefab("Scene Lock", pLock => {
-                pLock.layer = StartScene.UILayer;
-                StartScene.Button<GameUISpriteIDButton>(pLock, "Map", new Vector3(-200f, 0f, 0f)).buttonId = GameButtonId.Common_Map;
-                StartScene.Button<GameUISpriteIDButton>(pLock, "Unlock", new Vector3(200f, 0f, 0f)).buttonId = GameButtonId.SceneLock_UnLock;
-            });
-        });
+        StoreScene.PutLockMask(GameSceneLockMaskType.ShowLockFirst);
     }
 
     /// <summary>A texture of one colour.</summary>

@@ -97,6 +97,7 @@ public static class StoreScene
             GameSceneLockMask tMask = pRoot.AddComponent<GameSceneLockMask>();
             tMask.mSelfLockMaskType = pType;
             tMask.lockMaskObjectPrefab = Scenes.Prefab("Scene Lock Mask", pUi => {
+                pUi.layer = StartScene.UILayer;
                 StartScene.Button<GameUISpriteIDButton>(pUi, "Map", new Vector3(-440f, 330f, 0f)).buttonId = GameButtonId.Common_Map;
                 StartScene.Button<GameUISpriteIDButton>(pUi, "Unlock", Vector3.zero).buttonId = GameButtonId.SceneLock_UnLock;
                 GameObject tLeftTime = StartScene.Button<GameUISpriteIDButton>(pUi, "Left Time", new Vector3(0f, -200f, 0f)).gameObject;
