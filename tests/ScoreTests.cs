@@ -27,6 +27,18 @@ public class ScoreTests
         Assert.Equal(50 + 35 + 25, tScore.SceneScore(GameSceneNames.DressUp));
     }
 
+    [Fact]
+    public void AScoreThatIsNotANumberStopsTheConfigFromLoading()
+    {
+        UnityEngine.Resources.Put("scoreconfig_bad", new UnityEngine.TextAsset("<score_config><categorys><category scene_name=\"dressup\" category_name=\"dress\" score=\"lots\"/></categorys><suits/></score_config>"));
+        GameScoreManager tScore = (GameScoreManager)System.Activator.CreateInstance(typeof(GameScoreManager), true);
+        System.Reflection.MethodInfo tLoad = typeof(GameScoreManager).GetMethod("LoadScoreInfoDataFromXmlFile", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        typeof(GameScoreManager).GetField("mCategorys", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(tScore, new Dictionary<string, GameCategoryModel>());
+
+        System.Reflection.TargetInvocationException tError = Assert.Throws<System.Reflection.TargetInvocationException>(() => tLoad.Invoke(tScore, new object[] { "scoreconfig_bad" }));
+        Assert.IsType<System.FormatException>(tError.InnerException);
+    }
+
     private static void ToMap()
     {
         Game.Start();
