@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Puts in the Dance scene: its manager with the popups, the prompts and the bridesmaid, its UI, the level "Dance"
-/// with the tagged cameras and effects, the hand trail and score panel it loads, and the scene lock mask and mini
-/// store the mid-dance offer opens.
+/// with the tagged cameras and effects, the hand trail and score panel it loads, and (the store's) scene lock mask and
+/// mini store the mid-dance offer opens.
 /// </summary>
 public static class DanceScene
 {
@@ -78,7 +78,8 @@ public static class DanceScene
             WeddingScene.Clips(StartScene.Child(pPanel, "UI - Obj - Stars"), 1f, "Dance_UI_Star1", "Dance_UI_Star2", "Dance_UI_Star2_5", "Dance_UI_Star3",
                 "Dance_UI_Star3_5", "Dance_UI_Star4", "Dance_UI_Star4_5", "Dance_UI_Star5");
         });
-        PutStore();
+        StoreScene.PutLockMask(GameSceneLockMaskType.ShowMiniStoreFirst);
+        StoreScene.PutMiniStore(true);
     }
 
     /// <summary>The scene UI: pause and map buttons, the difficulty and continue popups, the countdowns, the ranking
@@ -171,30 +172,6 @@ public static class DanceScene
         tRig.AddComponent<AudioSource>().playOnAwake = false;
         WeddingScene.Tagged(pTag + "_Pos", pTag + "_Pos", tRig).transform.localPosition = new Vector3(0f, 1.5f, -4f);
         WeddingScene.Tagged(pTag + "_Focus", pTag + "_Focus", tRig).transform.localPosition = new Vector3(0f, 1f, 0f);
-    }
-
-    /// <summary>The scene lock mask (its map and unlock buttons) and the mini store it opens: the full bundle, the
-    /// single products, close and shop buttons, and the purchase that buys straight away.</summary>
-    private static void PutStore()
-    {
-        Resources.PutPrefab("common_scene_lock_mask", pRoot => {
-            pRoot.AddComponent<GameSceneLockMask>().lockMaskObjectPrefab = Popup("Scene Lock", GameButtonId.Common_Map, GameButtonId.SceneLock_UnLock);
-        });
-        Resources.PutPrefab("common_mini_store", pRoot => {
-            GameMiniStoreManager tStore = pRoot.AddComponent<GameMiniStoreManager>();
-            tStore.storeProductPurchaseObjectPrefab = Scenes.Prefab("Store Purchase", pPurchase => pPurchase.AddComponent<GameStoreProductPurchase>());
-            tStore.uiStoreObjectPrefab = Scenes.Prefab("Mini Store", pUi => {
-                pUi.layer = StartScene.UILayer;
-                pUi.AddComponent<TallenorCommon.GlobalCommon.TallenorUITransitionPlayer>();
-                StartScene.Button<GameUIStoreProductSpriteButton>(pUi, "Button - Full", new Vector3(-150f, 0f, 0f)).storeProductId = GameStoreProductId.Unlock_All;
-                StartScene.Button<GameUIStoreProductSpriteButton>(pUi, "Button - Dresses", new Vector3(150f, 0f, 0f)).storeProductId = GameStoreProductId.Dresses;
-                StartScene.Button<GameUISpriteIDButton>(pUi, "Close", new Vector3(300f, 200f, 0f)).buttonId = GameButtonId.Store_Close;
-                StartScene.Button<GameUISpriteIDButton>(pUi, "UI - Sprite Button (Id) Shop", new Vector3(0f, -200f, 0f)).buttonId = GameButtonId.Store_Shop;
-                StartScene.Child(StartScene.Child(pUi, "Party_buy"), "Bundle Items").SetActive(false);
-                Sprite(pUi, "Sprite - Name");
-                StartScene.Child(pUi, "Texture - Background").AddComponent<UITexture>();
-            });
-        });
     }
 
     private static GameObject Sprite(GameObject pParent, string pName)

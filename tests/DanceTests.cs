@@ -234,11 +234,11 @@ public class DanceTests
         // Back closes the store, the lock's unlock button opens it again, its close button closes it: the lock stays.
         Input.PressKey(KeyCode.Escape);
         Game.RunUntil(() => GameStoreController.SharedController.StoreManager == null);
-        Game.RunUntil(() => GameObject.Find("Scene Lock") != null);
+        Game.RunUntil(() => GameObject.Find("Scene Lock Mask") != null);
         UICamera.Click(Scenes.Button(GameButtonId.SceneLock_UnLock));
         Game.RunUntil(() => StoreIsShowing());
         UICamera.Click(Scenes.Button(GameButtonId.Store_Close));
-        Game.RunUntil(() => GameObject.Find("Scene Lock") != null);
+        Game.RunUntil(() => GameObject.Find("Scene Lock Mask") != null);
         Wait(20f);
         Assert.Equal(0, tPrompts.childCount);
         Assert.True(Game.InScene(GameSceneId.Dance));
