@@ -1,33 +1,11 @@
-// Stand-in for NGUI's helpers (NGUITools, NGUIMath, NGUIDebug): children added under a parent, the camera that
-// draws a layer, component lookups up the hierarchy, UI sounds at the UI volume, and the bounds of a widget tree.
+// Stand-in for NGUI's helpers (NGUITools, NGUIMath, NGUIDebug): the camera that draws a layer, component lookups
+// up the hierarchy, UI sounds at the UI volume, and the bounds of a widget tree.
 using UnityEngine;
 
 public static class NGUITools
 {
     /// <summary>The volume of UI sounds; 0 silences them.</summary>
     public static float soundVolume = 1f;
-
-    /// <summary>A copy of the prefab under the parent, at its origin, on the parent's layer.</summary>
-    public static GameObject AddChild(this GameObject pParent, GameObject pPrefab)
-    {
-        GameObject tChild = (GameObject)Object.Instantiate(pPrefab);
-        if (pParent != null) {
-            Transform tTransform = tChild.transform;
-            tTransform.parent = pParent.transform;
-            tTransform.localPosition = Vector3.zero;
-            tTransform.localRotation = Quaternion.identity;
-            tTransform.localScale = Vector3.one;
-            tChild.layer = pParent.layer;
-        }
-        return tChild;
-    }
-
-    public static void SetActive(GameObject pGo, bool pState)
-    {
-        if (pGo != null) {
-            pGo.SetActive(pState);
-        }
-    }
 
     /// <summary>The camera that draws the layer: a UI camera first, then any enabled camera, or null.</summary>
     public static Camera FindCameraForLayer(int pLayer)
