@@ -59,7 +59,7 @@ public static class ChooseScenes
                 StartScene.Child(pContent, "Shadow").AddComponent<TallenorSceneObjectShadow>();
             });
             tScene.roleCharacterPrefab = Scenes.Prefab("Role Character", pCharacter => {
-                Clips(pCharacter.AddComponent<Animation>(), 2f, "chooseanimation_01", "chooseanimation_02");
+                Scenes.Clips(pCharacter, 2f, "chooseanimation_01", "chooseanimation_02");
                 StartScene.Child(StartScene.Child(pCharacter, "doll"), "doll Pelvis");
             });
 
@@ -77,6 +77,7 @@ public static class ChooseScenes
             }
             StartScene.Button<GameUISpriteIDButton>(tUi, "UI - Sprite Button (Id) - map", new Vector3(-440f, 330f, 0f)).buttonId = GameButtonId.Common_Map;
             StartScene.Button<GameUISpriteIDButton>(tUi, "Confirm", new Vector3(440f, -300f, 0f)).buttonId = GameButtonId.Role_Confirm;
+            StartScene.Button<GameUISpriteIDButton>(tUi, "Store", new Vector3(440f, 330f, 0f)).buttonId = GameButtonId.Common_Store;
             tScene.sceneUIObjectPrefab = tUi;
         });
     }
@@ -108,16 +109,11 @@ public static class ChooseScenes
         });
     }
 
-    /// <summary>The groom choice: the four grooms (entry and invitation clips, a body to tint), the effect under the
-    /// tapped one, the map and confirm buttons.</summary>
+    /// <summary>The groom choice: the four grooms, the effect under the tapped one, the map, confirm and store
+    /// buttons.</summary>
     public static void PutGroomDress()
     {
-        foreach (string tGroom in GameData.SharedData.GroomPerfabNames) {
-            Resources.PutPrefab(tGroom, pGroom => {
-                Clips(pGroom.AddComponent<Animation>(), 1f, "inviting_init", "inviting1", "inviting2");
-                StartScene.Child(pGroom, "body").AddComponent<SkinnedMeshRenderer>();
-            });
-        }
+        Scenes.PutGrooms();
         Resources.PutPrefab("scene_manager_groomdress", pRoot => {
             GameGroomDressSceneManager tScene = pRoot.AddComponent<GameGroomDressSceneManager>();
             tScene.backgroundResourceName = "groom_background";
@@ -126,6 +122,7 @@ public static class ChooseScenes
             tUi.layer = StartScene.UILayer;
             StartScene.Button<GameUISpriteIDButton>(tUi, "UI - Sprite Button (Id) - map", new Vector3(-440f, 330f, 0f)).buttonId = GameButtonId.Common_Map;
             StartScene.Button<GameUISpriteIDButton>(tUi, "Confirm", new Vector3(440f, -300f, 0f)).buttonId = GameButtonId.Role_Confirm;
+            StartScene.Button<GameUISpriteIDButton>(tUi, "Store", new Vector3(440f, 330f, 0f)).buttonId = GameButtonId.Common_Store;
             tScene.sceneUIObjectPrefab = tUi;
         });
     }
@@ -155,17 +152,6 @@ public static class ChooseScenes
         pObject.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
         pObject.AddComponent<UIPlaySound>();
         return pObject.AddComponent<T>();
-    }
-
-    /// <summary>Gives the animation clips of the given names and length.</summary>
-    private static void Clips(Animation pAnimation, float pLength, params string[] pNames)
-    {
-        foreach (string tName in pNames) {
-            AnimationClip tClip = new AnimationClip();
-            tClip.name = tName;
-            tClip.length = pLength;
-            pAnimation.AddClip(tClip, tName);
-        }
     }
 
     /// <summary>A phase of a one-finger drag that started at pStart and has moved by pMove.</summary>

@@ -17,11 +17,11 @@ public static class DanceScene
 
     public static void Put()
     {
-        WeddingScene.PutGrooms();
+        Scenes.PutGrooms();
         Resources.PutPrefab("scene_manager_dance_01", pRoot => {
             GameDanceSceneManager tManager = pRoot.AddComponent<GameDanceSceneManager>();
             tManager.dancerPrefab = Scenes.Prefab("Bridesmaid", pDancer => {
-                WeddingScene.Clips(pDancer, 1f, "banniang_stay", "banniang_01", "banniang_02", "banniang_03", "clap", "dance_01", "dance_02");
+                Scenes.Clips(pDancer, 1f, "banniang_stay", "banniang_01", "banniang_02", "banniang_03", "clap", "dance_01", "dance_02");
                 StartScene.Child(pDancer, "doll");
             });
             tManager.mPopupDanceTutorial = Popup("Popup Dance Tutorial", GameButtonId.Dance_Tutorial_Close);
@@ -64,7 +64,7 @@ public static class DanceScene
             Rig("CameraEntrance", "entrance", 5.4f);
             Rig("CameraCelebrate", "celebrate", 3f);
             Rig("CameraDance", "dance", DanceLength);
-            WeddingScene.Clips(WeddingScene.Tagged("Award", "PositionAward"), 3f, "award");
+            Scenes.Clips(WeddingScene.Tagged("Award", "PositionAward"), 3f, "award");
         });
         Resources.PutPrefab("TrailBox", pTrail => pTrail.AddComponent<WeaponTrail>());
         Resources.PutPrefab("UI - GameObject - ScoreTotal - NO1", pPanel => {
@@ -75,7 +75,7 @@ public static class DanceScene
                 StartScene.Child(pPanel, "UI - Label - Score" + tScore).AddComponent<UILabel>();
             }
             StartScene.Child(pPanel.transform.Find("UI - Label - ScoreTotal").gameObject, "Count").AddComponent<AudioSource>().playOnAwake = false;
-            WeddingScene.Clips(StartScene.Child(pPanel, "UI - Obj - Stars"), 1f, "Dance_UI_Star1", "Dance_UI_Star2", "Dance_UI_Star2_5", "Dance_UI_Star3",
+            Scenes.Clips(StartScene.Child(pPanel, "UI - Obj - Stars"), 1f, "Dance_UI_Star1", "Dance_UI_Star2", "Dance_UI_Star2_5", "Dance_UI_Star3",
                 "Dance_UI_Star3_5", "Dance_UI_Star4", "Dance_UI_Star4_5", "Dance_UI_Star5");
         });
         StoreScene.PutLockMask(GameSceneLockMaskType.ShowMiniStoreFirst);
@@ -97,23 +97,23 @@ public static class DanceScene
             StartScene.Button<GameUISpriteIDButton>(tSelect, "Beginner", new Vector3(-150f, 0f, 0f)).buttonId = GameButtonId.Dance_Beginner;
             StartScene.Button<GameUISpriteIDButton>(tSelect, "Master", new Vector3(150f, 0f, 0f)).buttonId = GameButtonId.Dance_Master;
         }
-        WeddingScene.Clips(StartScene.Child(tUi, "UI - Texture - Score BG"), 0.5f, "Dance_UI_Ranking_Appear", "Dance_UI_Ranking_DisAppear");
-        WeddingScene.Clips(StartScene.Child(tUi, "UI - Texture - Read GO"), 1f, "read_go");
-        WeddingScene.Clips(StartScene.Child(tUi, "UI - Texture - 321"), 3f, "read_321");
+        Scenes.Clips(StartScene.Child(tUi, "UI - Texture - Score BG"), 0.5f, "Dance_UI_Ranking_Appear", "Dance_UI_Ranking_DisAppear");
+        Scenes.Clips(StartScene.Child(tUi, "UI - Texture - Read GO"), 1f, "read_go");
+        Scenes.Clips(StartScene.Child(tUi, "UI - Texture - 321"), 3f, "read_321");
         StartScene.Child(tUi, "UI - Texture - Mask");
         GameObject tCombo = StartScene.Child(tUi, "Sprite - Combo");
         GameUIScoreEffects tComboDigits = tCombo.AddComponent<GameUIScoreEffects>();
         tComboDigits.mFirstObj = Sprite(tCombo, "Digit 1");
         tComboDigits.mSecondObj = Sprite(tCombo, "Digit 2");
         tComboDigits.mThirdObj = Sprite(tCombo, "Digit 3");
-        WeddingScene.Clips(StartScene.Child(tUi, "Sprite - AllCombo"), 1f, "Dance_UI_ShowAllCombo");
+        Scenes.Clips(StartScene.Child(tUi, "Sprite - AllCombo"), 1f, "Dance_UI_ShowAllCombo");
         StartScene.Child(tUi, "Label - Tallenor").AddComponent<UILabel>();
         StartScene.Child(tUi, "Label - Tallenor - Score").AddComponent<UILabel>();
         StartScene.Child(tUi, "Score - Tallenor");
         WeddingScene.Tagged("Prompts", "DanceButtonPos", tUi);
         WeddingScene.Tagged("Score Panel", "DanceScorePos", tUi);
         GameObject tShowTime = WeddingScene.Tagged("Show Time", "DanceShowTime", tUi);
-        WeddingScene.Clips(tShowTime, 2f, "Dance_UI_ShowTime_Appear");
+        Scenes.Clips(tShowTime, 2f, "Dance_UI_ShowTime_Appear");
         tShowTime.AddComponent<AudioSource>().playOnAwake = false;
         StartScene.Child(tShowTime, "Stars").AddComponent<ParticleSystem>().playOnAwake = false;
         return tUi;
@@ -130,7 +130,7 @@ public static class DanceScene
         if (pAnimated == null) {
             return;
         }
-        Animation tAnimation = WeddingScene.Clips(pAnimated, PromptLength, "Dance_UI_Button_Show");
+        Animation tAnimation = Scenes.Clips(pAnimated, PromptLength, "Dance_UI_Button_Show");
         tAnimation.playAutomatically = true;
         string tRing = pAnimated == pButton ? "ClickEffects" : "UI - Sprite Button - Dance - DoubleClick1/ClickEffects";
         tAnimation.clip.SetCurve(tRing, typeof(Transform), "localScale.x", AnimationCurve.Linear(0f, PromptLength, PromptLength, 0f));
@@ -146,7 +146,7 @@ public static class DanceScene
         List<GameObject> tScores = new List<GameObject>();
         foreach (string tScore in new string[] { "Perfect", "Cool", "Good", "Miss" }) {
             GameObject tEffect = StartScene.Child(pButton, "Score - " + tScore);
-            WeddingScene.Clips(tEffect, 1f, "Dance_UI_Cool_Effect");
+            Scenes.Clips(tEffect, 1f, "Dance_UI_Cool_Effect");
             tEffect.SetActive(false);
             tScores.Add(tEffect);
         }
@@ -168,7 +168,7 @@ public static class DanceScene
     private static void Rig(string pTag, string pClip, float pLength)
     {
         GameObject tRig = WeddingScene.Tagged(pTag, pTag);
-        WeddingScene.Clips(tRig, pLength, pClip);
+        Scenes.Clips(tRig, pLength, pClip);
         tRig.AddComponent<AudioSource>().playOnAwake = false;
         WeddingScene.Tagged(pTag + "_Pos", pTag + "_Pos", tRig).transform.localPosition = new Vector3(0f, 1.5f, -4f);
         WeddingScene.Tagged(pTag + "_Focus", pTag + "_Focus", tRig).transform.localPosition = new Vector3(0f, 1f, 0f);

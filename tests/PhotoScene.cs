@@ -33,12 +33,7 @@ public static class PhotoScene
             tFocus.AddComponent<TweenScale>().enabled = false;
             tManager.sceneUIObjectPrefab = tUi;
         });
-        Resources.PutPrefab("groom/groom_001", pGroom => {
-            Animation tAnimation = pGroom.AddComponent<Animation>();
-            foreach (string tClip in new string[] { "photo_001", "photo_02_001", "photo_003", "photo_004", "photo_005", "breath_01" }) {
-                tAnimation.AddClip(new AnimationClip { name = tClip }, tClip);
-            }
-        });
+        Scenes.PutGrooms();
         StoreScene.PutLockMask(GameSceneLockMaskType.ShowLockFirst);
         Resources.PutPrefab("common_screenshot_capture", pRoot => {
             pRoot.AddComponent<Animation>().AddClip(new AnimationClip(), "ScreenshotCapture_Flash");

@@ -36,7 +36,7 @@ public class SceneLockTests : System.IDisposable
             pOnMap(GameData.SharedData);
         }
         StoreScene.PutMiniStore(pMiniStoreSingles);
-        StoreScene.PutGroomDress();
+        ChooseScenes.PutGroomDress();
         StoreScene.PutLockMask(pType);
         UICamera.Click(Scenes.Button(GameButtonId.Map_Dance));
         Game.RunUntil(() => Game.InScene(GameSceneId.GroomDress));

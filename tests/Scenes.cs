@@ -55,6 +55,36 @@ public static class Scenes
         return tButton.gameObject;
     }
 
+    /// <summary>The four grooms, with the skin parts the scenes tint and the clips the groom choice, the photo, the
+    /// wedding and the dance play.</summary>
+    public static void PutGrooms()
+    {
+        foreach (string tName in GameData.SharedData.GroomPerfabNames) {
+            Resources.PutPrefab(tName, pGroom => {
+                Clips(pGroom, WeddingScene.ClipLength, "breath_01", "photo_001", "photo_02_001", "photo_003", "photo_004", "photo_005", "shengli", "dance_01", "dance_02", "inviting_init", "inviting1", "inviting2");
+                StartScene.Child(pGroom, "head").AddComponent<SkinnedMeshRenderer>();
+                StartScene.Child(pGroom, "body").AddComponent<SkinnedMeshRenderer>();
+            });
+        }
+    }
+
+    /// <summary>An Animation holding clips of the given length under their names, the first as its default clip.</summary>
+    public static Animation Clips(GameObject pObject, float pLength, params string[] pNames)
+    {
+        Animation tAnimation = pObject.GetComponent<Animation>() ?? pObject.AddComponent<Animation>();
+        tAnimation.playAutomatically = false;
+        foreach (string tName in pNames) {
+            AnimationClip tClip = new AnimationClip();
+            tClip.name = tName;
+            tClip.length = pLength;
+            tAnimation.AddClip(tClip, tName);
+            if (tAnimation.clip == null) {
+                tAnimation.clip = tClip;
+            }
+        }
+        return tAnimation;
+    }
+
     /// <summary>A prefab that is not a scene's own (a popup, a label), built by the action.</summary>
     public static GameObject Prefab(string pName, System.Action<GameObject> pBuild)
     {

@@ -107,22 +107,6 @@ public static class StoreScene
         });
     }
 
-    /// <summary>The groom scene, locked until bought: its UI with the map button, and the four grooms.</summary>
-    public static void PutGroomDress()
-    {
-        for (int i = 1; i <= 4; i++) {
-            Resources.PutPrefab("groom/groom_00" + i, pGroom => StartScene.Child(pGroom, "body"));
-        }
-        Resources.PutPrefab("scene_manager_groomdress", pRoot => {
-            GameGroomDressSceneManager tScene = pRoot.AddComponent<GameGroomDressSceneManager>();
-            tScene.backgroundResourceName = "groom_background";
-            GameObject tUi = new GameObject("UI Root (2D) - GroomDress");
-            tUi.layer = StartScene.UILayer;
-            StartScene.Button<GameUISpriteIDButton>(tUi, "UI - Sprite Button (Id) - map", new Vector3(-440f, 330f, 0f)).buttonId = GameButtonId.Common_Map;
-            StartScene.Button<GameUISpriteIDButton>(tUi, "Store", new Vector3(440f, 330f, 0f)).buttonId = GameButtonId.Common_Store;
-            tScene.sceneUIObjectPrefab = tUi;
-        });
-    }
 
     /// <summary>The live lock mask's button with that id.</summary>
     public static GameObject LockButton(GameButtonId pButtonId)

@@ -142,7 +142,7 @@ public class StoreTests
         List<string> tFailed = new List<string>();
         System.Action<PurchasableItem> tOnFailed = pItem => tFailed.Add(pItem.Id);
         Unibiller.OnPurchaseFailed += tOnFailed;
-        StoreScene.PutGroomDress();
+        ChooseScenes.PutGroomDress();
         UICamera.Click(Scenes.Button(GameButtonId.Map_Dance));
         Game.RunUntil(() => Game.InScene(GameSceneId.GroomDress));
         UICamera.Click(Scenes.Button(GameButtonId.Common_Store));

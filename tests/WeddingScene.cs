@@ -14,7 +14,7 @@ public static class WeddingScene
 
     public static void Put()
     {
-        PutGrooms();
+        Scenes.PutGrooms();
         Resources.PutPrefab("scene_manager_wedding", pRoot => {
             GameWeddingSceneManager tManager = pRoot.AddComponent<GameWeddingSceneManager>();
             tManager.BrideRingPerfeb = Scenes.Prefab("Ring Icon", pIcon => {
@@ -41,13 +41,13 @@ public static class WeddingScene
         });
         EngineLoop.PutLevel("Wedding", () => {
             new GameObject("WeddingSceneRoot");
-            Clips(Tagged("Camera Rig", "weddingCameraAnim"), ClipLength, "camera_part1", "camera_part2", "camera_part3", "camera_part4", "camera_part5", "camera_part6");
+            Scenes.Clips(Tagged("Camera Rig", "weddingCameraAnim"), ClipLength, "camera_part1", "camera_part2", "camera_part3", "camera_part4", "camera_part5", "camera_part6");
             Tagged("Camera", "weddingCamera").transform.position = new Vector3(0f, 1.5f, -3f);
             Tagged("Camera Target", "weddingCameraTarget").transform.position = new Vector3(0f, 1f, 0f);
-            Clips(Tagged("Curtain", "weddingCurtain"), 2f, "curtain");
-            Clips(Tagged("Groom Ring", "weddingGroomRing"), 2f, "groom_ring");
+            Scenes.Clips(Tagged("Curtain", "weddingCurtain"), 2f, "curtain");
+            Scenes.Clips(Tagged("Groom Ring", "weddingGroomRing"), 2f, "groom_ring");
             GameObject tBrideRing = Tagged("Bride Ring", "weddingBrideRing");
-            Clips(tBrideRing, 2f, "bride_ring");
+            Scenes.Clips(tBrideRing, 2f, "bride_ring");
             StartScene.Child(tBrideRing, "ring").AddComponent<SkinnedMeshRenderer>();
             StartScene.Child(tBrideRing, "Bone_Ring");
             GameObject tRingEffect = new GameObject("RingEffect");
@@ -61,34 +61,6 @@ public static class WeddingScene
         });
     }
 
-    /// <summary>The four grooms, with the skin parts the scenes tint and the clips they play.</summary>
-    public static void PutGrooms()
-    {
-        foreach (string tName in GameData.SharedData.GroomPerfabNames) {
-            Resources.PutPrefab(tName, pGroom => {
-                Clips(pGroom, ClipLength, "breath_01", "photo_001", "photo_02_001", "photo_003", "shengli", "dance_01", "dance_02");
-                StartScene.Child(pGroom, "head").AddComponent<SkinnedMeshRenderer>();
-                StartScene.Child(pGroom, "body").AddComponent<SkinnedMeshRenderer>();
-            });
-        }
-    }
-
-    /// <summary>An Animation holding clips of the given length under their names, the first as its default clip.</summary>
-    public static Animation Clips(GameObject pObject, float pLength, params string[] pNames)
-    {
-        Animation tAnimation = pObject.GetComponent<Animation>() ?? pObject.AddComponent<Animation>();
-        tAnimation.playAutomatically = false;
-        foreach (string tName in pNames) {
-            AnimationClip tClip = new AnimationClip();
-            tClip.name = tName;
-            tClip.length = pLength;
-            tAnimation.AddClip(tClip, tName);
-            if (tAnimation.clip == null) {
-                tAnimation.clip = tClip;
-            }
-        }
-        return tAnimation;
-    }
 
     /// <summary>The game's own scene switch, as a game button makes it: the next scene is named and the current one
     /// ends its play.</summary>
