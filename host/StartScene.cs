@@ -47,7 +47,10 @@ public static class StartScene
         tCharacterRoot.AddComponent<WindowAutoYaw>().uiCamera = tMainCamera.GetComponent<Camera>();
         tCharacterRoot.AddComponent<CapsuleCollider>().center = Vector3.up;
         Bride(Tagged(tCharacterRoot, "bride", "Player"));
-        Tagged(tCharacterRoot, "Suit Effect", "Scene_Character_ParticleEffect").AddComponent<ParticleSystem>().playOnAwake = false;
+        GameObject tSuitEffect = Tagged(tCharacterRoot, "Suit Effect", "Scene_Character_ParticleEffect");
+        tSuitEffect.SetActive(false);
+        tSuitEffect.AddComponent<ParticleSystem>().playOnAwake = false;
+        tSuitEffect.SetActive(true);
 
         // The singletons the scenes reach, and the controller with its gesture holder.
         new GameObject("Store Controller").AddComponent<GameStoreController>();
