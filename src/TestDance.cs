@@ -37,6 +37,8 @@ public class TestDance : MonoBehaviour
         
 		mDanceClick = GameObject.FindWithTag("DanceClick");
 		mDanceDoubleClick = GameObject.FindWithTag("DanceDoubleClick");
+		mDanceClick.GetComponent<DanceSceneButtonClick>().Init();
+		mDanceDoubleClick.GetComponent<DanceSceneButtonDoubleClick>().init();
 
 		// 监听音游编辑的score事件
         DanceSceneButton.sendScore += addScore;

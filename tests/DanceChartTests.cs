@@ -62,4 +62,45 @@ public class DanceChartTests : World
         Assert.Null(Load(Path.Combine(tFolder, "bad.json")));
         Assert.Empty(Load(Path.Combine(tFolder, "empty.json")).AppDatas);
     }
+
+    [Fact]
+    public void TheTestSceneShowsItsChartsPromptsAtTheirFrameCountAndTalliesTheMisses()
+    {
+        // The test scene holds the dance scene's prompts as templates and the three score labels.
+        DanceScene.Put();
+        GameDanceSceneManager tDance = Resources.Load<GameObject>("scene_manager_dance_01").GetComponent<GameDanceSceneManager>();
+        GameObject tUi = new GameObject("UI Root (2D)") { tag = "UI_Root" };
+        GameObject tClick = GameObject.Instantiate(tDance.singleClickBtn);
+        tClick.tag = "DanceClick";
+        GameObject tDouble = GameObject.Instantiate(tDance.doubleClickBtn);
+        tDouble.tag = "DanceDoubleClick";
+        UILabel[] tScores = new UILabel[3];
+        string[] tNames = { "Label - Coco - Score", "Label - Dancer1 - Score", "Label - Dancer2 - Score" };
+        for (int i = 0; i < 3; i++) {
+            tScores[i] = StartScene.Child(tUi, tNames[i]).AddComponent<UILabel>();
+        }
+        tUi.AddComponent<TestDance>();
+        EngineLoop.Step();
+        Assert.False(tClick.activeSelf || tDouble.activeSelf);
+
+        // The shipped test chart counts frames from the load: the click at frame 30, the pair 15 frames later.
+        Assert.True(EngineLoop.RunUntil(() => tClick.activeSelf, 2f));
+        Assert.Equal(31f, Time.frameCount, 1f);
+        Assert.Equal(new Vector3(-200f, 100f, 0f), tClick.transform.localPosition);
+        EngineLoop.Step(14);
+        Assert.False(tDouble.activeSelf);
+        EngineLoop.Step();
+        Assert.True(tDouble.activeSelf);
+        Assert.Equal(new Vector3(150f, 50f, 0f), tDouble.transform.Find("UI - Sprite Button - Dance - DoubleClick2").localPosition);
+
+        // A press scores the bride the button's points and the rivals about as much; an unpressed prompt misses.
+        EngineLoop.Step(15);
+        UICamera.Click(tClick);
+        Assert.Equal("3", tScores[0].text);
+        Assert.InRange(float.Parse(tScores[1].text), 1f, 5f);
+        EngineLoop.RunUntil(() => !tClick && !tDouble, 5f);
+        Assert.False(tClick || tDouble);
+        Assert.Equal("3", tScores[0].text);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }

@@ -259,7 +259,7 @@ namespace UnityEngine
         }
 
         public static string dataPath {
-            get { return AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar); }
+            get { return Path.Combine(AppContext.BaseDirectory, "Assets"); }
         }
 
         public static string streamingAssetsPath {
