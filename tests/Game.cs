@@ -23,6 +23,13 @@ public static class Game
         return GameMainController.SharedController;
     }
 
+    /// <summary>Moves the next daily present's saved time back, as if the hours had passed.</summary>
+    public static void PassDailyPresentHours(double pHours)
+    {
+        string tKey = "daily_present_next_date".GetHashCode().ToString();
+        PlayerPrefs.SetString(tKey, DateTime.Parse(PlayerPrefs.GetString(tKey)).AddHours(-pHours).ToString("G"));
+    }
+
     /// <summary>The scene is the current one and has finished entering (its music, if any, is set).</summary>
     public static bool InScene(GameSceneId pSceneId)
     {

@@ -71,12 +71,18 @@ public class InvitationTests
         Game.RunUntil(() => (tRemaining = tDance.GetComponentInChildren<UILabel>()) != null && tRemaining.text != string.Empty);
         Assert.StartsWith("07:59:", tRemaining.text);
 
-        // Bought: open for good, the invitations unlimited, the building lit and the countdown gone.
+        // Eight hours on, the countdown ends and the building lights.
+        Game.PassDailyPresentHours(8);
+        Game.RunUntil(() => tDance.GetComponentInChildren<UILabel>() == null, 1.5f);
+        Assert.Equal(Color.white, tDance.GetComponent<UISprite>().color);
+        Assert.True(tData.IsSceneAllowEnter(GameSceneId.GroomDress));
+
+        // Bought: open for good, whatever the timer says, and the invitations unlimited.
+        tData.SetNextDailyPresentStartTime();
+        Assert.False(tData.IsSceneAllowEnter(GameSceneId.GroomDress));
         Unibiller.RecordPurchase("unlock_dance", "unlock_dance");
         tController.StartCoroutine(GamePluginManager.ShareManager.StoreKitPurchaseProduct("unlock_dance"));
-        Game.RunUntil(() => tDance.GetComponentInChildren<UILabel>() == null);
-        Assert.Equal(Color.white, tDance.GetComponent<UISprite>().color);
-        Assert.True(tData.InvitationTimesLimitationIsReleased);
+        Game.RunUntil(() => tData.InvitationTimesLimitationIsReleased);
         Assert.True(tData.IsSceneAllowEnter(GameSceneId.GroomDress));
     }
 

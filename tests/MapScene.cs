@@ -38,7 +38,8 @@ public static class MapScene
         return Scenes.Prefab("Invitation Present", pPresent => pPresent.AddComponent<GameInvitationPresent>().popupObjectPrefab = tPopup);
     }
 
-    /// <summary>The rating popup the map loads as "common_retaus": close, rate, and the ask-later switch.</summary>
+    /// <summary>The rating popup the map loads as "common_retaus": close, rate, feedback and the ask-later switch, and
+    /// the feedback popup.</summary>
     public static void PutRetaus()
     {
         GameObject tPopup = Scenes.Prefab("Rate Us", pPopup => {
@@ -46,11 +47,21 @@ public static class MapScene
             pPopup.AddComponent<TallenorUITransitionPlayer>();
             StartScene.Button<GameUISpriteIDButton>(pPopup, "Close", new Vector3(300f, 200f, 0f)).buttonId = GameButtonId.Gutaus_Close;
             StartScene.Button<GameUISpriteIDButton>(pPopup, "Rate", new Vector3(0f, -200f, 0f)).buttonId = GameButtonId.Gutaus_GoGutaus;
+            StartScene.Button<GameUISpriteIDButton>(pPopup, "Feedback", new Vector3(-300f, -200f, 0f)).buttonId = GameButtonId.Gutaus_FeedBack;
             GameUISwitchSpriteIDButton tAskLater = StartScene.Button<GameUISwitchSpriteIDButton>(pPopup, "Ask Later", new Vector3(0f, -300f, 0f));
             tAskLater.buttonId = GameButtonId.Gutaus_Point;
             tAskLater.isOn = true;
         });
-        Resources.PutPrefab("common_retaus", pRoot => pRoot.AddComponent<GameRetaus>().previewPopupObjectPrefab = tPopup);
+        GameObject tFeedback = Scenes.Prefab("Feedback Popup", pPopup => {
+            pPopup.layer = StartScene.UILayer;
+            pPopup.AddComponent<TallenorUITransitionPlayer>();
+            StartScene.Button<GameUISpriteIDButton>(pPopup, "Close", new Vector3(300f, 200f, 0f)).buttonId = GameButtonId.FeedBack_Close;
+        });
+        Resources.PutPrefab("common_retaus", pRoot => {
+            GameRetaus tRetaus = pRoot.AddComponent<GameRetaus>();
+            tRetaus.previewPopupObjectPrefab = tPopup;
+            tRetaus.feedbackPopupObjectPrefab = tFeedback;
+        });
     }
 
     /// <summary>Starts the game on a device where the first launch is over (or a new one), with the map put in and

@@ -107,7 +107,7 @@ public class MapTests
     }
 
     [Fact]
-    public void TheRatingPopupComesAfterThreeScenesOrADanceAndAsksAgainUntilRatedOrToldNot()
+    public void TheRatingPopupComesAfterThreeScenesOrADanceAndAsksAgainUntilRatedFedBackOrToldNot()
     {
         MapScene.Start();
         GamePluginManager.ShareManager.appLinkUrl = "market://details?id=wedding";
@@ -144,6 +144,20 @@ public class MapTests
         Game.RunUntil(() => Scenes.Button(GameButtonId.Gutaus_Close) == null);
         tData.canShowRetausPopup = true;
         Assert.False(ReturnToMapAsks());
+
+        // Feedback swaps the rating popup for the feedback popup, and asks no more.
+        GameMainController tController = MapScene.Start();
+        GameData.SharedData.canShowRetausPopup = true;
+        MapScene.Enter();
+        Game.RunUntil(() => Scenes.Button(GameButtonId.Gutaus_FeedBack) != null);
+        UICamera.Click(Scenes.Button(GameButtonId.Gutaus_FeedBack));
+        Game.RunUntil(() => Scenes.Button(GameButtonId.Gutaus_Close) == null);
+        Assert.True(GameObject.Find("Feedback Popup").GetComponent<TallenorCommon.GlobalCommon.TallenorUITransitionPlayer>().IsShowed);
+        Assert.Equal(1, PlayerPrefs.GetInt("isShowPopupLater"));
+        Assert.True(tController.MainScreenMask.GetComponent<Collider>().enabled);
+        UICamera.Click(Scenes.Button(GameButtonId.FeedBack_Close));
+        Game.RunUntil(() => GameObject.Find("Feedback Popup") == null && GameObject.FindObjectOfType<GameRetaus>() == null);
+        Assert.False(tController.MainScreenMask.GetComponent<Collider>().enabled);
         Assert.Empty(EngineLoop.Exceptions);
     }
 

@@ -140,7 +140,7 @@ public class SceneLockTests : System.IDisposable
     }
 
     [Fact]
-    public void OnceTheFirstTimesArePastTheLockCountsDownToTheNextPresentItsButtonRetriesAndMapLeaves()
+    public void OnceTheFirstTimesArePastTheLockCountsDownToTheNextPresentItsButtonRetriesAndAtZeroItLeavesForTheMap()
     {
         // The first dance has been danced: the invitation was opened and the next present set.
         ToLockedGroomScene(GameSceneLockMaskType.ShowLockFirst, true, pData => {
@@ -155,8 +155,9 @@ public class SceneLockTests : System.IDisposable
         UICamera.Click(tLeftTime);
         Attempted(2);
 
-        UICamera.Click(StoreScene.LockButton(GameButtonId.Common_Map));
+        // At zero the countdown leaves for the map, where the groom scene is open again.
+        Game.PassDailyPresentHours(8);
         Game.RunUntil(() => Game.InScene(GameSceneId.Map));
-        Assert.False(GameData.SharedData.IsSceneAllowEnter(GameSceneId.GroomDress));
+        Assert.True(GameData.SharedData.IsSceneAllowEnter(GameSceneId.GroomDress));
     }
 }

@@ -64,4 +64,44 @@ public class StartTests
             Assert.Equal(tPause, GameData.SharedData.GestureIconIsUsed(GameSceneId.Map, TallenorGestureType.Drag));
         }
     }
+
+    [Fact]
+    public void TheRecordKeepsPlayTimeFirstTimesAndHashedReleasesButNotAChangedReleaseAndAnOldVersionIsRewritten()
+    {
+        // A new install: the record version is written, and the first times are all ahead.
+        Game.Start();
+        GameData tData = GameData.SharedData;
+        Assert.True(tData.RecordIsNewInstalled);
+        Assert.Equal(1, PlayerPrefs.GetInt("record_version"));
+        Assert.True(tData.isFristOpenGame && tData.isFristOpenInvitation && tData.isFristLockGroomScene);
+
+        // A minute of play, a session, a first time past and a scene released, saved as the app pauses.
+        EngineLoop.Step(61 * 30);
+        Assert.Equal(1f, tData.GameDuration);
+        tData.SessionNumber = 2;
+        PlayerPrefs.SetInt("isFristOpenInvitation", 0);
+        tData.ReleaseSceneAllowEnter(new GameSceneId[] { GameSceneId.Spa, GameSceneId.Photo }, true);
+        EngineLoop.SendApplicationPause(true);
+
+        Game.Start(true);
+        tData = GameData.SharedData;
+        Assert.False(tData.RecordIsNewInstalled || tData.RecordVersionIsChanged);
+        Assert.Equal(1f, tData.GameDuration);
+        Assert.Equal(2, tData.SessionNumber);
+        Assert.False(tData.isFristOpenInvitation);
+        Assert.True(tData.isFristOpenGame && tData.isFristLockGroomScene);
+        Assert.True(tData.IsSceneAllowEnter(GameSceneId.Spa) && tData.IsSceneAllowEnter(GameSceneId.Photo));
+
+        // A release changed outside the game no longer matches its check and is dropped; an older record is rewritten.
+        PlayerPrefs.SetInt(("scene_allow_enter_id_" + GameSceneId.Photo).GetHashCode().ToString(), 2);
+        PlayerPrefs.SetInt("record_version", 0);
+        PlayerPrefs.Save();
+        Game.Start(true);
+        tData = GameData.SharedData;
+        Assert.True(tData.IsSceneAllowEnter(GameSceneId.Spa));
+        Assert.False(tData.IsSceneAllowEnter(GameSceneId.Photo));
+        Assert.True(tData.RecordVersionIsChanged && tData.IsFristCheckNewVersion);
+        Assert.False(tData.RecordIsNewInstalled);
+        Assert.Equal(1, PlayerPrefs.GetInt("record_version"));
+    }
 }
