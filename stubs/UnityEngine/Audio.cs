@@ -106,6 +106,10 @@ namespace UnityEngine
             if (!mPlaying) {
                 return;
             }
+            if (clip == null) {
+                Stop();
+                return;
+            }
             mTime += pDeltaTime * Math.Abs(pitch);
             if (mTime >= clip.length) {
                 if (loop) {

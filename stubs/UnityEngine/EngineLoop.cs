@@ -1,5 +1,5 @@
 // Stand-in only (Unity is not rebuilt here): the player's frame loop. It keeps the live objects, calls the message
-// methods (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationPause), resumes coroutines,
+// methods (Awake, OnEnable, Start, Update, LateUpdate, OnGUI, OnDisable, OnDestroy, OnApplicationPause), resumes coroutines,
 // destroys at the end of the frame and loads levels. The host and the tests drive it; the game never calls it.
 using System;
 using System.Collections;
@@ -127,6 +127,8 @@ namespace UnityEngine
                 }
             }
             CallOnStarted("LateUpdate");
+            GUI.Labels.Clear();
+            CallOnStarted("OnGUI");
             RunCoroutines(true);
             ProcessDestroyQueue();
             if (sPendingLevel != null) {

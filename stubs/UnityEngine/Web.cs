@@ -1,6 +1,7 @@
 // Stand-in for Unity's WWW, the Android Java bridge and the immediate-mode GUI (Unity is not rebuilt here).
 // This machine has no internet: a web address fails at once; a local file (a path or file://) is read.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -101,9 +102,11 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>Immediate-mode drawing; nothing is drawn here.</summary>
+    /// <summary>Immediate-mode drawing; nothing is drawn here, but the texts GUILayout labels in this frame's GUI pass
+    /// are kept in order.</summary>
     public static class GUI
     {
+        public static readonly List<string> Labels = new List<string>();
         public static Color color { get; set; } = Color.white;
         public static int depth { get; set; }
 
@@ -120,6 +123,7 @@ namespace UnityEngine
     {
         public static void Label(string pText, params GUILayoutOption[] pOptions)
         {
+            GUI.Labels.Add(pText);
         }
     }
 
