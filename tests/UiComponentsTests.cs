@@ -224,6 +224,23 @@ public class UiComponentsTests : World
     }
 
     [Fact]
+    public void ProductPopupShowsItsPreviewAtItsOwnSizeAndItsTitleInTheFirstChildren()
+    {
+        GameObject tContent = new GameObject("product");
+        UITexture tPreview = StartScene.Child(tContent, "preview").AddComponent<UITexture>();
+        UILabel tTitle = StartScene.Child(tContent, "title").AddComponent<UILabel>();
+        GameUIPopupStoreProductContent tPopup = tContent.AddComponent<GameUIPopupStoreProductContent>();
+
+        Texture2D tTexture = new Texture2D(320, 240);
+        tPopup.ContentTexture = tTexture;
+        tPopup.ContentTitle = "Unlock All";
+        Assert.Same(tTexture, tPreview.mainTexture);
+        Assert.Equal(320, tPreview.width);
+        Assert.Equal(240, tPreview.height);
+        Assert.Equal("Unlock All", tTitle.text);
+    }
+
+    [Fact]
     public void LabelsAndPicturesTakeTheirLocalizedTextAndPath()
     {
         Texture2D tSign = new Texture2D(4, 4);
