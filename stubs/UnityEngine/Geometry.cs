@@ -93,6 +93,19 @@ namespace UnityEngine
             Encapsulate(pBounds.max);
         }
 
+        /// <summary>Stand-in only: the world box around local bounds under a transform (its eight corners moved),
+        /// as a collider's and a renderer's bounds are.</summary>
+        internal static Bounds ToWorld(Transform pTransform, Bounds pLocal)
+        {
+            Bounds tWorld = new Bounds(pTransform.TransformPoint(pLocal.center), Vector3.zero);
+            Vector3 tExtents = pLocal.extents;
+            for (int i = 0; i < 8; i++) {
+                Vector3 tCorner = pLocal.center + new Vector3((i & 1) == 0 ? -tExtents.x : tExtents.x, (i & 2) == 0 ? -tExtents.y : tExtents.y, (i & 4) == 0 ? -tExtents.z : tExtents.z);
+                tWorld.Encapsulate(pTransform.TransformPoint(tCorner));
+            }
+            return tWorld;
+        }
+
         public bool Contains(Vector3 pPoint)
         {
             Vector3 tMin = min;

@@ -45,14 +45,7 @@ namespace UnityEngine
 
         public Bounds bounds {
             get {
-                Bounds tLocal = LocalBounds;
-                Bounds tWorld = new Bounds(transform.TransformPoint(tLocal.center), Vector3.zero);
-                Vector3 tExtents = tLocal.extents;
-                for (int i = 0; i < 8; i++) {
-                    Vector3 tCorner = tLocal.center + new Vector3((i & 1) == 0 ? -tExtents.x : tExtents.x, (i & 2) == 0 ? -tExtents.y : tExtents.y, (i & 4) == 0 ? -tExtents.z : tExtents.z);
-                    tWorld.Encapsulate(transform.TransformPoint(tCorner));
-                }
-                return tWorld;
+                return Bounds.ToWorld(transform, LocalBounds);
             }
         }
 
