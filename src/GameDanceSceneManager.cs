@@ -1477,8 +1477,8 @@ public class GameDanceSceneManager : GameSceneManagerBase
             }
 
             // Once the bride's punch clip ends, she rejoins at the normalized time of the clip the
-            // first bridesmaid is playing, so the two stay in step. tCurName stays null if that
-            // bridesmaid plays no clip from the order.
+            // first bridesmaid is playing, so the two stay in step. If that bridesmaid is between
+            // two steps, the bride takes her step index and the loop below starts both on it.
             if (isAngery)
             {
                 string tCurName = null;
@@ -1494,14 +1494,16 @@ public class GameDanceSceneManager : GameSceneManagerBase
                         if (mAnimFlowRoles[1].RoleObject.GetComponent<Animation>().IsPlaying(tName))
                         {
                             tCurName = tName;
-                            tCurDanceOrderNumber[0] = tCurDanceOrderNumber[1];
                             break;
                         }
                     }
-
-                    float tNormalizedTime = mAnimFlowRoles[1].RoleObject.GetComponent<Animation>()[tCurName].normalizedTime;
-                    mAnimFlowRoles[0].RoleObject.GetComponent<Animation>()[tCurName].normalizedTime = tNormalizedTime;
-                    mAnimFlowRoles[0].RoleObject.GetComponent<Animation>().Play(tCurName);
+                    tCurDanceOrderNumber[0] = tCurDanceOrderNumber[1];
+                    if (tCurName != null)
+                    {
+                        float tNormalizedTime = mAnimFlowRoles[1].RoleObject.GetComponent<Animation>()[tCurName].normalizedTime;
+                        mAnimFlowRoles[0].RoleObject.GetComponent<Animation>()[tCurName].normalizedTime = tNormalizedTime;
+                        mAnimFlowRoles[0].RoleObject.GetComponent<Animation>().Play(tCurName);
+                    }
 
                 }
             }

@@ -182,6 +182,37 @@ public class DanceTests
     }
 
     [Fact]
+    public void AfterEachStumbleTheBrideRejoinsTheFirstBridesmaidsStepEvenBetweenTwoStepsAndTheDanceGoesOnToItsScorePanel()
+    {
+        // Every master prompt missed at two frames a second: a stumble ends on a frame where a step of the first bridesmaid ends too.
+        EnterDance(true, () => GameData.SharedData.isFristShowTimeEndOpenMiniStore = false);
+        UICamera.Click(Scenes.Button(GameButtonId.Dance_Master));
+        EngineLoop.FrameTime = 0.5f;
+        Animation tBride = GameObject.FindWithTag("Player").GetComponent<Animation>();
+        Animation tMaid = GameObject.Find("3D_Scene_Root").transform.Find("stooge 1").GetComponent<Animation>();
+        Transform tScorePos = GameObject.FindWithTag("DanceScorePos").transform;
+        bool tStumbling = false, tBetweenSteps = false;
+        int tRejoins = 0;
+        Game.RunUntil(() => {
+            if (tBride.IsPlaying("daduan")) {
+                tStumbling = true;
+            } else if (!tBride.isPlaying) {
+                tBetweenSteps |= tStumbling && !tMaid.isPlaying;
+            } else if (tStumbling) {
+                string tStep = Array.Find(new string[] { "dance_01", "dance_02" }, pStep => tMaid.IsPlaying(pStep));
+                Assert.True(tBride.IsPlaying(tStep));
+                Assert.Equal(tMaid[tStep].time, tBride[tStep].time);
+                tStumbling = false;
+                tRejoins++;
+            }
+            return tScorePos.childCount > 0;
+        }, 150f);
+        Assert.True(tBetweenSteps);
+        Assert.InRange(tRejoins, 3, 100);
+        Assert.Equal("0", tScorePos.GetChild(0).Find("UI - Label - ScoreDance").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
     public void BackAndPauseHoldTheDanceInAPopupThatContinuesOrLeavesForTheMap()
     {
         GameMainController tController = EnterDance();

@@ -242,7 +242,8 @@ namespace UnityEngine
             return Play(pName, PlayMode.StopSameLayer);
         }
 
-        /// <summary>Starts the named clip from its beginning and stops the others; false when there is no such clip.</summary>
+        /// <summary>Starts the named clip from its state's time (its beginning once it stopped or ended, its end when it
+        /// plays backwards from there) and stops the others; false when there is no such clip.</summary>
         public bool Play(string pName, PlayMode pMode)
         {
             AnimationState tState = this[pName];
@@ -255,8 +256,8 @@ namespace UnityEngine
                     tOther.time = 0f;
                 }
             }
-            if (!tState.enabled) {
-                tState.time = tState.speed < 0f ? tState.length : 0f;
+            if (!tState.enabled && tState.speed < 0f && tState.time <= 0f) {
+                tState.time = tState.length;
             }
             tState.enabled = true;
             tState.weight = 1f;
