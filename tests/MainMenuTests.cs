@@ -17,6 +17,19 @@ public class MainMenuTests
         Assert.False(tStartSound.enabled);
         Assert.Contains("Analytics event Cover_Page: Clicks=Sound_Off", tLog);
 
+        // A Main menu set up anew, after the Map, starts in the setting.
+        Scenes.PutMap();
+        UICamera.Click(Scenes.Button(GameButtonId.Main_Start));
+        Game.RunUntil(() => Game.InScene(GameSceneId.Map));
+        Input.PressKey(KeyCode.Escape);
+        Game.RunUntil(() => Game.InScene(GameSceneId.Main));
+        Assert.NotSame(tMusic, Scenes.Button(GameButtonId.Common_Music).GetComponent<GameUISwitchSpriteIDButton>());
+        tMusic = Scenes.Button(GameButtonId.Common_Music).GetComponent<GameUISwitchSpriteIDButton>();
+        tStartSound = Scenes.Button(GameButtonId.Main_Start).GetComponent<UIPlaySound>();
+        Assert.False(tMusic.IsOn);
+        Assert.False(tStartSound.enabled);
+        Assert.False(tController.GetComponent<AudioSource>().isPlaying);
+
         tLog = MapScene.Log(() => UICamera.Click(tMusic.gameObject));
         Assert.True(tController.MusicIsOn);
         Assert.True(tMusic.IsOn);

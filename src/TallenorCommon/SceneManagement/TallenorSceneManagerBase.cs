@@ -9,7 +9,7 @@ namespace TallenorCommon.SceneManagement {
     /// <summary>
     /// Base of a scene's manager. Once its controller is set it runs the scene's lifecycle:
     /// Init; then, when the controller and the scene are ready, the set-up of its elements
-    /// (background, content, UI), gestures and OnSceneWillEnter; when the controller lets it play,
+    /// (background, content, UI), its sound setting, gestures and OnSceneWillEnter; when the controller lets it play,
     /// PlayStart and OnSceneDidEnter, then PlayUpdate every frame; after PlayEnd, when both are ready
     /// to exit, OnSceneWillExit, the clean-up and OnSceneDidExit. Re-activated, it runs it again.
     /// While it plays, the controller's gestures reach its ProcessScene* hooks.
@@ -155,6 +155,8 @@ namespace TallenorCommon.SceneManagement {
             if (OwnsElement(SceneElementType.UI)) {
                 InitUI();
             }
+            // Every scene starts in the current sound setting, not its prefab's.
+            SwitchSceneSound(TallenorGlobalDefs.Settings_MusicIsOn);
             InitSceneGestureTypes();
             InitSceneGestureMaps();
             SubscribeGestures(true);
