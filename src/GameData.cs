@@ -1622,6 +1622,7 @@ public class GameData {
 	/// 加载上次存档记录
 	public void LoadRecord() {
 		loadSessionNumber();
+		this.SessionNumber++ ;
 		loadGameDuration();
 		this.LoadRecrodVersion() ;
 		this.UpdateRecordVersion() ;

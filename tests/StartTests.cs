@@ -75,10 +75,10 @@ public class StartTests
         Assert.Equal(1, PlayerPrefs.GetInt("record_version"));
         Assert.True(tData.isFristOpenGame && tData.isFristOpenInvitation && tData.isFristLockGroomScene);
 
-        // A minute of play, a session, a first time past and a scene released, saved as the app pauses.
+        // A minute of play, a first time past and a scene released, saved as the app pauses; the next launch is session 2.
         EngineLoop.Step(61 * 30);
         Assert.Equal(1f, tData.GameDuration);
-        tData.SessionNumber = 2;
+        Assert.Equal(1, tData.SessionNumber);
         PlayerPrefs.SetInt("isFristOpenInvitation", 0);
         tData.ReleaseSceneAllowEnter(new GameSceneId[] { GameSceneId.Spa, GameSceneId.Photo }, true);
         EngineLoop.SendApplicationPause(true);
@@ -103,5 +103,24 @@ public class StartTests
         Assert.True(tData.RecordVersionIsChanged && tData.IsFristCheckNewVersion);
         Assert.False(tData.RecordIsNewInstalled);
         Assert.Equal(1, PlayerPrefs.GetInt("record_version"));
+    }
+
+    [Fact]
+    public void TheFirstSessionGetsNoInterstitialInItsFirstThreeMinutesAndTheNextSessionDoes()
+    {
+        foreach (bool tSameDevice in new bool[] { false, true }) {
+            Game.Start(tSameDevice);
+            TallenorAdRewardController tAds = TallenorAdRewardController.SharedController;
+            tAds.StandInMakeAdReady();
+            Scenes.PutMap();
+            DanceScene.Put();
+            UICamera.Click(Scenes.Button(GameButtonId.Main_Start));
+            Game.RunUntil(() => Game.InScene(GameSceneId.Map));
+            WeddingScene.SwitchTo(GameSceneId.Dance);
+            Game.RunUntil(() => Game.InScene(GameSceneId.Dance));
+            Assert.InRange(Time.time, 0f, 3 * 60f);
+            // The interstitial made ready is still there only when the way into the scene showed none.
+            Assert.Equal(!tSameDevice, tAds.InterstitialShow("sceneTransitions"));
+        }
     }
 }
