@@ -20,7 +20,7 @@ public class BallBounce : MonoBehaviour
 	void FixedUpdate()
 	{
 		float deltatime = Time.fixedDeltaTime * timescale;
-		float acc = -9.81f * deltatime;
+		float acc = -9.81f;
 		if(py < ground)
 		{
 			acc += spring * (ground - py) / mass;	// use mass for spring strength

@@ -41,6 +41,9 @@ public class SmallComponentsTests : World
         EngineLoop.Step();
         Assert.False(tModifier.enabled);
         Assert.Equal(0f, tStretch.amount);
+        // Falling freely: after ten fixed steps (0.2 s) the ball has dropped about g t² / 2, some 0.2.
+        EngineLoop.Step(9);
+        Assert.InRange(1f - tBounce.py, 0.19f, 0.22f);
 
         Assert.True(EngineLoop.RunUntil(() => tBounce.py < -0.05f, 10f));
         EngineLoop.Step();
