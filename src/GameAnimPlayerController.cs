@@ -22,6 +22,7 @@ public class GameAnimPlayerController : MonoBehaviour
     private int mPlayAniNum = 0;
     public bool IsStopAll = false;
     private string mCurAnimName = string.Empty;
+    private Coroutine mListToListRoutine = null;
 
     #region MonoBehaviour methods
 
@@ -219,9 +220,15 @@ public class GameAnimPlayerController : MonoBehaviour
 
     public void StopCharacterAnim()
     {
-        // Clearing mIsNeedLoop ends the loops in PlayListAnims and PlaySingleListAnims at their
-        // next wake-up; it does not stop the coroutines that loop with while (true).
+        // Every sequence is stopped, so none starts a clip again after the Stop below.
         mIsNeedLoop = false;
+        StopCoroutine("AutoPlayAnims");
+        StopCoroutine("PlayLoopAnimAndAudio");
+        StopCoroutine("PlaySingleListAnims");
+        if (mListToListRoutine != null)
+        {
+            StopCoroutine(mListToListRoutine);
+        }
         mCharacterAnimation.Stop();
         StopTargetAudio();
     }
@@ -239,9 +246,10 @@ public class GameAnimPlayerController : MonoBehaviour
             yield break;
         }
 
-        // The end type may exist as a single clip, as a clip list, or both; the single clip is
-        // started looping first and a list, if present, then takes over.
-        if (mData.GameSceneAnimDatas(pEndType) != null)
+        // The end type may exist as a single clip, as a clip list, or both; a list, if present,
+        // takes over, and the single clip is played looping only when there is none
+        // (PlayCharacterAnim stops this coroutine).
+        if (mData.GameSceneAnimDatas(pEndType) != null && mData.GameScenePlayerAnimDatas(pEndType) == null)
         {
             PlayCharacterAnim(pEndType, WrapMode.Loop);
         }
@@ -335,9 +343,17 @@ public class GameAnimPlayerController : MonoBehaviour
     /// <param name="pEndList"></param>
     public void PlayCharacterAnimListToList(GameCharacterAnimType pFirstList, GameCharacterAnimType pEndList)
     {
-        // PlayListAnims checks this flag on every step, so StopCharacterAnim is the way to end it.
+        // The sequences it competes with are stopped first; PlayListAnims is started by reference,
+        // so it is kept to be stopped here and by StopCharacterAnim.
+        StopCoroutine("AutoPlayAnims");
+        StopCoroutine("PlayLoopAnimAndAudio");
+        StopCoroutine("PlaySingleListAnims");
+        if (mListToListRoutine != null)
+        {
+            StopCoroutine(mListToListRoutine);
+        }
         mIsNeedLoop = true;
-        StartCoroutine(PlayListAnims(pFirstList, pEndList));
+        mListToListRoutine = StartCoroutine(PlayListAnims(pFirstList, pEndList));
     }
 
     private IEnumerator PlayListAnims(GameCharacterAnimType pFirstListAnim, GameCharacterAnimType pEndListAnim)
@@ -405,13 +421,13 @@ public class GameAnimPlayerController : MonoBehaviour
     private IEnumerator PlaySingleListAnims(List<GameSceneSimpleAnimData> pTempList)
     {
         mCurAnimNameList = new List<GameSceneSimpleAnimData>(pTempList);
+        mIsNeedLoop = true;
 
         switch (mPlayMode)
         {
             case AnimListPlayMode.RandomList:
-                // Random and cycle modes run only while mIsNeedLoop is true; it is set only by
-                // PlayCharacterAnimListToList, so after StopCharacterAnim these loops exit right
-                // away.
+                // Random and cycle modes run while mIsNeedLoop is true; it is set as this list
+                // starts and cleared by StopCharacterAnim.
                 while (mIsNeedLoop)
                 {
                     int pTempIndex = Random.Range(0, mCurAnimNameList.Count);

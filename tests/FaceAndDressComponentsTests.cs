@@ -171,6 +171,46 @@ public class FaceAndDressGameComponentsTests
         GameMainController.SharedController.MusicIsOn = true;
     }
 
+    [Fact]
+    public void AnimPlayerListsPlayOnTheirOwnReplaceTheSequenceRunningAndStopWhenTheCharacterStops()
+    {
+        DressScene.Enter();
+        GameObject tBride = GameObject.FindWithTag("Player");
+        Animation tAnimation = tBride.GetComponent<Animation>();
+        GameAnimPlayerController tPlayer = tBride.GetComponent<GameAnimPlayerController>();
+
+        // With the character stopped, a list cycled in order plays with no list-to-list before it; every clip here lasts a second.
+        tPlayer.StopCharacterAnim();
+        tPlayer.PlayAnimationList(GameCharacterAnimType.Dress_Pos, AnimListPlayMode.OneByOneCycle);
+        Assert.Equal("feiwen", Playing(tAnimation));
+        EngineLoop.Step(31);
+        Assert.Equal("hi", Playing(tAnimation));
+
+        // A list-to-list started halfway through another one's first clip takes over alone; so it does over a looped clip.
+        tPlayer.PlayCharacterAnimListToList(GameCharacterAnimType.Dress_Pos, GameCharacterAnimType.Dress_Pos);
+        EngineLoop.Step(15);
+        tPlayer.PlayCharacterAnimListToList(GameCharacterAnimType.Photo_SinglePos, GameCharacterAnimType.Photo_SinglePos);
+        EngineLoop.Step(20);
+        Assert.Equal("pose1", Playing(tAnimation));
+        tPlayer.PlayCharacterAnimLoop(GameCharacterAnimType.Common_Idle);
+        EngineLoop.Step(5);
+        tPlayer.PlayCharacterAnimListToList(GameCharacterAnimType.Dress_Pos, GameCharacterAnimType.Dress_Pos);
+        EngineLoop.Step(2);
+        Assert.Equal("feiwen", Playing(tAnimation));
+
+        // Stopping the character ends a looped clip and a looping pose list.
+        tPlayer.PlayCharacterAnimLoop(GameCharacterAnimType.Common_Idle);
+        EngineLoop.Step(5);
+        tPlayer.StopCharacterAnim();
+        EngineLoop.Step(40);
+        Assert.Null(Playing(tAnimation));
+        tPlayer.PlayCharacterAnimsQueue(GameCharacterAnimType.Dress_Shang, GameCharacterAnimType.Dress_Pos, true, AnimListPlayMode.RandomList);
+        Game.RunUntil(() => Playing(tAnimation) != "shang");
+        tPlayer.StopCharacterAnim();
+        EngineLoop.Step(40);
+        Assert.Null(Playing(tAnimation));
+    }
+
     private static string Playing(Animation pAnimation)
     {
         foreach (AnimationState tState in pAnimation) {
