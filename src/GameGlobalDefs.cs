@@ -102,7 +102,7 @@ public class GameGlobalDefs : TallenorGlobalDefs
             {
                 pAudioSource.loop = false;
             }
-            else
+            else if (pLoop)
             {
                 pAudioSource.loop = true;
                 if (!pAudioSource.isPlaying)
@@ -186,7 +186,7 @@ public class GameGlobalDefs : TallenorGlobalDefs
 
         // Only stops when the named clip is the one assigned. The asset is unloaded and cleared so
         // the next load reads it again.
-        if (pAudioSource.clip.name == pAudioName)
+        if (pAudioSource.clip != null && pAudioSource.clip.name == pAudioName)
         {
             pAudioSource.Stop();
             Resources.UnloadAsset(pAudioSource.clip);

@@ -254,6 +254,17 @@ public class SmallComponentsTests : World
     }
 
     [Fact]
+    public void GlobalSoundPlayedOnceWithTheClipItsSourceHoldsLeavesTheSourceNotLooping()
+    {
+        Game.Start();
+        AudioSource tSource = new GameObject("speaker").AddComponent<AudioSource>();
+        tSource.clip = Resources.Load("chime", typeof(AudioClip)) as AudioClip;
+
+        GameGlobalDefs.PlayAudioSource(tSource, "chime", false);
+        Assert.False(tSource.loop);
+    }
+
+    [Fact]
     public void FrameCountersShowFramesPerRealSecondWhenTimeIsSlowed()
     {
         EngineLoop.FrameTime = 0.04f;
