@@ -27,9 +27,9 @@ public class GameObjectTrailController : MonoBehaviour
         transform.RotateAround(Vector3.zero, Vector3.down, roatateSpeed);
         float mSpeed = Vector3.SqrMagnitude(targetWeaponTrail.transform.position - mRecordPos);
         mRecordPos = targetWeaponTrail.transform.position;
-        // Frame time is scaled by timeScale and capped at 0.066 s, so one frame adds at most 22
+        // Frame time (already scaled by timeScale) is capped at 0.066 s, so one frame adds at most 22
         // substeps.
-        mDeltaTime =    Mathf.Clamp(Time.deltaTime * Time.timeScale, 0f, 0.066f);
+        mDeltaTime =    Mathf.Clamp(Time.deltaTime, 0f, 0.066f);
 
         if (mDeltaTime > 0f)
         {

@@ -73,7 +73,7 @@ public class GameUnlockItemController : MonoBehaviour {
         }
 
         // Get self unlock effect object
-        ParticleSystem unlockEffect = this.gameObject.GetComponentInChildren<ParticleSystem>();
+        ParticleSystem unlockEffect = effectObj.GetComponentInChildren<ParticleSystem>();
         if (unlockEffect == null)
         {
             Debug.LogWarning("GameUnlockStyleItemController->DressShowUnlockEffect: unlock effect object not be set, will not show any effect.");
