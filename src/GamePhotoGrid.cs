@@ -32,19 +32,23 @@ public class GamePhotoGrid : MonoBehaviour
 
 
 		// Places the grid lines at one sixth of the virtual width or height from the centre:
-		// 1280/6 = 213 in the example above. Each value is written only to a local copy of the
-		// position.
-		Vector3 tLocalPos = mLineLeft.transform.position;
+		// 1280/6 = 213 in the example above. The values are in virtual units, so they go into the
+		// local positions.
+		Vector3 tLocalPos = mLineLeft.transform.localPosition;
 		tLocalPos.x =  - (Screen.width * tRoot.manualHeight / Screen.height ) / 6;
+		mLineLeft.transform.localPosition = tLocalPos;
 		
-		tLocalPos = mLineRight.transform.position;
+		tLocalPos = mLineRight.transform.localPosition;
 		tLocalPos.x = (Screen.width * tRoot.manualHeight / Screen.height) / 6;
+		mLineRight.transform.localPosition = tLocalPos;
 		
-		tLocalPos = mLineTop.transform.position;
+		tLocalPos = mLineTop.transform.localPosition;
 		tLocalPos.y = -(Screen.height * tRoot.manualHeight / Screen.height) / 6;
+		mLineTop.transform.localPosition = tLocalPos;
 		
-		tLocalPos = mLineBottom.transform.position;
+		tLocalPos = mLineBottom.transform.localPosition;
 		tLocalPos.y = (Screen.height * tRoot.manualHeight / Screen.height) / 6;
+		mLineBottom.transform.localPosition = tLocalPos;
 	}
 	
 	// Update is called once per frame

@@ -166,7 +166,7 @@ public class UiComponentsTests : World
     }
 
     [Fact]
-    public void PhotoGridSpansTheVirtualScreenOfItsRoot()
+    public void PhotoGridSpansTheVirtualScreenOfItsRootWithItsLinesASixthFromTheCentre()
     {
         GameObject tRoot = new GameObject("root");
         tRoot.AddComponent<UIRoot>().manualHeight = 720;
@@ -196,6 +196,11 @@ public class UiComponentsTests : World
         Assert.Equal(720, tGrid.mShadowRight.height);
         Assert.Equal(720, tGrid.mLineLeft.height);
         Assert.Equal(720, tGrid.mLineRight.height);
+        // The lines stand a sixth of the virtual width or height from the centre.
+        Assert.Equal(new Vector3(-160f, 0f, 0f), tGrid.mLineLeft.transform.localPosition);
+        Assert.Equal(new Vector3(160f, 0f, 0f), tGrid.mLineRight.transform.localPosition);
+        Assert.Equal(new Vector3(0f, -120f, 0f), tGrid.mLineTop.transform.localPosition);
+        Assert.Equal(new Vector3(0f, 120f, 0f), tGrid.mLineBottom.transform.localPosition);
     }
 
     [Fact]
