@@ -23,6 +23,11 @@ public class GameSceneContentAutoEvade : MonoBehaviour
 			// the field in the inspector skips that recording.
 			EvadedRootTrans = transform;
 		}
+		else if (mEvadedRootInCamera == null)
+		{
+			// A root assigned in the inspector is recorded here, as the setter would.
+			EvadedRootTrans = evadedRootTrans;
+		}
 	}
 
 	public Transform EvadedRootTrans

@@ -42,6 +42,20 @@ public class FaceAndDressComponentsTests : World
         EngineLoop.Step(1);
         Assert.Equal(tSelfOriginY - 0.1f, tCamera.WorldToViewportPoint(tSelf.transform.position).y, 4);
         Assert.Equal(0.5f, tSelf.transform.position.x);
+
+        // A root given in the inspector evades from where it stood when the component started.
+        Transform tGiven = new GameObject("Given Root").transform;
+        tGiven.position = new Vector3(-0.4f, 0.2f, 1f);
+        GameSceneContentAutoEvade tGivenEvade = new GameObject("Given").AddComponent<GameSceneContentAutoEvade>();
+        tGivenEvade.evadedRootTrans = tGiven;
+        tGivenEvade.evadedHorizontally = true;
+        float tGivenOriginX = tCamera.WorldToViewportPoint(tGiven.position).x;
+        EngineLoop.Step(1);
+        tGivenEvade.evadedOffset = new Vector2(0.25f, 0f);
+        EngineLoop.Step(1);
+        Assert.Equal(tGivenOriginX + 0.25f, tCamera.WorldToViewportPoint(tGiven.position).x, 4);
+        Assert.Equal(0.2f, tGiven.position.y, 4);
+        Assert.Equal(1f, tGiven.position.z, 4);
     }
 
     [Fact]
