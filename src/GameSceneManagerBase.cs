@@ -357,7 +357,7 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase {
     protected override void PlayEnd() {
         base.PlayEnd();
 
-        mSceneName = GameData.SharedData.mSceneName[SceneId];
+        GameData.SharedData.mSceneName.TryGetValue(SceneId, out mSceneName);
 
         if (GameData.SharedData.mSceneName.ContainsKey(SceneId)) {
             mSceneName = GameData.SharedData.mSceneName[SceneId];
@@ -451,9 +451,9 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase {
                     mSceneIsLocking = false;
 					mIsNeedCreatLockMask = false;
 
-                    mSceneName = GameData.SharedData.mSceneName[SceneId];
+                    GameData.SharedData.mSceneName.TryGetValue(SceneId, out mSceneName);
 
-                    if (mSceneName != string.Empty) {
+                    if (!string.IsNullOrEmpty(mSceneName)) {
                         mSceneName = GameData.SharedData.mSceneName[SceneId] + "_duration_locked";
                         TallenorAdRewardController.SharedController.EndActivitiesTimeCountNotWithPara(mSceneName);
 
