@@ -26,9 +26,10 @@ internal class SceneImageBackground
 	public void CleanBackground()
 	{
 		// An empty texture means nothing was taken from the asset, so there is no use count to
-		// release and the cleaned flag stays as it was.
+		// release; the flag is still set, so a load still waiting takes no use.
 		if (this.mUiBackground.mainTexture == null)
 		{
+			this.mIsCleaned = true;
 			return;
 		}
 		this.mUiBackground.mainTexture = null;
