@@ -256,8 +256,8 @@ public class GameRetaus : MonoBehaviour
 
 	private void hideFeedBackPopup()
 	{
-		mFeedBackPopup.onUIAppeared -= OnPreviewPopupAppeared;
-		mFeedBackPopup.onUIDisappeared -= OnPreviewPopupDisappeared;
+		mFeedBackPopup.onUIAppeared -= OnFeedBackPopupAppeared;
+		mFeedBackPopup.onUIDisappeared -= OnFeedBackPopupDisappeared;
 		
 		GameUISpriteIDButton[] buttons = mFeedBackPopup.GetComponentsInChildren<GameUISpriteIDButton>();
 		foreach (GameUISpriteIDButton button in buttons)

@@ -120,10 +120,11 @@ public class GameScoreManager
 					Debug.LogError(itemName + " has no appropriate category");
 				}
 				GameSuitItemModel curSuitItemModel = new GameSuitItemModel(sceneName, suitName, score, limit, itemName);
-				// A repeated item name is logged, and the Add below then throws.
+				// A repeated item name is logged and skipped, so the item keeps its first suit.
 				if(mSuitItems.ContainsKey(itemName))
 				{
 					Debug.LogError(itemName);
+					continue;
 				}
 				mSuitItems.Add(itemName, curSuitItemModel);
 			}
