@@ -188,11 +188,13 @@ public class GameInvitationPresent : MonoBehaviour
 	
 	
 	/// <summary>
-	/// Treats the back key as the Close button. Before the popup is built, mCloseButton is null.
+	/// Treats the back key as the Close button. Before the popup is built, mCloseButton is null
+	/// and the back key is ignored.
 	/// </summary>
 	public void ProcessBackEvent()
 	{
-		OnSpriteButtonClicked(mCloseButton);
+		if (mCloseButton != null)
+			OnSpriteButtonClicked(mCloseButton);
 	}
 
 	/// <summary>

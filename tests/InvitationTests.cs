@@ -11,9 +11,12 @@ public class InvitationTests
         GameData tData = GameData.SharedData;
         GameObject tNews = GameObject.Find("UI Root (2D) - Map").transform.Find("Phone - News").gameObject;
 
-        // Nothing new: an empty message, with no sender. The map waits while it shows.
+        // Nothing new: an empty message, with no sender. The map waits while it shows; back pressed before the
+        // popup is built neither throws nor leaves the map.
         UICamera.Click(Scenes.Button(GameButtonId.Map_PhoneNews));
+        Input.PressKey(KeyCode.Escape);
         Game.RunUntil(() => Scenes.Button(GameButtonId.Invitation_Close) != null);
+        Assert.True(Game.InScene(GameSceneId.Map));
         GameUiInvitationAutoController tMessage = GameObject.FindObjectOfType<GameUiInvitationAutoController>();
         Assert.Equal(PopupMessageTypes.msg_Empty, tMessage.PopupMessageType);
         Assert.False(tMessage.inviterHeader.gameObject.activeSelf);
