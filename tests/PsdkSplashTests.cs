@@ -47,6 +47,15 @@ public class PsdkSplashTests : World
         Assert.InRange(Time.time, 2f, 2.1f);
         EngineLoop.Step();
         Assert.Null(GameObject.Find("splashes"));
+
+        // Started again while its overlay still shows: the second run shows its image on that overlay and ends too.
+        tSplash.psdkStartedEvent();
+        tImage = GameObject.Find("splashImage").GetComponent<RawImage>();
+        tImage.texture = null;
+        tSplash.psdkStartedEvent();
+        Assert.Empty(EngineLoop.Exceptions);
+        Assert.Equal(1, tImage.texture.width);
+        Assert.True(EngineLoop.RunUntil(() => GameObject.Find("splashes") == null, 3f));
     }
 
     [Fact]

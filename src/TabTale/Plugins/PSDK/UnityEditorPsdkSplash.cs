@@ -59,6 +59,10 @@ namespace TabTale.Plugins.PSDK
             }
 
             List<System.Object> splashImages = splashMap["images"] as List<System.Object>;
+            if (splashImages == null)
+            {
+                return false;
+            }
             foreach (System.Object imageObj in splashImages)
             {
                 Dictionary<string, System.Object> imageMap = imageObj as Dictionary<string, System.Object>;
@@ -259,6 +263,10 @@ namespace TabTale.Plugins.PSDK
                         rectTrandform.position = Vector2.zero;
                         rectTrandform.offsetMax = Vector2.zero;
                         rectTrandform.offsetMin = Vector2.zero;
+                    }
+                    else
+                    {
+                        rawImageScript = go.GetComponentInChildren<RawImage>();
                     }
                 }
 
