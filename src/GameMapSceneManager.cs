@@ -165,6 +165,7 @@ public class GameMapSceneManager : GameSceneManagerBase
         }
 
         mStoreController.onStoreEvent -= OnStoreProcessEvent;
+        mInvitationController.onInvitationFinished -= OnInvitationFinished;
         mInvitationController.onRemainingLabelFinished -= OnRemainingLabelFinished;
 
         CleanUIRootTextures();
