@@ -64,6 +64,11 @@ public class TestDance : MonoBehaviour
 		StartCoroutine(DanceTimeShowButton());
 	}
 
+	void OnDestroy ()
+	{
+		DanceSceneButton.sendScore -= addScore;
+	}
+
     /// <summary>
     /// 这个是通信方法，用于响应音游UI点击按钮发出的信号
     /// 收到的分数为按钮设定的分数，这个方法用于模拟点击得分
@@ -74,9 +79,11 @@ public class TestDance : MonoBehaviour
         mCocoScore += pScore;
         mCocoScoreLabel.text = mCocoScore.ToString();
         //设定一个随机数
-        mDancer1Score += pScore + UnityEngine.Random.Range(-2f,2f) > 0 ? pScore + UnityEngine.Random.Range(-2f,2f) : 0;
+        float tRandom = UnityEngine.Random.Range(-2f,2f);
+        mDancer1Score += pScore + tRandom > 0 ? pScore + tRandom : 0;
         mDancer1ScoreLabel.text = mDancer1Score.ToString();
-        mDancer2Score += pScore + UnityEngine.Random.Range(-2f,1f) > 0 ? pScore + UnityEngine.Random.Range(-2f, 1f) : 0;
+        tRandom = UnityEngine.Random.Range(-2f,1f);
+        mDancer2Score += pScore + tRandom > 0 ? pScore + tRandom : 0;
         mDancer2ScoreLabel.text = mDancer2Score.ToString();
     }
 

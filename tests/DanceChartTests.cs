@@ -102,5 +102,14 @@ public class DanceChartTests : World
         Assert.False(tClick || tDouble);
         Assert.Equal("3", tScores[0].text);
         Assert.Empty(EngineLoop.Exceptions);
+
+        // Its scene gone, the test scene takes no more scores: a later prompt's press leaves its labels as they were.
+        GameObject.Destroy(tUi);
+        EngineLoop.Step();
+        DanceSceneButtonClick tLater = GameObject.Instantiate(tDance.singleClickBtn).GetComponent<DanceSceneButtonClick>();
+        tLater.Init();
+        tLater.SetButtonPosition(new TallenorDanceOneButtonClickData(), true);
+        UICamera.Click(tLater.gameObject);
+        Assert.Equal("3", tScores[0].text);
     }
 }
