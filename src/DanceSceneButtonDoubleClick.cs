@@ -97,8 +97,9 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 		}
 
 		// Neither button was pressed: both report 0, both miss effects play, and the pair is
-		// destroyed after one second.
-		if (!isButton1Clicked && !isButton2Clicked) {
+		// destroyed after one second. A button whose press effect has already finished counts as
+		// pressed.
+		if (!isButton1Clicked && !button1Clicked && !isButton2Clicked && !button2Clicked) {
 			isButton1Clicked = true;
 			isButton2Clicked = true;
 			mOnceScore = 0;
@@ -118,7 +119,7 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 				tMissObj.GetComponent<Animation> ().Play ("Dance_UI_Cool_Effect");
 			}
 			StartCoroutine (showMissEffect ());
-		} else if (isButton1Clicked && !isButton2Clicked) {
+		} else if ((isButton1Clicked || button1Clicked) && !isButton2Clicked && !button2Clicked) {
 			isButton2Clicked = true;
 			mOnceScore = 0;
 			sendOnceScore (mOnceScore);
@@ -132,7 +133,7 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 			mScoreMiss [1].SetActive (true);
 			mScoreMiss [1].GetComponent<Animation> ().Play ("Dance_UI_Cool_Effect");
 			StartCoroutine (showMissEffect ());
-		} else if (!isButton1Clicked && isButton2Clicked) {
+		} else if (!isButton1Clicked && !button1Clicked && (isButton2Clicked || button2Clicked)) {
 			isButton1Clicked = true;
 			mOnceScore = 0;
 			sendOnceScore (mOnceScore);

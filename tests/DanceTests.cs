@@ -173,6 +173,21 @@ public class DanceTests
         Game.RunUntil(() => tBride.IsPlaying("daduan"), 5f);
         Assert.Equal("9", Score());
 
+        // A double prompt with only its first button pressed, whose effect is over before the prompt's show ends:
+        // only the second button misses, and the pair reports two scores.
+        tPrompt = NextPrompt();
+        Assert.Equal("UI - Sprite Button - Dance - DoubleClick1", tPrompt.name);
+        Transform tPair = tPrompt.transform.parent;
+        int tScores = 0;
+        Action<int, bool> tCount = (pScore, pCanClick) => tScores++;
+        DanceSceneButton.sendScore += tCount;
+        UICamera.Click(tPrompt);
+        Game.RunUntil(() => tPair.Find("UI - Sprite Button - Dance - DoubleClick2/Score - Miss").gameObject.activeSelf, 3f);
+        DanceSceneButton.sendScore -= tCount;
+        Assert.Equal(2, tScores);
+        Assert.False(tPrompt.transform.Find("Score - Miss").gameObject.activeSelf);
+        Assert.Equal("10", Score());
+
         // Leaving through the pause popup spends the invitation and ends in a loss.
         UICamera.Click(Scenes.Button(GameButtonId.Dance_Pause));
         UICamera.Click(Scenes.Button(GameButtonId.Dance_Map));
