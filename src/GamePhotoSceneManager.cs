@@ -181,8 +181,16 @@ public class GamePhotoSceneManager : GameSceneManagerBase
         // Uninit character animation.
         if (mDoubleParentTrans != null)
         {
-            // The shared parent is only detached here, not destroyed.
+            // The shared parent is detached here and destroyed with its groom.
             mDoubleParentTrans.parent = null;
+            Destroy(mDoubleParentTrans.gameObject);
+        }
+
+        // The scene leaves in single mode, with the character's collider narrowed back.
+        if (pIsDoubleMode)
+        {
+            pIsDoubleMode = false;
+            mPlayerCapsuleCollider.radius = 0.1f;
         }
 
         if (mCharacterRootTrans != null)

@@ -152,6 +152,30 @@ public class PhotoTests
         Assert.Equal(GameSceneId.GroomDress, DressScene.NextSceneId());
     }
 
+    [Fact]
+    public void LeavingInTheDoublePoseTakesTheGroomAwayAndTheSceneComesBackInTheSinglePose()
+    {
+        PhotoScene.Enter();
+        Transform tRoot = GameObject.FindWithTag("Scene_Character_Root").transform;
+        UICamera.Click(Scenes.Button(GameButtonId.Photo_SingleToDouble));
+        Assert.Equal(0.3f, tRoot.GetComponent<CapsuleCollider>().radius);
+
+        // Back to the map: the bride's collider is her own again.
+        Input.PressKey(KeyCode.Escape);
+        Game.RunUntil(() => Game.InScene(GameSceneId.Map));
+        Assert.Equal(0.1f, tRoot.GetComponent<CapsuleCollider>().radius);
+
+        // In again: single, and one tap brings the new groom in.
+        UICamera.Click(Scenes.Button(GameButtonId.Map_Photo));
+        Game.RunUntil(() => Game.InScene(GameSceneId.Photo));
+        Transform tGroom = tRoot.Find("DoubleCharacterParentTrans/groom");
+        Assert.False(tGroom.gameObject.activeSelf);
+        Assert.Equal(0.1f, tRoot.GetComponent<CapsuleCollider>().radius);
+        UICamera.Click(Scenes.Button(GameButtonId.Photo_SingleToDouble));
+        Assert.True(tGroom.gameObject.activeSelf);
+        Assert.Equal("bride_photo_single", Scenes.Button(GameButtonId.Photo_SingleToDouble).GetComponent<UISprite>().spriteName);
+    }
+
     private static void Drag(Vector2 pStart, Vector2 pMove)
     {
         DragRecognizer tDrag = System.Array.Find(GameObject.FindObjectsOfType<DragRecognizer>(), pRecognizer => pRecognizer.RequiredFingerCount == 1);
