@@ -114,7 +114,7 @@ public class GameUiInvitationAutoController : MonoBehaviour
 
     /// <summary>
     /// Clears the name first. msg_Empty hides the portrait and its background, and with no chosen
-    /// message the portrait is left unchanged.
+    /// message the portrait is left unchanged; any other message shows them.
     /// </summary>
     private void SetInviterHeader()
     {
@@ -135,6 +135,8 @@ public class GameUiInvitationAutoController : MonoBehaviour
             return;
         }
 
+        inviterHeader.gameObject.SetActive(true);
+        inviterHeaderBg.gameObject.SetActive(true);
         UISprite uisprite = inviterHeader.GetComponentInChildren<UISprite>();
 
         // Player ids 1 to 4 are used both as GamePlayerTypes values and as head sprite numbers.

@@ -21,6 +21,10 @@ public class InvitationTests
         Assert.Equal(PopupMessageTypes.msg_Empty, tMessage.PopupMessageType);
         Assert.False(tMessage.inviterHeader.gameObject.activeSelf);
         Assert.True(tController.MainScreenMask.GetComponent<Collider>().enabled);
+        // Told of a message with a sender instead, the popup shows the sender's portrait again.
+        tMessage.PopupMessageType = PopupMessageTypes.msg_FromSpa;
+        Assert.True(tMessage.inviterHeader.gameObject.activeSelf && tMessage.inviterHeaderBg.gameObject.activeSelf);
+        tMessage.PopupMessageType = PopupMessageTypes.msg_Empty;
         EngineLoop.Step(11 * 30);
         // Back closes the popup, not the map.
         Input.PressKey(KeyCode.Escape);
