@@ -160,6 +160,7 @@ public class GameWeddingSceneManager : GameSceneManagerBase
         base.InitContent();
 
         mPlayStatus = PlayStatus.Init;
+        isChoosedBrideRing = false;
         
 
         mCharacterRootTrans.gameObject.SetActive(true);
