@@ -1441,6 +1441,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
             mCameraDanceTrans.GetComponent<Animation>().Play();
             mIsDancing = true;
             mStartDanceTime = Time.time;
+            MiniStoreShowTime = 0;
             mCurDanceBtnIndex = 0;
             mFristShowTime = false;
             mFristShowTimeEnd = false;
@@ -2092,6 +2093,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
         //Back home pressed when select popup ui shows.
         if (mSelectHardPopupObj.activeSelf || mSelectHardPopupObj_Tutorial.activeSelf)
         {
+            mDanceMask.SetActive(false);
             mDanceDataFile = "dance_normal.json";
             if (mData.isFristOpenInvitation)
             {

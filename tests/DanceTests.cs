@@ -233,12 +233,14 @@ public class DanceTests
         GameMainController tController = EnterDance();
         Transform tScreen = tController.ScreenRootTrans;
 
-        // Back on the first difficulty popup takes the beginner dance and its tutorial; back again starts it.
+        // Back on the first difficulty popup takes the beginner dance and its tutorial; back again starts it, the
+        // popup's dance mask gone as after a button.
         Input.PressKey(KeyCode.Escape);
         Game.RunUntil(() => tScreen.Find("Popup Dance Tutorial") != null);
         Input.PressKey(KeyCode.Escape);
         Game.RunUntil(() => tScreen.Find("Popup Dance Tutorial") == null);
         Assert.Equal(new Vector3(-220f, 120f, 0f), NextPrompt().transform.localPosition);
+        Assert.False(GameObject.Find("UI Root (2D) - Dance").transform.Find("UI - Texture - Mask").gameObject.activeSelf);
 
         UICamera.Click(Scenes.Button(GameButtonId.Dance_Pause));
         Assert.NotNull(tScreen.Find("Popup Dance Pause"));
