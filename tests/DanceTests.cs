@@ -173,6 +173,21 @@ public class DanceTests
         Game.RunUntil(() => tBride.IsPlaying("daduan"), 5f);
         Assert.Equal("9", Score());
 
+        // A double prompt with only its first button pressed, whose effect is over before the prompt's show ends:
+        // only the second button misses, and the pair reports two scores.
+        tPrompt = NextPrompt();
+        Assert.Equal("UI - Sprite Button - Dance - DoubleClick1", tPrompt.name);
+        Transform tPair = tPrompt.transform.parent;
+        int tScores = 0;
+        Action<int, bool> tCount = (pScore, pCanClick) => tScores++;
+        DanceSceneButton.sendScore += tCount;
+        UICamera.Click(tPrompt);
+        Game.RunUntil(() => tPair.Find("UI - Sprite Button - Dance - DoubleClick2/Score - Miss").gameObject.activeSelf, 3f);
+        DanceSceneButton.sendScore -= tCount;
+        Assert.Equal(2, tScores);
+        Assert.False(tPrompt.transform.Find("Score - Miss").gameObject.activeSelf);
+        Assert.Equal("10", Score());
+
         // Leaving through the pause popup spends the invitation and ends in a loss.
         UICamera.Click(Scenes.Button(GameButtonId.Dance_Pause));
         UICamera.Click(Scenes.Button(GameButtonId.Dance_Map));
@@ -218,12 +233,14 @@ public class DanceTests
         GameMainController tController = EnterDance();
         Transform tScreen = tController.ScreenRootTrans;
 
-        // Back on the first difficulty popup takes the beginner dance and its tutorial; back again starts it.
+        // Back on the first difficulty popup takes the beginner dance and its tutorial; back again starts it, the
+        // popup's dance mask gone as after a button.
         Input.PressKey(KeyCode.Escape);
         Game.RunUntil(() => tScreen.Find("Popup Dance Tutorial") != null);
         Input.PressKey(KeyCode.Escape);
         Game.RunUntil(() => tScreen.Find("Popup Dance Tutorial") == null);
         Assert.Equal(new Vector3(-220f, 120f, 0f), NextPrompt().transform.localPosition);
+        Assert.False(GameObject.Find("UI Root (2D) - Dance").transform.Find("UI - Texture - Mask").gameObject.activeSelf);
 
         UICamera.Click(Scenes.Button(GameButtonId.Dance_Pause));
         Assert.NotNull(tScreen.Find("Popup Dance Pause"));

@@ -11,13 +11,20 @@ public class InvitationTests
         GameData tData = GameData.SharedData;
         GameObject tNews = GameObject.Find("UI Root (2D) - Map").transform.Find("Phone - News").gameObject;
 
-        // Nothing new: an empty message, with no sender. The map waits while it shows.
+        // Nothing new: an empty message, with no sender. The map waits while it shows; back pressed before the
+        // popup is built neither throws nor leaves the map.
         UICamera.Click(Scenes.Button(GameButtonId.Map_PhoneNews));
+        Input.PressKey(KeyCode.Escape);
         Game.RunUntil(() => Scenes.Button(GameButtonId.Invitation_Close) != null);
+        Assert.True(Game.InScene(GameSceneId.Map));
         GameUiInvitationAutoController tMessage = GameObject.FindObjectOfType<GameUiInvitationAutoController>();
         Assert.Equal(PopupMessageTypes.msg_Empty, tMessage.PopupMessageType);
         Assert.False(tMessage.inviterHeader.gameObject.activeSelf);
         Assert.True(tController.MainScreenMask.GetComponent<Collider>().enabled);
+        // Told of a message with a sender instead, the popup shows the sender's portrait again.
+        tMessage.PopupMessageType = PopupMessageTypes.msg_FromSpa;
+        Assert.True(tMessage.inviterHeader.gameObject.activeSelf && tMessage.inviterHeaderBg.gameObject.activeSelf);
+        tMessage.PopupMessageType = PopupMessageTypes.msg_Empty;
         EngineLoop.Step(11 * 30);
         // Back closes the popup, not the map.
         Input.PressKey(KeyCode.Escape);
