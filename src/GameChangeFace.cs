@@ -152,6 +152,10 @@ public class GameChangeFace : MonoBehaviour {
                     mHairColor.r = tempColor.r;
                     mHairColor.g = tempColor.g;
                     mHairColor.b = tempColor.b;
+                    if (mHairSkinRenderer != null)
+                    {
+                        mHairSkinRenderer.material.color = mHairColor;
+                    }
                     tempColor.a = 1f;
                     mHairSliderSprite.color = tempColor;
                 }

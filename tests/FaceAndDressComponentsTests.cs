@@ -212,6 +212,9 @@ public class FaceAndDressGameComponentsTests
         tHair.value = 0.75f;
         Assert.Equal(0.75f, GameMainController.SharedController.RoleHairColorValue);
         Assert.Equal(FaceAndDressComponentsTests.Opaque(tPalette.GetPixel(38, 18)), tHairSwatch.color);
+        // The worn hair takes the colour too.
+        Material tHairMaterial = TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers["hair_006"].material;
+        Assert.Equal(FaceAndDressComponentsTests.Opaque(tPalette.GetPixel(38, 18), tHairMaterial.color.a), tHairMaterial.color);
 
         tEyes.value = 0.2f;
         Assert.Equal(new[] { 60f, 0f }, new[] { tFaceMorph.GetPercent(2), tFaceMorph.GetPercent(3) });
