@@ -145,11 +145,6 @@ public class GameDressColorController
             curSliderValue = mStyleItemColorSliderValue[mItemData.itemInfo.name];
         }
 
-        // 当mItemData为null时，没有改变Slider的value。由于值没有变化，不会触发ValueChang()，这样的过程说明mItemData的值已经设置过颜色
-        // 变化时，再判断当前选中回来的颜色是否是默认的
-        pProgressBar.value = curSliderValue;
-        IsSlideringBlock = false;
-
         // 颜色图被修改
         string pCategoryName = ((TallenorDressStyleCategoryItemData)(mItemData)).StyleItemInfo.category;
         string pateName = GameData.SharedData.GetDressColorSliderPalette(pCategoryName);
@@ -166,6 +161,12 @@ public class GameDressColorController
             Debug.LogError("Get the Palette for [ " + mItemData.itemInfo.name + " ] Failed.");
             return (false);
         }
+
+        // The value is set once the item's palette is in place, so a change samples that palette.
+        // 当mItemData为null时，没有改变Slider的value。由于值没有变化，不会触发ValueChang()，这样的过程说明mItemData的值已经设置过颜色
+        // 变化时，再判断当前选中回来的颜色是否是默认的
+        pProgressBar.value = curSliderValue;
+        IsSlideringBlock = false;
 
         UpdateSliderBlock(IsDefaultSliderColor(curSliderValue));
         return (true);
@@ -265,7 +266,6 @@ public class GameDressColorController
         else
         {
             mStyleItemColorSliderValue.Add(mItemData.itemInfo.name, curSliderValue);
-            return;
         }
 
         Color newItemColor;
