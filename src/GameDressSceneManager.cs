@@ -566,6 +566,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 		
 		foreach (MeshCollider collider in addedColliders)
 		{
+			Destroy(collider.sharedMesh);
 			GameObject.Destroy(collider);
 		}
 		
@@ -1153,8 +1154,8 @@ public class GameDressSceneManager : GameSceneManagerBase
 		
 		mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex] = currStepData;
 		
-		// A step with no items to show is skipped by moving on and building the next one. Going
-		// back never skips, so it can land on such a step.
+		// A step with no items to show is skipped by moving on and building the next one; going
+		// back skips it too.
 		if (!currStepData.HasAvailableIconItemData)
 		{
 			mCurrDressUICategoryStepIndex++;
@@ -1388,9 +1389,9 @@ public class GameDressSceneManager : GameSceneManagerBase
 			if(pUICategoryData.IsNew)
 			{
 				// numberOfCols is the number of rows rounded up, e.g. 7 items at 2 per line gives
-				// 4; the offset is rows squared times cell height.
+				// 4; the offset is rows times cell height.
 				int numberOfCols = ((tmpItemDatas.Count + grid.maxPerLine  - 1 ) / grid.maxPerLine ) ;
-				float offset = numberOfCols * grid.cellHeight * (numberOfCols );
+				float offset = numberOfCols * grid.cellHeight;
 				pUIPanel.transform.localPosition += new Vector3(0,offset,0);
 				pUIPanel.clipOffset -= new Vector2(0,offset);
 			}
@@ -1467,6 +1468,11 @@ public class GameDressSceneManager : GameSceneManagerBase
 		else
 		{
 			mCurrDressUICategoryStepIndex--;
+			// A step skipped on the way forward for having no items is skipped on the way back too.
+			while (mCurrDressUICategoryStepIndex >= 0 && !mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex].HasAvailableIconItemData)
+			{
+				mCurrDressUICategoryStepIndex--;
+			}
 			if (mCurrDressUICategoryStepIndex < 0)
 			{
 				// Leaving back from the first step clears this first-time flag in memory and in
@@ -1485,8 +1491,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 		}
 		
 		List<TallenorUIDressCategoryData> tmpCategoryDatas = mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex].AvailableUICategoryDatas;
-		// Every step entered here starts on its first available category; this throws if that step
-		// has no categories.
+		// Every step entered here starts on its first available category.
 		mCurrUICategoryData = tmpCategoryDatas[0];
 		mCurrSelectedCategoryButton = null;
 		mPlayStatus = PlayStatus.DressIconPrepare;
@@ -1609,6 +1614,12 @@ public class GameDressSceneManager : GameSceneManagerBase
 							}
 							
 							mCurrUICategoryData = uiSubCategoryData;
+							// Steps not visited yet are built in order up to the item's step, as Next builds them.
+							while (mCurrDressUICategoryStepIndex < i)
+							{
+								mCurrDressUICategoryStepIndex++;
+								InitUICategoryStepData();
+							}
 							mCurrDressUICategoryStepIndex = i;
 							break;
 						}
@@ -1841,6 +1852,8 @@ public class GameDressSceneManager : GameSceneManagerBase
 		characterEulerAngles.y = GlobalCommon.TallenorGlobalDefs.WrapAngle(characterEulerAngles.y);
 		pCharacterAngle = GlobalCommon.TallenorGlobalDefs.WrapAngle(pCharacterAngle);	
 		float angle = GlobalCommon.TallenorGlobalDefs.WrapAngle(pCharacterAngle - characterEulerAngles.y);
+		// The turn goes the short way round.
+		pCharacterAngle = characterEulerAngles.y + angle;
 		
 		// A negative duration is worked out from the change: distance / 4 + scale change + angle /
 		// 90, clamped to 1 to 2 seconds, so a 90 degree turn alone takes 1 second.
