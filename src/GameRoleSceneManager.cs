@@ -702,9 +702,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
 			Destroy(tButton.gameObject);
 		}
 		
-		// This bound uses DressCategoryStepOrders while the step data array is sized by
-		// RoleCategoryStepOrders.
-		if ((mCurrRoleUICategoryStepIndex >= 0) && (mCurrRoleUICategoryStepIndex < mData.DressCategoryStepOrders.Length))
+		if ((mCurrRoleUICategoryStepIndex >= 0) && (mCurrRoleUICategoryStepIndex < mData.RoleCategoryStepOrders.Length))
 		{
 			bool tPlaySound = mMainController.MusicIsOn;
             
@@ -852,10 +850,9 @@ public class GameRoleSceneManager : GameSceneManagerBase
 			if (pUICategoryData.IsNew)
 			{
 				// Rounds the icon count up to whole grid rows, e.g. 7 items with maxPerLine 3
-				// gives (7+3-1)/3 = 3 rows. The result is multiplied by the row count twice, so 3
-				// rows with cellHeight 100 gives 3*100*3 = 900.
+				// gives (7+3-1)/3 = 3 rows, so 3 rows with cellHeight 100 gives 3*100 = 300.
 				int tIconItemRowCount = (tAvailableIconItemDatas.Count + tGrid.maxPerLine - 1) / tGrid.maxPerLine;
-				float tPanelResidueHeight = tIconItemRowCount * tGrid.cellHeight * tIconItemRowCount;
+				float tPanelResidueHeight = tIconItemRowCount * tGrid.cellHeight;
 				// Moving the panel up and the clip offset down by the same amount keeps the clip
 				// region over the same place while the contents show scrolled.
 				pUIPanel.transform.localPosition += new Vector3(0, tPanelResidueHeight, 0);
@@ -1088,6 +1085,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
         // The turn is wrapped so the character goes the short way round. Both angles are wrapped
         // first so the difference stays in a single turn range before the lerp.
         float tAngle = TallenorGlobalDefs.WrapAngle(pCharacterAngle - tCharacterEulerAngles.y);
+        pCharacterAngle = tCharacterEulerAngles.y + tAngle;
         
         if (pDuration < 0)
         {
