@@ -316,7 +316,7 @@ public class GamePlayerChooseSceneManager : GameSceneManagerBase
 	private IEnumerator SetPlayer (GamePlayerController pRoleData)
 	{
 		//点击的人物改变表情
-		Transform tTrans = pRoleData.transform.GetComponentInParent<CapsuleCollider> ().transform;
+		Transform tTrans = (pRoleData != null) ? pRoleData.transform.GetComponentInParent<CapsuleCollider> ().transform : null;
 		if (tTrans == null) {
 			yield break;
 		}
@@ -412,10 +412,13 @@ public class GamePlayerChooseSceneManager : GameSceneManagerBase
 			mData.makeupMakeOptionResult = null;
 			mData.makeupDressOptionResult = null;
 			// SetMakeupTarget runs before ResetAll and Clean so they act on the main character's
-			// morph mesh.
-			GameMakeupController.SharedController.SetMakeupTarget(tMegaMorph.transform);
-			GameMakeupController.SharedController.ResetAll();
-			GameMakeupController.SharedController.Clean();
+			// morph mesh; without one there is no make-up on the character to reset.
+			if (tMegaMorph != null)
+			{
+				GameMakeupController.SharedController.SetMakeupTarget(tMegaMorph.transform);
+				GameMakeupController.SharedController.ResetAll();
+				GameMakeupController.SharedController.Clean();
+			}
 			//清除服装
 			List<String> tDelCategoty = new List<String>();
 			//不同美女需要清理的饰品
@@ -436,7 +439,7 @@ public class GamePlayerChooseSceneManager : GameSceneManagerBase
 					}
 				}
 			}
-			if (!mDressController.AllWillAddedStyleItemsIsReady) {
+			while (!mDressController.AllWillAddedStyleItemsIsReady) {
 				yield return new WaitForEndOfFrame ();
 			}
 			mDressController.UpdateStyleItems (false, false, false);
@@ -513,16 +516,16 @@ public class GamePlayerChooseSceneManager : GameSceneManagerBase
 			switch (tRole.playerType)
 			{
 				case GamePlayerTypes.Face1:
-					mCurrentPlayerInitAngle = pTransform.localEulerAngles;
+					mCurrentPlayerInitAngle = tRole.transform.eulerAngles;
 					break;
 				case GamePlayerTypes.Face2:
-					mCurrentPlayerInitAngle = pTransform.localEulerAngles;
+					mCurrentPlayerInitAngle = tRole.transform.eulerAngles;
 					break;
 				case GamePlayerTypes.Face3:
-					mCurrentPlayerInitAngle = pTransform.localEulerAngles;
+					mCurrentPlayerInitAngle = tRole.transform.eulerAngles;
 					break;
 				case GamePlayerTypes.Face4:
-					mCurrentPlayerInitAngle = pTransform.localEulerAngles;
+					mCurrentPlayerInitAngle = tRole.transform.eulerAngles;
 					break;
 				default:
 					mCurrentDragPlayer = null;
