@@ -94,6 +94,7 @@ public class GameMakeupDragButton : UIDragDropItem
 				dragTarget.MakePixelPerfect();
 			}
 			selectTarget.gameObject.SetActive(false);
+			mSelected = false;
 			// On press the tool tilts 45 degrees and is lifted 50 local units above the touch
 			// point so the finger does not hide it.
 			dragTarget.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 45));

@@ -138,14 +138,13 @@ public class GameUIMakeUpDragButton : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Always returns null, so ItemUiAtlas get and UpdateDragIconPosition throw, while the setter
-	/// does nothing.
+	/// The dragged icon, propIcon.
 	/// </summary>
 	public UISprite IconSprite
 	{
 		get
 		{
-			return null;
+			return propIcon;
 		}
 	}
 	
@@ -260,7 +259,7 @@ public class GameUIMakeUpDragButton : MonoBehaviour
 	{
 		if (!mAllowDrag) return;
 		mIsDraging	= false;
-		UpdateDragIconPosition(mIconOriginPosition);
+		UpdateDragIconPosition(mOriginPos);
 	}
 	
 	private Vector2 LimitRange(Vector2 pCurrentPosition)

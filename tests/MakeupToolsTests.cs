@@ -66,6 +66,14 @@ public class MakeupToolsTests : World
         EngineLoop.Step(1);
         Assert.True(tButton.selectTarget.gameObject.activeSelf);
 
+        // Picked up again, the marker hides and comes back once the icon is dropped.
+        UICamera.Press(tIcon, true);
+        Assert.False(tButton.selectTarget.gameObject.activeSelf);
+        UICamera.Drag(tIcon, new Vector2(30f, 0f));
+        UICamera.Press(tIcon, false);
+        EngineLoop.Step(1);
+        Assert.True(tButton.selectTarget.gameObject.activeSelf);
+
         // While dragging is not allowed only the drag start is told; the icon stays put.
         tEvents.Clear();
         tButton.AllowDrag = false;
@@ -118,6 +126,28 @@ public class MakeupToolsTests : World
         Assert.Equal(new Vector3(-480f, 130f, 0f), tTool.transform.localPosition);
         Assert.Equal(Vector3.zero, tTool.transform.localEulerAngles);
         Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void MakeupPropWhoseDragIsBrokenSnapsBackToItsRestAndFollowsTheFingerNoMore()
+    {
+        GameObject tCamera = UiCamera();
+        GameObject tButton = Child(tCamera, "lipstick button", new Vector3(-300f, -200f, 10f));
+        GameUIMakeUpDragButton tDrag = tButton.AddComponent<GameUIMakeUpDragButton>();
+        tDrag.propIcon = Child(tButton, "prop", new Vector3(20f, 30f, 0f)).AddComponent<UISprite>();
+        EngineLoop.Step(1);
+
+        tDrag.OnDragItemStart(tButton);
+        UICamera.currentTouch.pos = new Vector2(600f, 400f);
+        tDrag.OnDragItemUpdate(tButton, Vector2.zero);
+        Assert.Equal(88f, tDrag.propIcon.transform.position.x, 2);
+
+        tDrag.DragIsBreaked = true;
+        Assert.False(tDrag.IsDragingItem);
+        Assert.Equal(new Vector3(20f, 30f, 0f), tDrag.propIcon.transform.localPosition);
+        UICamera.currentTouch.pos = new Vector2(500f, 300f);
+        tDrag.OnDragItemUpdate(tButton, Vector2.zero);
+        Assert.Equal(new Vector3(20f, 30f, 0f), tDrag.propIcon.transform.localPosition);
     }
 
     [Fact]
