@@ -1044,6 +1044,9 @@ public class GameSpaSceneManager : GameSceneManagerBase
 				mPlayStatus = PlayStatus.DressPlay;
 			}
 			break;
+		case PlayStatus.SwitchCategory:
+			mPlayStatus = PlayStatus.DressPlay;
+			break;
 		}
 	}
 

@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Puts in the spa's prefab as the editor's asset database holds it: the manager with its inspector prefabs (the
 /// doll, the tray icons, the nose strips, the particles, the ring), the scene UI (category grid, icon panel with the
-/// tray, Next), the prop and nozzle roots, the nozzle and the signs it loads, and the lock mask of a locked scene.
+/// tray, Next, the perfume button), the prop and nozzle roots, the nozzle and the signs it loads, and the lock mask
+/// of a locked scene.
 /// The face is a square on the doll at head height, so tools can be aimed at its marks by UV.
 /// </summary>
 public static class SpaScene
@@ -76,6 +77,7 @@ public static class SpaScene
             tIconsAnimation.AddClip(new AnimationClip { length = 0.3f }, "icons_out");
             StartScene.Child(tIcons, "Tray").tag = "SpaTray_Item";
             StartScene.Button<GameUISpriteIDButton>(tUi, "Next", new Vector3(450f, 300f, 0f)).buttonId = GameButtonId.Common_Next;
+            StartScene.Button<GameUISpriteIDButton>(tUi, "Perfume", new Vector3(450f, 150f, 0f)).buttonId = GameButtonId.perfume_1;
             tSpa.sceneUIObjectPrefab = tUi;
         });
 

@@ -55,6 +55,9 @@ public class SpaTests
         Assert.Equal(0f, tDetail.GetPixelBilinear(tMarks[0, 0], tMarks[0, 1]).a);
 
         Assert.False(GameData.SharedData.HasNewMessage());
+        // A click on the perfume button leaves the spa taking touches: Next still leads on.
+        UICamera.Click(Scenes.Button(GameButtonId.perfume_1));
+        EngineLoop.Step(1);
         DressScene.Put();
         UICamera.Click(Scenes.Button(GameButtonId.Common_Next));
         Game.RunUntil(() => Game.InScene(GameSceneId.Dress));
