@@ -198,6 +198,7 @@ public class SpaItemPropModel
 			mTallenorMakeupBrush = null;
 			mTallenorMakeupMask = null;
 			mTallenorMakeupPattern = null;
+			hasInitPaintKitData = false;
 			
 			// After this the painter data must be set up again before reuse.
 			Resources.UnloadUnusedAssets();

@@ -59,6 +59,14 @@ public class MakeupPaintingTests : World
         tCleanser.PaintKit.Paint(new Vector2(0.25f, 0.5f));
         tCleanser.PaintKit.PaintEnd();
         Assert.Equal(Color.white, Shown(tFace, 0.25f, 0.5f));
+
+        // With its kit given up, the cream sets up again and paints once more.
+        tCream.DestoryPaintKit();
+        tCream.InitPaintKitDates();
+        tCream.InitPaintKit(tKit);
+        tCream.PaintKit.Paint(new Vector2(0.25f, 0.5f));
+        tCream.PaintKit.PaintEnd();
+        Assert.Equal(Red, Shown(tFace, 0.25f, 0.5f));
     }
 
     [Fact]
