@@ -1255,9 +1255,6 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				tIconBtn.onWidgetPressed += OnDressIconItemPressed;
 				tIconBtn.selectTarget.depth = -1;
 				tIconBtn.ItemData	= tIconItemData;
-				// Unlocked items get a "_" prefix. The Alphabetic grid sort set below then places
-				// them together, and click handling strips the prefix again before using the name.
-				tIconItem.name = (tIconBtn.Locked ? string.Empty : "_") + tIconItemData.itemInfo.name;
 				if (tIconItemData is TallenorDressStyleCategoryItemData)
 				{
 					TallenorDressStyleCategoryItemData	tStyleItemData	= (TallenorDressStyleCategoryItemData) tIconItemData;
@@ -1285,6 +1282,9 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 						tIconBtn.IsNew									= !tIconBtn.Locked && mDressAssetManager.DressStylePackIsItemNewUnlocked(tStyleItemData.linkedIconPackBundleData.IconPackInfo, tModelItemInfo.id);
 					}
 				}
+				// Unlocked items get a "_" prefix. The Alphabetic grid sort set below then places
+				// them together, and click handling strips the prefix again before using the name.
+				tIconItem.name = (tIconBtn.Locked ? string.Empty : "_") + tIconItemData.itemInfo.name;
 				
 				GameMakeupDragButton tDragButton = tIconItem.GetComponent<GameMakeupDragButton>();
 				if (tDragButton != null)
@@ -1667,6 +1667,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		// Both angles are wrapped first so the rotation takes the short way round. For example,
 		// going from 350° to 10° is treated as a 20° turn.
 		float tCharacterAngleToRotate = TallenorGlobalDefs.WrapAngle(pCharacterAngle - tCharacterEulerAngles.y);
+		pCharacterAngle = tCharacterEulerAngles.y + tCharacterAngleToRotate;
 		if (pDuration < 0f)
 		{
 			// Duration adds distance / 4, scale difference and degrees / 90, clamped to 1–2

@@ -63,6 +63,7 @@ public class GameMakeupController : MonoBehaviour
 		mMeshCollider = null;
 		
 		mMakeupTarget = null;
+		mCurrMakeupStepData = null;
 		}
 	
 	public void CleanAssets ()

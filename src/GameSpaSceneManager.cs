@@ -3185,6 +3185,12 @@ public class GameSpaSceneManager : GameSceneManagerBase
 
 	private void StartSteamAndPerfume(GameUIDragButton pGameUIDragButton)
 	{
+		// A ring left by a press released without a drag goes before the new one is made.
+		if (mRingProgressBar != null)
+		{
+			Object.Destroy(mRingProgressBar);
+			mRingProgressBar = null;
+		}
 		SpaItemPropModel mSpaItemPropModel = pGameUIDragButton.ItemData;
 		if (mSpaItemPropModel.mSpaCategoryPropModel.category == "steam")
 		{
