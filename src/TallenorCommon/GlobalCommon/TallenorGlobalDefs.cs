@@ -39,7 +39,7 @@ namespace TallenorCommon.GlobalCommon {
                 return AddChild(pParent, pName ?? "GameObject");
             }
 
-            GameObject tChild = (GameObject)UnityEngine.Object.Instantiate(pPrefab);
+            GameObject tChild = UnityEngine.Object.Instantiate(pPrefab);
             tChild.name = (pName != null) ? pName : pPrefab.name;
             AttachChild(pParent, tChild);
             return tChild;
