@@ -209,8 +209,7 @@ namespace UnityEngine
                 }
             } else if (tCurrent is WaitUntil) {
                 mWaitKind = WaitKind.Predicate;
-                Func<bool> tPredicate = ((WaitUntil)tCurrent).mPredicate;
-                mWaitPredicate = tPredicate;
+                mWaitPredicate = ((WaitUntil)tCurrent).mPredicate;
             } else if (tCurrent is WaitWhile) {
                 mWaitKind = WaitKind.Predicate;
                 Func<bool> tPredicate = ((WaitWhile)tCurrent).mPredicate;
