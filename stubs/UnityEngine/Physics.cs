@@ -302,7 +302,7 @@ namespace UnityEngine
         {
             pHit = new RaycastHit();
             bool tFound = false;
-            foreach (Collider tCollider in RaycastAll(pRay, pMaxDistance, pLayerMask, true)) {
+            foreach (Collider tCollider in EnabledColliders(pLayerMask)) {
                 RaycastHit tHit;
                 if (tCollider.Raycast(pRay, out tHit, pMaxDistance) && (!tFound || tHit.distance < pHit.distance)) {
                     pHit = tHit;
@@ -315,7 +315,7 @@ namespace UnityEngine
         public static RaycastHit[] RaycastAll(Ray pRay, float pMaxDistance = float.PositiveInfinity, int pLayerMask = DefaultRaycastLayers)
         {
             System.Collections.Generic.List<RaycastHit> tHits = new System.Collections.Generic.List<RaycastHit>();
-            foreach (Collider tCollider in RaycastAll(pRay, pMaxDistance, pLayerMask, true)) {
+            foreach (Collider tCollider in EnabledColliders(pLayerMask)) {
                 RaycastHit tHit;
                 if (tCollider.Raycast(pRay, out tHit, pMaxDistance)) {
                     tHits.Add(tHit);
@@ -325,7 +325,7 @@ namespace UnityEngine
             return tHits.ToArray();
         }
 
-        private static Collider[] RaycastAll(Ray pRay, float pMaxDistance, int pLayerMask, bool pCandidates)
+        private static Collider[] EnabledColliders(int pLayerMask)
         {
             System.Collections.Generic.List<Collider> tColliders = new System.Collections.Generic.List<Collider>();
             foreach (Collider tCollider in Object.FindObjectsOfType<Collider>()) {
