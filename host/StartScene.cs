@@ -14,13 +14,12 @@ public static class StartScene
     {
         // The screen: an orthographic UI camera over the screen mask, the scenes' UI root, gesture hints, app shelf.
         GameObject tScreenRoot = Tagged(null, "Screen Root", "Screen_Root");
-        GameObject tUiCamera = tScreenRoot;
-        Camera tCamera = tUiCamera.AddComponent<Camera>();
+        Camera tCamera = tScreenRoot.AddComponent<Camera>();
         tCamera.orthographic = true;
         tCamera.orthographicSize = 384f;
         tCamera.cullingMask = 1 << UILayer;
         tCamera.depth = 1f;
-        tUiCamera.AddComponent<UICamera>();
+        tScreenRoot.AddComponent<UICamera>();
         GameObject tMask = Child(tScreenRoot, "Screen Mask");
         tMask.AddComponent<UISprite>().SetDimensions(Screen.width, Screen.height);
         tMask.AddComponent<BoxCollider>();
