@@ -73,7 +73,7 @@ namespace TallenorCommon.SceneManagement {
         private Vector3 mContentRootOriginLocalPos;
         private Quaternion mContentRootOriginRotation;
         private Vector3 mContentRootOriginScale;
-        private Vector3 mBackgroundRootOriginPos;
+        private Vector3 mBackgroundRootOriginLocalPos;
         private Quaternion mBackgroundRootOriginRotation;
         private Vector3 mBackgroundRootOriginScale;
 
@@ -280,7 +280,7 @@ namespace TallenorCommon.SceneManagement {
             }
 
             if (mBackgroundRootTrans != null) {
-                mBackgroundRootOriginPos = mBackgroundRootTrans.localPosition;
+                mBackgroundRootOriginLocalPos = mBackgroundRootTrans.localPosition;
                 mBackgroundRootOriginRotation = mBackgroundRootTrans.localRotation;
                 mBackgroundRootOriginScale = mBackgroundRootTrans.localScale;
             }
@@ -294,7 +294,7 @@ namespace TallenorCommon.SceneManagement {
             }
 
             if (mBackgroundRootTrans != null) {
-                mBackgroundRootTrans.localPosition = mBackgroundRootOriginPos;
+                mBackgroundRootTrans.localPosition = mBackgroundRootOriginLocalPos;
                 mBackgroundRootTrans.localRotation = mBackgroundRootOriginRotation;
                 mBackgroundRootTrans.localScale = mBackgroundRootOriginScale;
             }
