@@ -80,7 +80,7 @@ namespace UnityEngine
         {
         }
 
-        /// <summary>World to camera space without scale: x right, y up, z the distance along the view.</summary>
+        /// <summary>Camera space (x right, y up, z the distance along the view) to world, without scale.</summary>
         private Matrix4x4 CameraToWorld {
             get { return Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one); }
         }
