@@ -427,9 +427,9 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		SceneSwitchTransitionFinished = true;
 		// 加入more appge
 		mNewMoreAppObj = GameObject.FindWithTag("MoreApps_AppShelf");
-		GameObject obj = GameObject.Find("Texture_MoreApp");
-		if(obj != null){
-			UIEventListener.Get(obj).onClick = OnAppShelfButtonClicked;
+		GameObject tMoreAppButton = GameObject.Find("Texture_MoreApp");
+		if(tMoreAppButton != null){
+			UIEventListener.Get(tMoreAppButton).onClick = OnAppShelfButtonClicked;
 		}
 		
 		mScreenMask = mScreenRootTrans.GetComponentInChildren<TallenorUIScreenMask>();
@@ -570,11 +570,11 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		}
 		else if (tSceneIndex < mPassedSceneIds.Count - 1) {
 			for (int i = mPassedSceneIds.Count - 1; i > tSceneIndex; i--) {
-				GameSceneId s = mPassedSceneIds[i];
-				if (mRetainedSceneManagers.ContainsKey(s)) {
-					GameSceneManagerBase t = mRetainedSceneManagers[s];
-					mRetainedSceneManagers.Remove(s);
-					Destroy(t.gameObject);
+				GameSceneId tDroppedSceneId = mPassedSceneIds[i];
+				if (mRetainedSceneManagers.ContainsKey(tDroppedSceneId)) {
+					GameSceneManagerBase tDroppedManager = mRetainedSceneManagers[tDroppedSceneId];
+					mRetainedSceneManagers.Remove(tDroppedSceneId);
+					Destroy(tDroppedManager.gameObject);
 				}
 			}
 			
