@@ -144,7 +144,7 @@ public class GameSceneScore
 						if(curCharacterRender.name.Contains(curCategoryName))
 						{
 							string currDressName = string.Empty;
-							bool have = false;
+							bool wearsDesignDress = false;
 							int score = 0;
 							
 							currDressName = GameData.SharedData.CurrentPlayerDatas(GameData.SharedData.CurrentPlayerType).designDresses[curCategoryName];
@@ -152,7 +152,7 @@ public class GameSceneScore
 							// with the worn texture name, so the name needs at least three
 							// characters.
 							currDressName = currDressName.Substring(currDressName.Length - 3);
-							have = curCharacterRender.sharedMaterial.mainTexture.name.Contains(currDressName);
+							wearsDesignDress = curCharacterRender.sharedMaterial.mainTexture.name.Contains(currDressName);
 							Debug.LogWarning(curCharacterRender.sharedMaterial.mainTexture.name + " -- " + currDressName);
 							
 							// These are fallback scores for when the worn texture does not match
@@ -172,7 +172,7 @@ public class GameSceneScore
 							
 							// A matching texture earns the configured category score; a mismatch
 							// earns the fallback above.
-							score = have ? mCategorys[curCategoryName].Score : score;
+							score = wearsDesignDress ? mCategorys[curCategoryName].Score : score;
 							mSceneScore += score;
 							break;
 						}
@@ -186,7 +186,7 @@ public class GameSceneScore
 		{	
 			if(mSuitItems.ContainsKey(curItemName))
 			{
-				int findFlag = 0;
+				int foundSuitCount = 0;
 				// mSuitNum is never cleared in this method, so calling it again on the same object
 				// raises the counts again.
 				foreach(GameSuitNum curNums in mSuitNum)
@@ -194,12 +194,12 @@ public class GameSceneScore
 					if(curNums.name == mSuitItems[curItemName].SuitName)
 					{
 						curNums.count++;
-						findFlag++;
+						foundSuitCount++;
 					}
 				}
 				
 				// The first item seen from a suit starts its count at 1.
-				if(findFlag == 0)
+				if(foundSuitCount == 0)
 				{
 					mSuitNum.Add(new GameSuitNum(mSuitItems[curItemName].SuitName,mSuitItems[curItemName]));
 				}
