@@ -194,9 +194,9 @@ public class UnlockableButton : MonoBehaviour
         if(!string.IsNullOrEmpty(strSceneName) && !string.IsNullOrEmpty(strItemName))
         {
             string strValue = strSceneName + "_" + strItemName;
-            Dictionary<string, string> d = new Dictionary<string, string>();
-            d.Add("Video_Available_Impression", strValue);
-            TallenorAdRewardController.SharedController.ActivitiesNumberCount("Rewarded_Videos", d);
+            Dictionary<string, string> eventParams = new Dictionary<string, string>();
+            eventParams.Add("Video_Available_Impression", strValue);
+            TallenorAdRewardController.SharedController.ActivitiesNumberCount("Rewarded_Videos", eventParams);
         }
     }
     
@@ -220,9 +220,9 @@ public class UnlockableButton : MonoBehaviour
         if(!string.IsNullOrEmpty(strSceneName) && !string.IsNullOrEmpty(strItemName))
         {
             string strValue = strSceneName + "_" + strItemName;
-            Dictionary<string, string> d = new Dictionary<string, string>();
-            d.Add("Video_Clicked", strValue);
-            TallenorAdRewardController.SharedController.ActivitiesNumberCount("Rewarded_Videos", d);
+            Dictionary<string, string> eventParams = new Dictionary<string, string>();
+            eventParams.Add("Video_Clicked", strValue);
+            TallenorAdRewardController.SharedController.ActivitiesNumberCount("Rewarded_Videos", eventParams);
         }
     }
 }
