@@ -144,31 +144,30 @@ public class GameData {
 	public GameSceneSimpleAnimData GamePhotoSceneDoubleBrideAnimDatas() {
 		// Range with ints excludes 10, so the values are 0 to 9. Values 0 to 4 each pick one photo
 		// pose (10% each) and 5 to 9 fall to "breath_01" (50%).
-		int tmpInt = UnityEngine.Random.Range(0 , 10) ;
-		string tmpStr = string.Empty ;
-		switch (tmpInt) {
+		int tmpRoll = UnityEngine.Random.Range(0 , 10) ;
+		string tmpAnimName = string.Empty ;
+		switch (tmpRoll) {
 		case 0:
-			tmpStr = "photo_001" ;
+			tmpAnimName = "photo_001" ;
 			break;
 		case 1:
-			tmpStr = "photo_02_001" ;
+			tmpAnimName = "photo_02_001" ;
 			break ;
 		case 2:
-			tmpStr = "photo_003" ;
+			tmpAnimName = "photo_003" ;
 			break ;
 		case 3:
-			tmpStr = "photo_004" ;
+			tmpAnimName = "photo_004" ;
 			break ;
 		case 4:
-			tmpStr = "photo_005" ;
+			tmpAnimName = "photo_005" ;
 			break ;
 		default:
-			tmpStr = "breath_01" ;
+			tmpAnimName = "breath_01" ;
 			break ;
 		}
 		
-		GameSceneSimpleAnimData tmpData = new GameSceneSimpleAnimData(tmpStr , string.Empty) ;
-		return tmpData ;
+		return new GameSceneSimpleAnimData(tmpAnimName , string.Empty) ;
 	}
 	
 	/// <summary>
@@ -2220,11 +2219,11 @@ public class GameData {
 	/// </summary>
 	private float[,] GetRoleDatasFormString(string pVal){
 		float[,] datas = new float[6, 2];
-		string[] tempStr = pVal.Trim().Split(';');
-		for(int i = 0; i < tempStr.Length; i++){
-			string[] temp = tempStr[i].Trim().Split(',');
-			datas[i,0] = float.Parse(temp[0], System.Globalization.CultureInfo.InvariantCulture);
-			datas[i,1] = float.Parse(temp[1], System.Globalization.CultureInfo.InvariantCulture);
+		string[] tmpPairs = pVal.Trim().Split(';');
+		for(int i = 0; i < tmpPairs.Length; i++){
+			string[] tmpPair = tmpPairs[i].Trim().Split(',');
+			datas[i,0] = float.Parse(tmpPair[0], System.Globalization.CultureInfo.InvariantCulture);
+			datas[i,1] = float.Parse(tmpPair[1], System.Globalization.CultureInfo.InvariantCulture);
 		}
 		return datas;
 	}
