@@ -677,13 +677,11 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 
 		mSceneTransitionIsPlaying = true;
 
-		UILabel mLabel = null;
 		bool transitionProgressComplete = true;
 
 		tTransData = mSceneTransitionDatas[UnityEngine.Random.Range(0, mSceneTransitionDatas.Count)];
 		tTransObj = Instantiate(Resources.Load(tTransData.nameInResources)) as GameObject;
 		DontDestroyOnLoad(tTransObj);
-		mLabel = tTransObj.GetComponentInChildren<UILabel>();
 		transitionProgressComplete = false;
 		// The first leg animates the bar from 0 to 82 over one second in parallel with loading;
 		// the callback lets the second leg (83 to 100) start only after this one has ended, so the
@@ -803,20 +801,6 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		}
 
 
-		
-		mLabel = null;
-		
-		UITexture[] pTextures;
-		
-		pTextures = tTransObj.GetComponentsInChildren<UITexture>();
-		foreach (UITexture pTex in pTextures) {
-			Texture mTexture = pTex.mainTexture; 
-		}
-		pTextures = null;
-
-		UISprite[] mUISprites;
-		mUISprites = tTransObj.GetComponentsInChildren<UISprite>();
-		mUISprites = null;
 		
 		Destroy(tTransObj);
 		tTransObj = null;
