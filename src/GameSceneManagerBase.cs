@@ -284,13 +284,7 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase {
 	}
 	
     protected virtual bool ProcessButtonPress(IGameUIButtonIdentifier pButton, bool pIsPressDown) {
-        bool pSuccess = true;
-
-        GameButtonId pButtonId = pButton.ButtonId;
-
-        pSuccess = false;
-
-        return pSuccess;
+        return false;
     }
 
     protected bool IsUIButtonClick {
@@ -493,9 +487,7 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase {
         var pObject = TallenorGlobalDefs.AddChild(pParent, null, pPrefab);
         mDynamicGenerateObjects.Add(pObject);
 
-        T pComponent = pObject.GetComponentInChildren<T>();
-
-        return pComponent;
+        return pObject.GetComponentInChildren<T>();
     }
 
     /// <summary>
