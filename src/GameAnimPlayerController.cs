@@ -257,9 +257,7 @@ public class GameAnimPlayerController : MonoBehaviour
         if (mData.GameScenePlayerAnimDatas(pEndType) != null)
         {
             mCurAnimNameList.Clear();
-            List<GameSceneSimpleAnimData> pTempList = new List<GameSceneSimpleAnimData>();
-            pTempList = mData.GameScenePlayerAnimDatas(pEndType);
-            mCurAnimNameList = new List<GameSceneSimpleAnimData>(pTempList);
+            mCurAnimNameList = new List<GameSceneSimpleAnimData>(mData.GameScenePlayerAnimDatas(pEndType));
 
             #region 循环多个动作列表片段
             // With looping on, these branches never fall through, so the play-once section below
@@ -358,10 +356,7 @@ public class GameAnimPlayerController : MonoBehaviour
 
     private IEnumerator PlayListAnims(GameCharacterAnimType pFirstListAnim, GameCharacterAnimType pEndListAnim)
     {
-        List<GameSceneSimpleAnimData> pTempList = new List<GameSceneSimpleAnimData>();
-
-        pTempList = mData.GameScenePlayerAnimDatas(pFirstListAnim);
-        mCurAnimNameList = new List<GameSceneSimpleAnimData>(pTempList);
+        mCurAnimNameList = new List<GameSceneSimpleAnimData>(mData.GameScenePlayerAnimDatas(pFirstListAnim));
 
         // The first list plays in order once, then the end list repeats at random until
         // mIsNeedLoop is cleared.
@@ -384,8 +379,7 @@ public class GameAnimPlayerController : MonoBehaviour
             yield break;
         }
 
-        pTempList = mData.GameScenePlayerAnimDatas(pEndListAnim);
-        mCurAnimNameList = new List<GameSceneSimpleAnimData>(pTempList);
+        mCurAnimNameList = new List<GameSceneSimpleAnimData>(mData.GameScenePlayerAnimDatas(pEndListAnim));
         // 反复播放结束动画
         while (mIsNeedLoop)
         {
@@ -406,11 +400,9 @@ public class GameAnimPlayerController : MonoBehaviour
     /// <param name="pPlayMode"></param>
     public void PlayAnimationList(GameCharacterAnimType pAnimList, AnimListPlayMode pPlayMode)
     {
-        List<GameSceneSimpleAnimData> pTempList = new List<GameSceneSimpleAnimData>();
-        pTempList = mData.GameScenePlayerAnimDatas(pAnimList);
         mPlayMode = pPlayMode;
         StopCoroutine("PlaySingleListAnims");
-        StartCoroutine("PlaySingleListAnims", pTempList);
+        StartCoroutine("PlaySingleListAnims", mData.GameScenePlayerAnimDatas(pAnimList));
     }
     public void PlayAnimationList(List<GameSceneSimpleAnimData> pTempList, AnimListPlayMode pPlayMode)
     {
@@ -532,8 +524,7 @@ public class GameAnimPlayerController : MonoBehaviour
             Debug.LogError("GameAnimPlayerController find animation clip error !");
             return false;
         }
-        bool pIsEnd = mCharacterAnimation.IsPlaying(pAniName);
-        return pIsEnd;
+        return mCharacterAnimation.IsPlaying(pAniName);
     }
 
     /// <summary>
@@ -550,8 +541,7 @@ public class GameAnimPlayerController : MonoBehaviour
             // for a long while instead of going straight on.
             return 100f;
         }
-        float pLength = mCharacterAnimation.GetClip(pAniName).length;
-        return pLength;
+        return mCharacterAnimation.GetClip(pAniName).length;
     }
 
     void SetListCurAnim()
