@@ -167,8 +167,7 @@ public class GameScoreManager
 		}
 		if(mSceneScores.ContainsKey(pGameScemeName))
 		{
-			int score = mSceneScores[pGameScemeName].GetSceneScore(mCategorys,mSuits,mSuitItems);
-			return score;
+			return mSceneScores[pGameScemeName].GetSceneScore(mCategorys,mSuits,mSuitItems);
 		}
 		
 		return 0;
