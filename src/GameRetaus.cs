@@ -151,15 +151,14 @@ public class GameRetaus : MonoBehaviour
 			return;
 		}
 		
-		GameUISwitchSpriteIDButton mButton = (GameUISwitchSpriteIDButton)pItem;
-		GameButtonId buttonId = mButton.buttonId;
-		switch (buttonId)
+		GameUISwitchSpriteIDButton tButton = (GameUISwitchSpriteIDButton)pItem;
+		switch (tButton.buttonId)
 		{
 			case GameButtonId.Gutaus_Point:
-				mButton.IsOn = !mButton.isOn;
+				tButton.IsOn = !tButton.isOn;
 				// The switch sets the ask-again flag directly; feedback and rate buttons set it to
 				// false before closing.
-				mIsShowPopupLater = mButton.isOn;
+				mIsShowPopupLater = tButton.isOn;
 				break;
 		}
 	}
@@ -181,9 +180,8 @@ public class GameRetaus : MonoBehaviour
 			return;
 		}		
 		
-		GameUISpriteIDButton mButton = (GameUISpriteIDButton)pItem;
-		GameButtonId buttonId = mButton.buttonId;
-		switch (buttonId) 
+		GameUISpriteIDButton tButton = (GameUISpriteIDButton)pItem;
+		switch (tButton.buttonId) 
 		{
 			case GameButtonId.Gutaus_Close:
 			{
@@ -289,9 +287,8 @@ public class GameRetaus : MonoBehaviour
 			return;
 		}
 		
-		GameUISpriteIDButton mButton = (GameUISpriteIDButton)pItem;
-		GameButtonId buttonId = mButton.buttonId;
-		switch (buttonId) 
+		GameUISpriteIDButton tButton = (GameUISpriteIDButton)pItem;
+		switch (tButton.buttonId) 
 		{
 			case GameButtonId.FeedBack_Close:
 			{
