@@ -63,7 +63,7 @@ public class GameUnlockItemController : MonoBehaviour {
         }
 
         // Spawn dress unlock effect
-        GameObject effectObj = (GameObject)Instantiate(unlockEffectObjectPrefab);
+        GameObject effectObj = Instantiate(unlockEffectObjectPrefab);
         if (effectObj != null)
         {
             effectObj.transform.parent = this.transform;

@@ -31,7 +31,7 @@ public class framespersecondCS : MonoBehaviour
 			timeleft = updateInterval;
 			accum = 0;
 			frames = 0;
-        NGUIDebug.Log ((string)(System.Convert.ToString(FPS))); //to see it use the fake console
+        NGUIDebug.Log (System.Convert.ToString(FPS)); //to see it use the fake console
 		}
 	}
 
