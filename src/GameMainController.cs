@@ -846,7 +846,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 	/// </summary>
 	private IEnumerator ShowTransitionProgress(GameObject pTransitionObj, int pStart, int pEnd, float pDuration, System.Action pAction = null)
 	{
-		UILabel mLabel = pTransitionObj.GetComponentInChildren<UILabel>();
+		UILabel tLabel = pTransitionObj.GetComponentInChildren<UILabel>();
 		UIProgressBar progress = pTransitionObj.GetComponentInChildren<UIProgressBar>();
 		int sceneLoadPercent = 0;
 		GameObject PathGameObject = GameObject.Find ("path");
@@ -863,7 +863,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 			if (sceneLoadPercent >= pEnd) {
 				sceneLoadPercent = pEnd;
 			}
-			mLabel.text = sceneLoadPercent + "%";
+			tLabel.text = sceneLoadPercent + "%";
 			progress.value = sceneLoadPercent / 100.0f;
 			iTween.PutOnPath(GameObject.Find ("light").transform,paths,progress.value);
 			GameObject.Find ("light").transform.localEulerAngles = new Vector3(0,0,-360*progress.value);
@@ -1049,7 +1049,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		}
 	}
 	
-	public bool BgMusicIsPlaying (GameBgMusicContentInfo pBgMusicName)
+	public bool BgMusicIsPlaying (GameBgMusicContentInfo pBgMusicInfo)
 	{
 		if (GetComponent<AudioSource>() == null) {
 			return false;
@@ -1059,7 +1059,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 			return false;
 		}
 
-		if (GetComponent<AudioSource>().clip.name != pBgMusicName.BgMusicName) {
+		if (GetComponent<AudioSource>().clip.name != pBgMusicInfo.BgMusicName) {
 			return false;
 		}
 		
