@@ -21,7 +21,7 @@ public static class Program
 
         Console.WriteLine("Splash: " + (tSplashSetUp ? "shown from the SDK config" : "no config"));
         Console.WriteLine("Scene entered: " + tController.CurSceneId + " (" + tController.CurSceneName + ")");
-        Console.WriteLine("Main menu playing: " + tPlaying + ", music on: " + tController.MusicIsOn + ", background music: " + tController.BgMusicName.BgMusicName);
+        Console.WriteLine("Main menu playing: " + tPlaying + ", music on: " + tController.MusicIsOn + ", background music: " + tController.CurrBgMusicContentInfo.BgMusicName);
         Console.WriteLine("Frames: " + Time.frameCount + ", errors: " + EngineLoop.Exceptions.Count);
         return tPlaying && EngineLoop.Exceptions.Count == 0 ? 0 : 1;
     }

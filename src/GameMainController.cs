@@ -1043,7 +1043,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		PlayBgMusic(mGameBgMusinContentInfo);
 	}
 	
-	public GameBgMusicContentInfo BgMusicName {
+	public GameBgMusicContentInfo CurrBgMusicContentInfo {
 		get {
 			return mGameBgMusinContentInfo;
 		}

@@ -68,7 +68,7 @@ public class DanceTests
         System.IO.File.Delete(tController.ScreenshotPath);
         Assert.Equal("Dance", Application.loadedLevelName);
         Assert.False(GameObject.FindWithTag("CameraEntrance").GetComponent<Animation>().isPlaying);
-        Assert.Equal(tData.BgMusicResourceName(GameBgMusicType.Dance_Select).BgMusicName, tController.BgMusicName.BgMusicName);
+        Assert.Equal(tData.BgMusicResourceName(GameBgMusicType.Dance_Select).BgMusicName, tController.CurrBgMusicContentInfo.BgMusicName);
         Transform tStage = GameObject.Find("3D_Scene_Root").transform;
         Assert.NotNull(tStage.Find("groom"));
         string tDress = Array.Find(new string[] { "bridemaidsdress1", "bridemaidsdress2", "bridemaidsdress3" }, pDress => tStage.Find("stooge 1/" + pDress) != null);
@@ -88,7 +88,7 @@ public class DanceTests
         // The beginner chart: its first prompt, pressed on time, is a perfect; the next one missed scores nothing.
         GameObject tPrompt = NextPrompt();
         Assert.Equal(new Vector3(-220f, 120f, 0f), tPrompt.transform.localPosition);
-        Assert.Equal(tData.BgMusicResourceName(GameBgMusicType.Dance_Music).BgMusicName, tController.BgMusicName.BgMusicName);
+        Assert.Equal(tData.BgMusicResourceName(GameBgMusicType.Dance_Music).BgMusicName, tController.CurrBgMusicContentInfo.BgMusicName);
         Assert.False(tData.isFristOpenInvitation);
         Assert.Equal(0, PlayerPrefs.GetInt("isFristOpenInvitation"));
         Assert.InRange(tData.UnlockRemainingTimespan.TotalHours, 7.9, 8.0);
