@@ -73,9 +73,9 @@ public class GameGesturePanel : MonoBehaviour
         {
             if (mGestureIconMaps == null)
             {
-                int pArrayIndex = (gestureTypes.Length <= gestureIconTranses.Length) ? gestureTypes.Length : gestureIconTranses.Length;
-                mGestureIconMaps = new Dictionary<TallenorGestureType, Transform>(pArrayIndex);
-                for (int i = 0; i < pArrayIndex; i++)
+                int tPairCount = (gestureTypes.Length <= gestureIconTranses.Length) ? gestureTypes.Length : gestureIconTranses.Length;
+                mGestureIconMaps = new Dictionary<TallenorGestureType, Transform>(tPairCount);
+                for (int i = 0; i < tPairCount; i++)
                 {
                     mGestureIconMaps.Add(gestureTypes[i], gestureIconTranses[i]);
                 }
