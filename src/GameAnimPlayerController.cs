@@ -70,12 +70,12 @@ public class GameAnimPlayerController : MonoBehaviour
         StopCoroutine("PlayLoopAnimAndAudio");
         #endregion
 
-        GameSceneSimpleAnimData mTempData = mData.GameSceneAnimDatas(pCharacterAnimType);
+        GameSceneSimpleAnimData tAnimData = mData.GameSceneAnimDatas(pCharacterAnimType);
 
-        string pTargetName = mTempData.TargetAnimName;
+        string pTargetName = tAnimData.TargetAnimName;
 
         #region 动画声音
-        string pTargetAudioName = mTempData.TargetAudionName;
+        string pTargetAudioName = tAnimData.TargetAudionName;
         #endregion
 
         // The indexer throws if the clip named by the data is not on this Animation.
@@ -486,31 +486,31 @@ public class GameAnimPlayerController : MonoBehaviour
             return;
         }
         // One AudioSource is shared, so a new clip sound cuts off the one still playing.
-        AudioSource mTempAudio = transform.GetComponent<AudioSource>();
-        if (mTempAudio == null)
+        AudioSource tAudioSource = transform.GetComponent<AudioSource>();
+        if (tAudioSource == null)
         {
-            mTempAudio = gameObject.AddComponent<AudioSource>();
+            tAudioSource = gameObject.AddComponent<AudioSource>();
         }
-        AudioClip mClip = Resources.Load(pTempName,
+        AudioClip tClip = Resources.Load(pTempName,
                        typeof(AudioClip)) as AudioClip;
 
-        if (mClip == null)
+        if (tClip == null)
         {
             return;
         }
-        mTempAudio.loop = false;
-        mTempAudio.clip = mClip;
-        mTempAudio.Play();
+        tAudioSource.loop = false;
+        tAudioSource.clip = tClip;
+        tAudioSource.Play();
     }
 
     void StopAnimTargetAudio()
     {
-        AudioSource mTempAudio = transform.GetComponent<AudioSource>();
-        if (mTempAudio == null)
+        AudioSource tAudioSource = transform.GetComponent<AudioSource>();
+        if (tAudioSource == null)
         {
-            mTempAudio = gameObject.AddComponent<AudioSource>();
+            tAudioSource = gameObject.AddComponent<AudioSource>();
         }
-        mTempAudio.Stop();
+        tAudioSource.Stop();
     }
     /// <summary>
     /// 判断某个动画是否正在播放，需要给动画Aniamtion组件赋值,若此action不存在则为false
