@@ -340,10 +340,10 @@ public class GameStoreController : MonoBehaviour {
 				// Mini store
 				tGotToStoreName += miniStoreObjectPrefabName;
 			}
-			Dictionary <string,string> returnDict = new Dictionary<string, string>();
+			Dictionary <string,string> tEventParams = new Dictionary<string, string>();
 			// Source
-			returnDict.Add("Source",tGotToStoreName);
-			TallenorAdRewardController.SharedController.ActivitiesNumberCount("Got_to_Store", returnDict);
+			tEventParams.Add("Source",tGotToStoreName);
+			TallenorAdRewardController.SharedController.ActivitiesNumberCount("Got_to_Store", tEventParams);
 		}
 	}
 

@@ -410,15 +410,15 @@ public abstract class GameStoreManagerBase : MonoBehaviour {
 
 		// Reads the controller's current manager, so the mini store prefix applies only while a
 		// GameMiniStoreManager is the one registered there.
-		GameStoreManagerBase tPopupTipMng = GameStoreController.SharedController.StoreManager;
-		if (tPopupTipMng is GameMiniStoreManager)
+		GameStoreManagerBase tStoreManager = GameStoreController.SharedController.StoreManager;
+		if (tStoreManager is GameMiniStoreManager)
 			tItemName = tSceneName + "_MiniStore";
 
 		// Nothing is recorded when the scene name is empty.
 		if (!string.IsNullOrEmpty(tSceneName)) {
-			Dictionary <string,string> returnDict = new Dictionary<string, string>();
-			returnDict.Add("Clicks",pItemName);
-			TallenorAdRewardController.SharedController.ActivitiesNumberCount(tItemName, returnDict);
+			Dictionary <string,string> tEventParams = new Dictionary<string, string>();
+			tEventParams.Add("Clicks",pItemName);
+			TallenorAdRewardController.SharedController.ActivitiesNumberCount(tItemName, tEventParams);
 		}
 	}
 }
