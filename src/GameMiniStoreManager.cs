@@ -118,15 +118,13 @@ public class GameMiniStoreManager : GameStoreManagerBase
 	{
 		bool hasProcessed = true;
 		
-		GameButtonId buttonId = pButton.ButtonId;
-		switch(buttonId)
+		switch(pButton.ButtonId)
 		{
 		// The shop button logs its click under "MainStore", sets the enter-store state and closes
 		// this store; other buttons go to the base class.
 		case GameButtonId.Store_Shop:
 		{
-			string StoreName = "MainStore";
-			PSDKStoreNameClicks(StoreName);
+			PSDKStoreNameClicks("MainStore");
 			mEventState = GameStoreController.EventState.EnterStore;
 			mStoreTransition.Disappear();
 			break;
