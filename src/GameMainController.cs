@@ -650,8 +650,8 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 			if (mScreenRootTrans != null) {
 				UIPlaySound[] tSoundObjs = mScreenRootTrans.GetComponentsInChildren<UIPlaySound>(true);
 				if (tSoundObjs != null) {
-					foreach (UIPlaySound t in tSoundObjs) {
-						t.enabled = TallenorGlobalDefs.Settings_MusicIsOn;
+					foreach (UIPlaySound tSound in tSoundObjs) {
+						tSound.enabled = TallenorGlobalDefs.Settings_MusicIsOn;
 					}
 				}
 			}
@@ -921,24 +921,24 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		
 		Transform[] tSourceTrans = pGo.GetComponentsInChildren<Transform>();
 		List<Transform> tDestTrans = new List<Transform>(tSourceTrans.Length);
-		foreach (SkinnedMeshRenderer t in tRenders) {
-			Transform[] tBones = t.bones;
+		foreach (SkinnedMeshRenderer tRender in tRenders) {
+			Transform[] tBones = tRender.bones;
 			
-			foreach (Transform tb in tBones) {
-				foreach (Transform ts in tSourceTrans) {
-					if (ts.name == tb.name && ts.GetComponent<SkinnedMeshRenderer>() == null) {
-						tDestTrans.Add(ts);
+			foreach (Transform tBone in tBones) {
+				foreach (Transform tSource in tSourceTrans) {
+					if (tSource.name == tBone.name && tSource.GetComponent<SkinnedMeshRenderer>() == null) {
+						tDestTrans.Add(tSource);
 						break;
 					}
 				}
 			}
-			t.bones = tDestTrans.ToArray();
+			tRender.bones = tDestTrans.ToArray();
 			tDestTrans.Clear();
-			t.transform.parent = pGo.transform;
-			t.gameObject.layer = pGo.layer;
+			tRender.transform.parent = pGo.transform;
+			tRender.gameObject.layer = pGo.layer;
 			// Set so the reparented mesh keeps drawing when its original bounds no longer fit the
 			// new skeleton.
-			t.updateWhenOffscreen = true;
+			tRender.updateWhenOffscreen = true;
 		}
 		
 		Destroy(tLoadModal);
@@ -955,8 +955,8 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 			return;
 		}
 		
-		foreach (SkinnedMeshRenderer t in tRenders) {
-			Destroy(t.gameObject);
+		foreach (SkinnedMeshRenderer tRender in tRenders) {
+			Destroy(tRender.gameObject);
 		}
 	}
 
