@@ -1306,8 +1306,8 @@ public class GameData {
 		}
 		// CheckMessages builds one entry for every flag that HasNewMessage tests, so the list is
 		// not empty here.
-		var result = mNewsMessages.OrderByDescending(s => s.msgPriority).ToList();
-		return result[0].msgType;
+		var tmpSortedMessages = mNewsMessages.OrderByDescending(s => s.msgPriority).ToList();
+		return tmpSortedMessages[0].msgType;
 	}
 	
 	
