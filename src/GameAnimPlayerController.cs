@@ -70,12 +70,12 @@ public class GameAnimPlayerController : MonoBehaviour
         StopCoroutine("PlayLoopAnimAndAudio");
         #endregion
 
-        GameSceneSimpleAnimData mTempData = mData.GameSceneAnimDatas(pCharacterAnimType);
+        GameSceneSimpleAnimData tAnimData = mData.GameSceneAnimDatas(pCharacterAnimType);
 
-        string pTargetName = mTempData.TargetAnimName;
+        string pTargetName = tAnimData.TargetAnimName;
 
         #region 动画声音
-        string pTargetAudioName = mTempData.TargetAudionName;
+        string pTargetAudioName = tAnimData.TargetAudionName;
         #endregion
 
         // The indexer throws if the clip named by the data is not on this Animation.
@@ -257,9 +257,7 @@ public class GameAnimPlayerController : MonoBehaviour
         if (mData.GameScenePlayerAnimDatas(pEndType) != null)
         {
             mCurAnimNameList.Clear();
-            List<GameSceneSimpleAnimData> pTempList = new List<GameSceneSimpleAnimData>();
-            pTempList = mData.GameScenePlayerAnimDatas(pEndType);
-            mCurAnimNameList = new List<GameSceneSimpleAnimData>(pTempList);
+            mCurAnimNameList = new List<GameSceneSimpleAnimData>(mData.GameScenePlayerAnimDatas(pEndType));
 
             #region 循环多个动作列表片段
             // With looping on, these branches never fall through, so the play-once section below
@@ -358,10 +356,7 @@ public class GameAnimPlayerController : MonoBehaviour
 
     private IEnumerator PlayListAnims(GameCharacterAnimType pFirstListAnim, GameCharacterAnimType pEndListAnim)
     {
-        List<GameSceneSimpleAnimData> pTempList = new List<GameSceneSimpleAnimData>();
-
-        pTempList = mData.GameScenePlayerAnimDatas(pFirstListAnim);
-        mCurAnimNameList = new List<GameSceneSimpleAnimData>(pTempList);
+        mCurAnimNameList = new List<GameSceneSimpleAnimData>(mData.GameScenePlayerAnimDatas(pFirstListAnim));
 
         // The first list plays in order once, then the end list repeats at random until
         // mIsNeedLoop is cleared.
@@ -384,8 +379,7 @@ public class GameAnimPlayerController : MonoBehaviour
             yield break;
         }
 
-        pTempList = mData.GameScenePlayerAnimDatas(pEndListAnim);
-        mCurAnimNameList = new List<GameSceneSimpleAnimData>(pTempList);
+        mCurAnimNameList = new List<GameSceneSimpleAnimData>(mData.GameScenePlayerAnimDatas(pEndListAnim));
         // 反复播放结束动画
         while (mIsNeedLoop)
         {
@@ -406,11 +400,9 @@ public class GameAnimPlayerController : MonoBehaviour
     /// <param name="pPlayMode"></param>
     public void PlayAnimationList(GameCharacterAnimType pAnimList, AnimListPlayMode pPlayMode)
     {
-        List<GameSceneSimpleAnimData> pTempList = new List<GameSceneSimpleAnimData>();
-        pTempList = mData.GameScenePlayerAnimDatas(pAnimList);
         mPlayMode = pPlayMode;
         StopCoroutine("PlaySingleListAnims");
-        StartCoroutine("PlaySingleListAnims", pTempList);
+        StartCoroutine("PlaySingleListAnims", mData.GameScenePlayerAnimDatas(pAnimList));
     }
     public void PlayAnimationList(List<GameSceneSimpleAnimData> pTempList, AnimListPlayMode pPlayMode)
     {
@@ -494,31 +486,31 @@ public class GameAnimPlayerController : MonoBehaviour
             return;
         }
         // One AudioSource is shared, so a new clip sound cuts off the one still playing.
-        AudioSource mTempAudio = transform.GetComponent<AudioSource>();
-        if (mTempAudio == null)
+        AudioSource tAudioSource = transform.GetComponent<AudioSource>();
+        if (tAudioSource == null)
         {
-            mTempAudio = gameObject.AddComponent<AudioSource>();
+            tAudioSource = gameObject.AddComponent<AudioSource>();
         }
-        AudioClip mClip = Resources.Load(pTempName,
+        AudioClip tClip = Resources.Load(pTempName,
                        typeof(AudioClip)) as AudioClip;
 
-        if (mClip == null)
+        if (tClip == null)
         {
             return;
         }
-        mTempAudio.loop = false;
-        mTempAudio.clip = mClip;
-        mTempAudio.Play();
+        tAudioSource.loop = false;
+        tAudioSource.clip = tClip;
+        tAudioSource.Play();
     }
 
     void StopAnimTargetAudio()
     {
-        AudioSource mTempAudio = transform.GetComponent<AudioSource>();
-        if (mTempAudio == null)
+        AudioSource tAudioSource = transform.GetComponent<AudioSource>();
+        if (tAudioSource == null)
         {
-            mTempAudio = gameObject.AddComponent<AudioSource>();
+            tAudioSource = gameObject.AddComponent<AudioSource>();
         }
-        mTempAudio.Stop();
+        tAudioSource.Stop();
     }
     /// <summary>
     /// 判断某个动画是否正在播放，需要给动画Aniamtion组件赋值,若此action不存在则为false
@@ -532,8 +524,7 @@ public class GameAnimPlayerController : MonoBehaviour
             Debug.LogError("GameAnimPlayerController find animation clip error !");
             return false;
         }
-        bool pIsEnd = mCharacterAnimation.IsPlaying(pAniName);
-        return pIsEnd;
+        return mCharacterAnimation.IsPlaying(pAniName);
     }
 
     /// <summary>
@@ -550,8 +541,7 @@ public class GameAnimPlayerController : MonoBehaviour
             // for a long while instead of going straight on.
             return 100f;
         }
-        float pLength = mCharacterAnimation.GetClip(pAniName).length;
-        return pLength;
+        return mCharacterAnimation.GetClip(pAniName).length;
     }
 
     void SetListCurAnim()

@@ -427,9 +427,9 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		SceneSwitchTransitionFinished = true;
 		// 加入more appge
 		mNewMoreAppObj = GameObject.FindWithTag("MoreApps_AppShelf");
-		GameObject obj = GameObject.Find("Texture_MoreApp");
-		if(obj != null){
-			UIEventListener.Get(obj).onClick = OnAppShelfButtonClicked;
+		GameObject tMoreAppButton = GameObject.Find("Texture_MoreApp");
+		if(tMoreAppButton != null){
+			UIEventListener.Get(tMoreAppButton).onClick = OnAppShelfButtonClicked;
 		}
 		
 		mScreenMask = mScreenRootTrans.GetComponentInChildren<TallenorUIScreenMask>();
@@ -570,11 +570,11 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		}
 		else if (tSceneIndex < mPassedSceneIds.Count - 1) {
 			for (int i = mPassedSceneIds.Count - 1; i > tSceneIndex; i--) {
-				GameSceneId s = mPassedSceneIds[i];
-				if (mRetainedSceneManagers.ContainsKey(s)) {
-					GameSceneManagerBase t = mRetainedSceneManagers[s];
-					mRetainedSceneManagers.Remove(s);
-					Destroy(t.gameObject);
+				GameSceneId tDroppedSceneId = mPassedSceneIds[i];
+				if (mRetainedSceneManagers.ContainsKey(tDroppedSceneId)) {
+					GameSceneManagerBase tDroppedManager = mRetainedSceneManagers[tDroppedSceneId];
+					mRetainedSceneManagers.Remove(tDroppedSceneId);
+					Destroy(tDroppedManager.gameObject);
 				}
 			}
 			
@@ -650,8 +650,8 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 			if (mScreenRootTrans != null) {
 				UIPlaySound[] tSoundObjs = mScreenRootTrans.GetComponentsInChildren<UIPlaySound>(true);
 				if (tSoundObjs != null) {
-					foreach (UIPlaySound t in tSoundObjs) {
-						t.enabled = TallenorGlobalDefs.Settings_MusicIsOn;
+					foreach (UIPlaySound tSound in tSoundObjs) {
+						tSound.enabled = TallenorGlobalDefs.Settings_MusicIsOn;
 					}
 				}
 			}
@@ -677,13 +677,11 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 
 		mSceneTransitionIsPlaying = true;
 
-		UILabel mLabel = null;
 		bool transitionProgressComplete = true;
 
 		tTransData = mSceneTransitionDatas[UnityEngine.Random.Range(0, mSceneTransitionDatas.Count)];
 		tTransObj = Instantiate(Resources.Load(tTransData.nameInResources)) as GameObject;
 		DontDestroyOnLoad(tTransObj);
-		mLabel = tTransObj.GetComponentInChildren<UILabel>();
 		transitionProgressComplete = false;
 		// The first leg animates the bar from 0 to 82 over one second in parallel with loading;
 		// the callback lets the second leg (83 to 100) start only after this one has ended, so the
@@ -804,20 +802,6 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 
 
 		
-		mLabel = null;
-		
-		UITexture[] pTextures;
-		
-		pTextures = tTransObj.GetComponentsInChildren<UITexture>();
-		foreach (UITexture pTex in pTextures) {
-			Texture mTexture = pTex.mainTexture; 
-		}
-		pTextures = null;
-
-		UISprite[] mUISprites;
-		mUISprites = tTransObj.GetComponentsInChildren<UISprite>();
-		mUISprites = null;
-		
 		Destroy(tTransObj);
 		tTransObj = null;
 		
@@ -862,7 +846,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 	/// </summary>
 	private IEnumerator ShowTransitionProgress(GameObject pTransitionObj, int pStart, int pEnd, float pDuration, System.Action pAction = null)
 	{
-		UILabel mLabel = pTransitionObj.GetComponentInChildren<UILabel>();
+		UILabel tLabel = pTransitionObj.GetComponentInChildren<UILabel>();
 		UIProgressBar progress = pTransitionObj.GetComponentInChildren<UIProgressBar>();
 		int sceneLoadPercent = 0;
 		GameObject PathGameObject = GameObject.Find ("path");
@@ -879,7 +863,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 			if (sceneLoadPercent >= pEnd) {
 				sceneLoadPercent = pEnd;
 			}
-			mLabel.text = sceneLoadPercent + "%";
+			tLabel.text = sceneLoadPercent + "%";
 			progress.value = sceneLoadPercent / 100.0f;
 			iTween.PutOnPath(GameObject.Find ("light").transform,paths,progress.value);
 			GameObject.Find ("light").transform.localEulerAngles = new Vector3(0,0,-360*progress.value);
@@ -937,24 +921,24 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		
 		Transform[] tSourceTrans = pGo.GetComponentsInChildren<Transform>();
 		List<Transform> tDestTrans = new List<Transform>(tSourceTrans.Length);
-		foreach (SkinnedMeshRenderer t in tRenders) {
-			Transform[] tBones = t.bones;
+		foreach (SkinnedMeshRenderer tRender in tRenders) {
+			Transform[] tBones = tRender.bones;
 			
-			foreach (Transform tb in tBones) {
-				foreach (Transform ts in tSourceTrans) {
-					if (ts.name == tb.name && ts.GetComponent<SkinnedMeshRenderer>() == null) {
-						tDestTrans.Add(ts);
+			foreach (Transform tBone in tBones) {
+				foreach (Transform tSource in tSourceTrans) {
+					if (tSource.name == tBone.name && tSource.GetComponent<SkinnedMeshRenderer>() == null) {
+						tDestTrans.Add(tSource);
 						break;
 					}
 				}
 			}
-			t.bones = tDestTrans.ToArray();
+			tRender.bones = tDestTrans.ToArray();
 			tDestTrans.Clear();
-			t.transform.parent = pGo.transform;
-			t.gameObject.layer = pGo.layer;
+			tRender.transform.parent = pGo.transform;
+			tRender.gameObject.layer = pGo.layer;
 			// Set so the reparented mesh keeps drawing when its original bounds no longer fit the
 			// new skeleton.
-			t.updateWhenOffscreen = true;
+			tRender.updateWhenOffscreen = true;
 		}
 		
 		Destroy(tLoadModal);
@@ -971,8 +955,8 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 			return;
 		}
 		
-		foreach (SkinnedMeshRenderer t in tRenders) {
-			Destroy(t.gameObject);
+		foreach (SkinnedMeshRenderer tRender in tRenders) {
+			Destroy(tRender.gameObject);
 		}
 	}
 
@@ -1059,13 +1043,13 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		PlayBgMusic(mGameBgMusinContentInfo);
 	}
 	
-	public GameBgMusicContentInfo BgMusicName {
+	public GameBgMusicContentInfo CurrBgMusicContentInfo {
 		get {
 			return mGameBgMusinContentInfo;
 		}
 	}
 	
-	public bool BgMusicIsPlaying (GameBgMusicContentInfo pBgMusicName)
+	public bool BgMusicIsPlaying (GameBgMusicContentInfo pBgMusicInfo)
 	{
 		if (GetComponent<AudioSource>() == null) {
 			return false;
@@ -1075,7 +1059,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 			return false;
 		}
 
-		if (GetComponent<AudioSource>().clip.name != pBgMusicName.BgMusicName) {
+		if (GetComponent<AudioSource>().clip.name != pBgMusicInfo.BgMusicName) {
 			return false;
 		}
 		
