@@ -493,8 +493,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		mDressController.UpdateStyleItems(false, false, true);
 		mCharacterAnimationPlayer = roleTemp.GetComponent<TallenorRoleIdleAnimationPlayer>();
 		MegaMorph[] tMegaMorphs = mCharacterAnimationPlayer.transform.GetComponentsInChildren<MegaMorph>();
-		MegaMorph[] array = tMegaMorphs;
-		foreach (MegaMorph tMegaMorph in array)
+		foreach (MegaMorph tMegaMorph in tMegaMorphs)
 		{
 			if (tMegaMorph.gameObject.name == "character_face")
 			{
@@ -843,27 +842,22 @@ public class GameSpaSceneManager : GameSceneManagerBase
 					{
 						if (item.Instance != null)
 						{
-							UITexture[] componentsInChildren = item.Instance.GetComponentsInChildren<UITexture>();
-							UITexture[] array = componentsInChildren;
-							int i;
-							for (i = 0; i < array.Length; i++)
+							UITexture[] tTextures = item.Instance.GetComponentsInChildren<UITexture>();
+							for (int i = 0; i < tTextures.Length; i++)
 							{
-								if (array[i].mainTexture != null)
+								if (tTextures[i].mainTexture != null)
 								{
-									Resources.UnloadAsset(array[i].mainTexture);
+									Resources.UnloadAsset(tTextures[i].mainTexture);
 								}
 							}
-							array = null;
-							UISprite[] xComponentsInChildren = item.Instance.GetComponentsInChildren<UISprite>();
-							UISprite[] array2 = xComponentsInChildren;
-							for (i = 0; i < array2.Length; i++)
+							UISprite[] tSprites = item.Instance.GetComponentsInChildren<UISprite>();
+							for (int i = 0; i < tSprites.Length; i++)
 							{
-								if (array2[i].atlas != null && array2[i].atlas.texture != null)
+								if (tSprites[i].atlas != null && tSprites[i].atlas.texture != null)
 								{
-									Resources.UnloadAsset(array2[i].atlas.texture);
+									Resources.UnloadAsset(tSprites[i].atlas.texture);
 								}
 							}
-							array2 = null;
 						}
 						Object.Destroy(item.Instance);
 						item.Instance = null;
@@ -904,8 +898,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		UISprite[] tSprites = mUiRootTrans.GetComponentsInChildren<UISprite>(true);
 		if (tSprites != null && tSprites.Length > 0)
 		{
-			UISprite[] array = tSprites;
-			foreach (UISprite tSprite in array)
+			foreach (UISprite tSprite in tSprites)
 			{
 				if (tSprite.atlas == null)
 				{
@@ -922,9 +915,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		mUiDressIconTransition.onUIAppeared += OnDressIconPanelAppeared;
 		mUiDressIconTransition.onUIDisappeared += OnDressIconPanelDisappeared;
 		bool tMusicIsOn = mMainController.MusicIsOn;
-		GameUISpriteIDButton[] componentsInChildren = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
-		GameUISpriteIDButton[] array2 = componentsInChildren;
-		foreach (GameUISpriteIDButton tButton in array2)
+		foreach (GameUISpriteIDButton tButton in mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>())
 		{
 			tButton.onWidgetClicked += OnSpriteButtonClicked;
 			tButton.onWidgetPressed += OnSpriteButtonPressed;
@@ -947,9 +938,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		if (mUiDressCategoryPanel != null)
 		{
 			UIGrid tUiGrid = mUiDressCategoryPanel.GetComponentInChildren<UIGrid>();
-			GameUIDressCategoryFrameSpriteButton[] componentsInChildren = tUiGrid.GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>();
-			GameUIDressCategoryFrameSpriteButton[] array = componentsInChildren;
-			foreach (GameUIDressCategoryFrameSpriteButton categoryButton in array)
+			foreach (GameUIDressCategoryFrameSpriteButton categoryButton in tUiGrid.GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>())
 			{
 				categoryButton.gameObject.SetActive(false);
 				Object.Destroy(categoryButton.gameObject);
@@ -2208,8 +2197,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 	{
 		UIGrid grid = pUIPanel.GetComponentInChildren<UIGrid>();
 		GameUIDressCategoryFrameSpriteButton[] oldCategoryButtons = grid.GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>();
-		GameUIDressCategoryFrameSpriteButton[] array = oldCategoryButtons;
-		foreach (GameUIDressCategoryFrameSpriteButton categoryButton in array)
+		foreach (GameUIDressCategoryFrameSpriteButton categoryButton in oldCategoryButtons)
 		{
 			categoryButton.gameObject.SetActive(false);
 			Object.Destroy(categoryButton.gameObject);
