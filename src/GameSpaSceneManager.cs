@@ -2461,11 +2461,11 @@ public class GameSpaSceneManager : GameSceneManagerBase
 			{
 				return false;
 			}
-			for (int i2 = 0; i2 < mMaskScourResult.marksResults.Length; i2++)
+			for (int i = 0; i < mMaskScourResult.marksResults.Length; i++)
 			{
-				if (!mMaskScourResult.marksResults[i2] && IsHitMark(pHitPoint, mData.mRandMaskMarkPos, i2, tHitSize))
+				if (!mMaskScourResult.marksResults[i] && IsHitMark(pHitPoint, mData.mRandMaskMarkPos, i, tHitSize))
 				{
-					mMaskScourResult.SomeFinished(i2);
+					mMaskScourResult.SomeFinished(i);
 					if (mMaskScourResult.AllFinished(true))
 					{
 						return true;
@@ -2476,11 +2476,11 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		}
 		if (mSpaItemPropModel.mSpaCategoryPropModel.category == "corneum")
 		{
-			for (int i3 = 0; i3 < mCorneumScourResult.marksResults.Length; i3++)
+			for (int i = 0; i < mCorneumScourResult.marksResults.Length; i++)
 			{
-				if (!mCorneumScourResult.marksResults[i3] && IsHitMark(pHitPoint, mData.mRandMaskMarkPos, i3, tHitSize))
+				if (!mCorneumScourResult.marksResults[i] && IsHitMark(pHitPoint, mData.mRandMaskMarkPos, i, tHitSize))
 				{
-					mCorneumScourResult.SomeFinished(i3);
+					mCorneumScourResult.SomeFinished(i);
 					if (mCorneumScourResult.AllFinished(true))
 					{
 						return true;
@@ -3237,23 +3237,23 @@ public class GameSpaSceneManager : GameSceneManagerBase
 				switch (mSpaItemPropModel.name)
 				{
 				case "spa_01_pimple_01":
-					for (int i2 = 0; i2 < mPimpleSmearResult.marksResults.Length; i2++)
+					for (int i = 0; i < mPimpleSmearResult.marksResults.Length; i++)
 					{
 						// Pimple hits use a 6-unit box (about ±0.012 UV) around the six random
 						// pimple positions. Each hit paints that exact pimple, not the touch
 						// point.
-						if (!mPimpleSmearResult.marksResults[i2] && IsHitMark(hit.textureCoord, mData.mRandPimplePos, i2, 6f))
+						if (!mPimpleSmearResult.marksResults[i] && IsHitMark(hit.textureCoord, mData.mRandPimplePos, i, 6f))
 						{
-							Debug.Log("pimple : " + i2);
-							mPimpleSmearResult.SomeFinished(i2);
-							mSpaItemPropModel.PaintKit.Paint(new Vector2(mData.mRandPimplePos[i2, 0], mData.mRandPimplePos[i2, 1]));
+							Debug.Log("pimple : " + i);
+							mPimpleSmearResult.SomeFinished(i);
+							mSpaItemPropModel.PaintKit.Paint(new Vector2(mData.mRandPimplePos[i, 0], mData.mRandPimplePos[i, 1]));
 							mSpaItemPropModel.PaintKit.PaintEnd();
 							if (TallenorGlobalDefs.Settings_MusicIsOn)
 							{
 								pGameUIDragButtonObject.GetComponent<AudioSource>().Play();
 							}
 							StartCoroutine(PalyOperationAnimation(mData.mCharacterPain));
-							StartCoroutine(PlayPimpleParticle(i2));
+							StartCoroutine(PlayPimpleParticle(i));
 							// Pimples finish only when all six are both smeared and scoured,
 							// whichever tool completes last.
 							if (mPimpleScourResult.AllFinished(false) && mPimpleSmearResult.AllFinished(false) && !mIsCurrentMaskFinished)
@@ -3266,18 +3266,18 @@ public class GameSpaSceneManager : GameSceneManagerBase
 					}
 					break;
 				case "spa_01_pimple_02":
-					for (int l = 0; l < mPimpleScourResult.marksResults.Length; l++)
+					for (int i = 0; i < mPimpleScourResult.marksResults.Length; i++)
 					{
-						if (!mPimpleScourResult.marksResults[l] && IsHitMark(hit.textureCoord, mData.mRandPimplePos, l, 6f))
+						if (!mPimpleScourResult.marksResults[i] && IsHitMark(hit.textureCoord, mData.mRandPimplePos, i, 6f))
 						{
-							mPimpleScourResult.SomeFinished(l);
-							MakeupKit.Paint(new Vector2(mData.mRandPimplePos[l, 0], mData.mRandPimplePos[l, 1]));
+							mPimpleScourResult.SomeFinished(i);
+							MakeupKit.Paint(new Vector2(mData.mRandPimplePos[i, 0], mData.mRandPimplePos[i, 1]));
 							MakeupKit.PaintEnd();
 							if (TallenorGlobalDefs.Settings_MusicIsOn)
 							{
 								pGameUIDragButtonObject.GetComponent<AudioSource>().Play();
 							}
-							StartCoroutine(PlayPimpleParticle(l));
+							StartCoroutine(PlayPimpleParticle(i));
 							if (mPimpleScourResult.AllFinished(false) && mPimpleSmearResult.AllFinished(false) && !mIsCurrentMaskFinished)
 							{
 								mIsCurrentMaskFinished = true;
@@ -3303,11 +3303,11 @@ public class GameSpaSceneManager : GameSceneManagerBase
 				// Pouch uses 20 and concealer 45, on their own two marks.
 				if (mSpaItemPropModel.mSpaCategoryPropModel.category == "cleanser" && !mIsCurrentMaskFinished)
 				{
-					for (int num = 0; num < mCleanserSmearResult.marksResults.Length; num++)
+					for (int i = 0; i < mCleanserSmearResult.marksResults.Length; i++)
 					{
-						if (!mCleanserSmearResult.marksResults[num] && IsHitMark(hit.textureCoord, mData.mRandMaskMarkPos, num, tLiquidHitSize) && !mIsCurrentMaskFinished)
+						if (!mCleanserSmearResult.marksResults[i] && IsHitMark(hit.textureCoord, mData.mRandMaskMarkPos, i, tLiquidHitSize) && !mIsCurrentMaskFinished)
 						{
-							mCleanserSmearResult.SomeFinished(num);
+							mCleanserSmearResult.SomeFinished(i);
 							if (mCleanserSmearResult.AllFinished(true))
 							{
 								mIsCurrentMaskFinished = true;
@@ -3317,11 +3317,11 @@ public class GameSpaSceneManager : GameSceneManagerBase
 				}
 				if (mSpaItemPropModel.mSpaCategoryPropModel.category == "corneum" && !mIsCurrentMaskFinished)
 				{
-					for (int num2 = 0; num2 < mCorneumSmearResult.marksResults.Length; num2++)
+					for (int i = 0; i < mCorneumSmearResult.marksResults.Length; i++)
 					{
-						if (!mCorneumSmearResult.marksResults[num2] && IsHitMark(hit.textureCoord, mData.mRandMaskMarkPos, num2, tLiquidHitSize) && !mIsCurrentMaskFinished)
+						if (!mCorneumSmearResult.marksResults[i] && IsHitMark(hit.textureCoord, mData.mRandMaskMarkPos, i, tLiquidHitSize) && !mIsCurrentMaskFinished)
 						{
-							mCorneumSmearResult.SomeFinished(num2);
+							mCorneumSmearResult.SomeFinished(i);
 							if (mCorneumSmearResult.AllFinished(true) && !mIsCurrentMaskFinished)
 							{
 								mIsCurrentMaskFinished = true;
@@ -3331,11 +3331,11 @@ public class GameSpaSceneManager : GameSceneManagerBase
 				}
 				if (mSpaItemPropModel.mSpaCategoryPropModel.category == "mask" && !mIsCurrentMaskFinished)
 				{
-					for (int num3 = 0; num3 < mMaskSmearResult.marksResults.Length; num3++)
+					for (int i = 0; i < mMaskSmearResult.marksResults.Length; i++)
 					{
-						if (!mMaskSmearResult.marksResults[num3] && IsHitMark(hit.textureCoord, mData.mRandMaskMarkPos, num3, tLiquidHitSize) && !mIsCurrentMaskFinished)
+						if (!mMaskSmearResult.marksResults[i] && IsHitMark(hit.textureCoord, mData.mRandMaskMarkPos, i, tLiquidHitSize) && !mIsCurrentMaskFinished)
 						{
-							mMaskSmearResult.SomeFinished(num3);
+							mMaskSmearResult.SomeFinished(i);
 							if (mMaskSmearResult.AllFinished(true) && !mIsCurrentMaskFinished)
 							{
 								mIsCurrentMaskFinished = true;
@@ -3345,11 +3345,11 @@ public class GameSpaSceneManager : GameSceneManagerBase
 				}
 				if (mSpaItemPropModel.mSpaCategoryPropModel.category == "pouch")
 				{
-					for (int num4 = 0; num4 < mPouchSmearResult.marksResults.Length; num4++)
+					for (int i = 0; i < mPouchSmearResult.marksResults.Length; i++)
 					{
-						if (!mPouchSmearResult.marksResults[num4] && IsHitMark(hit.textureCoord, mData.mRandPouchMarkPos, num4, tHitSize) && !mIsCurrentMaskFinished)
+						if (!mPouchSmearResult.marksResults[i] && IsHitMark(hit.textureCoord, mData.mRandPouchMarkPos, i, tHitSize) && !mIsCurrentMaskFinished)
 						{
-							mPouchSmearResult.SomeFinished(num4);
+							mPouchSmearResult.SomeFinished(i);
 							if (mPouchSmearResult.AllFinished(true))
 							{
 								mIsCurrentMaskFinished = true;
@@ -3367,11 +3367,11 @@ public class GameSpaSceneManager : GameSceneManagerBase
 				}
 				if (mSpaItemPropModel.mSpaCategoryPropModel.category == "concealer")
 				{
-					for (int j = 0; j < mConcealerSmearResult.marksResults.Length; j++)
+					for (int i = 0; i < mConcealerSmearResult.marksResults.Length; i++)
 					{
-						if (!mConcealerSmearResult.marksResults[j] && IsHitMark(hit.textureCoord, mData.mRandconcealerMarkPos, j, tLiquidHitSize) && !mIsCurrentMaskFinished)
+						if (!mConcealerSmearResult.marksResults[i] && IsHitMark(hit.textureCoord, mData.mRandconcealerMarkPos, i, tLiquidHitSize) && !mIsCurrentMaskFinished)
 						{
-							mConcealerSmearResult.SomeFinished(j);
+							mConcealerSmearResult.SomeFinished(i);
 							if (mConcealerSmearResult.AllFinished(true))
 							{
 								mIsCurrentMaskFinished = true;
