@@ -376,22 +376,14 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		mSpaCategoryPropModels = mSpaPropManager.SpaCategoryPropModels();
 		mScore = GameScoreManager.SharedScore;
 		mOperationsResults = new Dictionary<string, GameOperationScoreData>();
-		GameOperationScoreData value = new GameOperationScoreData(false, 20);
-		mOperationsResults.Add("cleanser", value);
-		value = new GameOperationScoreData(false, 20);
-		mOperationsResults.Add("nosestrip", value);
-		value = new GameOperationScoreData(false, 30);
-		mOperationsResults.Add("pimple", value);
-		value = new GameOperationScoreData(false, 30);
-		mOperationsResults.Add("mask", value);
-		value = new GameOperationScoreData(false, 20);
-		mOperationsResults.Add("steam", value);
-		value = new GameOperationScoreData(false, 20);
-		mOperationsResults.Add("pouch", value);
-		value = new GameOperationScoreData(false, 20);
-		mOperationsResults.Add("concealer", value);
-		value = new GameOperationScoreData(false, 20);
-		mOperationsResults.Add("perfume", value);
+		mOperationsResults.Add("cleanser", new GameOperationScoreData(false, 20));
+		mOperationsResults.Add("nosestrip", new GameOperationScoreData(false, 20));
+		mOperationsResults.Add("pimple", new GameOperationScoreData(false, 30));
+		mOperationsResults.Add("mask", new GameOperationScoreData(false, 30));
+		mOperationsResults.Add("steam", new GameOperationScoreData(false, 20));
+		mOperationsResults.Add("pouch", new GameOperationScoreData(false, 20));
+		mOperationsResults.Add("concealer", new GameOperationScoreData(false, 20));
+		mOperationsResults.Add("perfume", new GameOperationScoreData(false, 20));
 		mMarksResults = new List<MarksResult>();
 		mCleanserSmearResult = new MarksResult(6);
 		mMarksResults.Add(mCleanserSmearResult);
@@ -1466,10 +1458,10 @@ public class GameSpaSceneManager : GameSceneManagerBase
 
 	private void ClickSwitchCategory()
 	{
-		BoxCollider[] list = mPropRootTrans.GetComponentsInChildren<BoxCollider>();
-		for (int i = 0; i < list.Length; i++)
+		BoxCollider[] tColliders = mPropRootTrans.GetComponentsInChildren<BoxCollider>();
+		for (int i = 0; i < tColliders.Length; i++)
 		{
-			Object.Destroy(list[i].gameObject);
+			Object.Destroy(tColliders[i].gameObject);
 		}
 		if (resTarget != null)
 		{
@@ -1917,12 +1909,12 @@ public class GameSpaSceneManager : GameSceneManagerBase
 			iTween.MoveTo(mNosestrip.gameObject, iTween.Hash("position", mNoseStripObjectPos, "islocal", true, "time", 0.3f));
 			StartCoroutine(CleanNoseStrip());
 			// Every other tray sprite is hidden so only the strip on the nose can be dragged.
-			UISprite[] components = PanelSpaItemParent.GetComponentsInChildren<UISprite>();
-			for (int i = 0; i < components.Length; i++)
+			UISprite[] tSprites = PanelSpaItemParent.GetComponentsInChildren<UISprite>();
+			for (int i = 0; i < tSprites.Length; i++)
 			{
-				if (!(components[i] == mNosestrip))
+				if (!(tSprites[i] == mNosestrip))
 				{
-					components[i].enabled = false;
+					tSprites[i].enabled = false;
 				}
 			}
 		}
@@ -2775,11 +2767,11 @@ public class GameSpaSceneManager : GameSceneManagerBase
 
 	private void ClearItemObjFun()
 	{
-		UISprite[] componentsInChildren = PanelSpaItemParent.GetComponentsInChildren<UISprite>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		UISprite[] tSprites = PanelSpaItemParent.GetComponentsInChildren<UISprite>();
+		for (int i = 0; i < tSprites.Length; i++)
 		{
-			componentsInChildren[i].atlas = null;
-			Object.Destroy(componentsInChildren[i].transform.gameObject);
+			tSprites[i].atlas = null;
+			Object.Destroy(tSprites[i].transform.gameObject);
 		}
 		mLeftCuke = false;
 		mRightCuke = false;
