@@ -150,7 +150,7 @@ public class GameFaceController : MonoBehaviour
             SkinnedMeshRenderer targetRenderer = pair.Value;
             if (targetRenderer != null)
             {
-                TallenorDressStyleCategoryItemData itemData = (TallenorDressStyleCategoryItemData)mDressController.GetDressStyleCategoryItemData(targetRenderer.gameObject);
+                TallenorDressStyleCategoryItemData itemData = mDressController.GetDressStyleCategoryItemData(targetRenderer.gameObject);
                 // The category match ignores case, and the first matching renderer wins.
                 if (itemData != null && itemData.StyleItemInfo.category.Equals(categoryName, System.StringComparison.OrdinalIgnoreCase))
                 {

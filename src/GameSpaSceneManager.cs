@@ -548,7 +548,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 			}
 		}
 		mMakeupKit = mDetailTexMakeupKit;
-		mNozzleRes = (GameObject)TallenorGlobalDefs.AddChild(mNozzleRootTrans.gameObject, Resources.Load("Prop/nozzle_001", typeof(GameObject)) as GameObject);
+		mNozzleRes = TallenorGlobalDefs.AddChild(mNozzleRootTrans.gameObject, Resources.Load("Prop/nozzle_001", typeof(GameObject)) as GameObject);
 		mNozzleResTweenScale = mNozzleRes.GetComponent<TweenScale>();
 		mNozzleRes.transform.localPosition = new Vector3(-0.2f, 0f, 0.1f);
 		mNozzleRes.transform.localEulerAngles = new Vector3(-43.5f, -100.4f, -84.6f);
@@ -1577,7 +1577,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 			}
 			foreach (SpaItemPropModel mSpaItemPropModel in mSpaCategoryPropModel.Items)
 			{
-				GameObject tNew = (GameObject)TallenorGlobalDefs.AddChild(PanelSpaItemParent, GetUiSpriteButtonSpaIcon(mSpaCategoryPropModel.category, mSpaItemPropModel.name));
+				GameObject tNew = TallenorGlobalDefs.AddChild(PanelSpaItemParent, GetUiSpriteButtonSpaIcon(mSpaCategoryPropModel.category, mSpaItemPropModel.name));
 				tNew.transform.localPosition = mSpaItemPropModel.texturePos;
 				tNew.GetComponentInChildren<UIPlaySound>().enabled = tMusicIsOn;
 				// These two icons are stored in a different orientation and are rotated to fit the
@@ -1611,7 +1611,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 				tTempResTargets.Add(mDragButton.ItemData);
 				AudioSource tAudioSource = tNew.GetComponent<AudioSource>();
 				tAudioSource.loop = false;
-				tAudioSource.clip = (AudioClip)Resources.Load(mSpaItemPropModel.voice) as AudioClip;
+				tAudioSource.clip = (AudioClip)Resources.Load(mSpaItemPropModel.voice);
 				UIEventListener.Get(mDragButton.ItemData.Instance).onPress = new UIEventListener.BoolDelegate(OnPressPropItem);
 				UIEventListener.Get(mDragButton.ItemData.Instance).onDragStart = new UIEventListener.VoidDelegate(OnDragStartPropItem);
 				UIEventListener.Get(mDragButton.ItemData.Instance).onDrag = new UIEventListener.VectorDelegate(OnDragUpdatePropItem);
@@ -1863,7 +1863,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 			if (!mLeftCuke || !mRightCuke)
 			{
 				pGo.GetComponent<UISprite>().enabled = false;
-				GameObject tNewCuke = (GameObject)TallenorGlobalDefs.AddChild(PanelSpaItemParent, mCuke);
+				GameObject tNewCuke = TallenorGlobalDefs.AddChild(PanelSpaItemParent, mCuke);
 				tNewCuke.transform.position = mGameUIDragButton.propButtonAtlas.transform.position;
 				// A negative depth keeps placed cucumbers drawn below the tray's dragged sprites,
 				// which are set to -50 while dragging.
@@ -1899,7 +1899,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 				pGo.GetComponent<AudioSource>().Play();
 				mNosestrip.gameObject.AddComponent<AudioSource>();
 				mNosestrip.gameObject.GetComponent<AudioSource>().loop = false;
-				mNosestrip.gameObject.GetComponent<AudioSource>().clip = (AudioClip)Resources.Load("2.6") as AudioClip;
+				mNosestrip.gameObject.GetComponent<AudioSource>().clip = (AudioClip)Resources.Load("2.6");
 			}
 			// isNoseStriping blocks scene touch until the strip is peeled off in
 			// OnNosestripDragEnd.
@@ -2200,7 +2200,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 			List<TallenorUIDressCategoryData> uiCategoryDatas = mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex].AvailableUICategoryDatas;
 			foreach (TallenorUIDressCategoryData uiCategoryData in uiCategoryDatas)
 			{
-				GameObject categoryButtonObject = (GameObject)TallenorGlobalDefs.AddChild(grid.gameObject, uiCategoryButtonObjectPrefab);
+				GameObject categoryButtonObject = TallenorGlobalDefs.AddChild(grid.gameObject, uiCategoryButtonObjectPrefab);
 				if (categoryButtonObject == null)
 				{
 					continue;
@@ -3176,7 +3176,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		{
 			// The ring for steam counts time and starts stopped; it runs only while over the face.
 			// Both rings call OnRingProgressBarFinlshed when full.
-			mRingProgressBar = (GameObject)TallenorGlobalDefs.AddChild(pGameUIDragButton.transform.gameObject, RingProgressBar);
+			mRingProgressBar = TallenorGlobalDefs.AddChild(pGameUIDragButton.transform.gameObject, RingProgressBar);
 			RingProgressBar rPBar = mRingProgressBar.GetComponentInChildren<RingProgressBar>();
 			rPBar.Status = global::RingProgressBar.RingStatus.Stop;
 			rPBar.RingProgressBarFinlshed += OnRingProgressBarFinlshed;
@@ -3185,7 +3185,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		}
 		if (mSpaItemPropModel.mSpaCategoryPropModel.category == "perfume")
 		{
-			mRingProgressBar = (GameObject)TallenorGlobalDefs.AddChild(pGameUIDragButton.transform.gameObject, RingProgressBar);
+			mRingProgressBar = TallenorGlobalDefs.AddChild(pGameUIDragButton.transform.gameObject, RingProgressBar);
 			mRingProgressBar.GetComponentInChildren<RingProgressBar>().RingProgressBarFinlshed += OnRingProgressBarFinlshed;
 			mRingProgressBar.transform.localPosition = new Vector3(60f, 130f, 0f);
 			mRingProgressBar.GetComponentInChildren<RingProgressBar>().mType = global::RingProgressBar.CountType.NumCount;
