@@ -182,14 +182,14 @@ public class GamePlayerChooseSceneManager : GameSceneManagerBase
 		}
 		//新娘显示
 		mPlayerNames = new List<Transform>();
-		GameObject g = GameObject.FindGameObjectWithTag("RoleNames");
+		GameObject tRoleNamesObject = GameObject.FindGameObjectWithTag("RoleNames");
 		List<GamePlayerDataModel> names = new List<GamePlayerDataModel>(mData.PlayerModels.Values);
 		for (int i = 0; i < mPlayerContents.Count; i++)
 		{
 			// The UI must contain children named RoleName0, RoleName1 and so on; names come from
 			// PlayerModels.Values, which follows the same order as the Keys used in InitContent
 			// while the dictionary is unchanged.
-			Transform tran = g.transform.Find("RoleName"+i);
+			Transform tran = tRoleNamesObject.transform.Find("RoleName"+i);
 			tran.GetComponentInChildren<UILabel>().text =  names[i].playerName;
 			mPlayerNames.Add(tran);
 		}

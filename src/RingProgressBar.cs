@@ -46,12 +46,12 @@ public class RingProgressBar : MonoBehaviour {
                     if (mStartTime < mUseTime)
                     {
                         mStartTime += Time.deltaTime;
-                        float temp = (mStartTime / mUseTime);
-                        if (temp > 1f)
+                        float tTimeFill = (mStartTime / mUseTime);
+                        if (tTimeFill > 1f)
                         {
-                            temp = 1f;
+                            tTimeFill = 1f;
                         }
-                        mUISprite.fillAmount = temp;
+                        mUISprite.fillAmount = tTimeFill;
 
                         if (mUISprite.fillAmount == 1f)
                         {
@@ -68,12 +68,12 @@ public class RingProgressBar : MonoBehaviour {
                 case CountType.NumCount:
                     // mStartNum is set from outside. A value of 3 gives 0.6, and 5 or more
                     // completes the ring.
-                    float temp2 = (mStartNum / mAllNums);
-                    if (temp2 >= 1f)
+                    float tCountFill = (mStartNum / mAllNums);
+                    if (tCountFill >= 1f)
                     {
-                        temp2 = 1f;
+                        tCountFill = 1f;
                     }
-                    mUISprite.fillAmount = temp2;
+                    mUISprite.fillAmount = tCountFill;
 
                     if (mUISprite.fillAmount == 1f)
                     {
