@@ -837,7 +837,6 @@ public class GameRoleSceneManager : GameSceneManagerBase
 				tIconItemsCount++;
 			}
 
-            int tChildCount = tGrid.transform.childCount;
             tGrid.sorting = UIGrid.Sorting.None;
             
 			tGrid.repositionNow = true;
@@ -1052,7 +1051,6 @@ public class GameRoleSceneManager : GameSceneManagerBase
 		}
 		mCurrIconSpriteButton = pItem.GetComponent<GameUIDressIconSpriteButton>();
         
-        GameUIDressIconSpriteButton tGameSprite = (GameUIDressIconSpriteButton) pItem;
         mCurrIconSpriteButton.Selected = true;
         GameFaceController.SharedController.SetTypeMegaMorph(pItem.GetComponent<RoleItemData>().RoleType, pItem.gameObject.GetComponent<RoleItemData>().index);
         SetRoleOritation(mCurCategory);
