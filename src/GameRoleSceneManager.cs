@@ -796,7 +796,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
 				tIconButton.ItemData = tIconItemData;
                 tObj.name = "_" + tIconItemData.itemInfo.name;
 				RoleItemData tRoleItemData = tObj.AddComponent<RoleItemData>();
-				tRoleItemData.RoleType = GetRoleItemType(pUICategoryData.Categories[0]);
+				tRoleItemData.RoleType = GetRoleType(pUICategoryData.Categories[0]);
 				// Only the first six items get their own morph index. Every later item reuses
 				// index 0.
 				if (i < 6)
@@ -872,9 +872,9 @@ public class GameRoleSceneManager : GameSceneManagerBase
 	/// <summary>
 	/// Any name not listed falls back to the mouth type.
 	/// </summary>
-	private RoleTypes GetRoleItemType(string mCategorieName)
+	private RoleTypes GetRoleType(string pCategoryName)
 	{
-		switch (mCategorieName)
+		switch (pCategoryName)
 		{
 		case "rolenose":
 			return RoleTypes.BiZi;
