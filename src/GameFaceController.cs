@@ -26,7 +26,7 @@ public class GameFaceController : MonoBehaviour
     /// 换脸状态
     /// </summary>
     PlayStatus mPlayStatus;
-    public PlayStatus ChanceFaceType { get { return mPlayStatus; } set { mPlayStatus = value; } }
+    public PlayStatus ChangeFaceStatus { get { return mPlayStatus; } set { mPlayStatus = value; } }
 
     /// <summary>
     /// 换脸类型

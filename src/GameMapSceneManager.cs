@@ -123,7 +123,7 @@ public class GameMapSceneManager : GameSceneManagerBase
         mDressController.SetDressCharacter(mCharacterTrans, mData.CharacterRootBoneName);
         mDressController.UpdateStyleItems(false, false, true);
 		
-		GameFaceController.SharedController.ChanceFaceType = GameFaceController.PlayStatus.UpDate;
+		GameFaceController.SharedController.ChangeFaceStatus = GameFaceController.PlayStatus.UpDate;
 
         mStoreController.onStoreEvent += OnStoreProcessEvent;
 
@@ -434,7 +434,7 @@ public class GameMapSceneManager : GameSceneManagerBase
     /// </summary>
     protected override bool ProcessButtonClick(IGameUIButtonIdentifier pButton)
 	{
-        if(GameFaceController.SharedController.ChanceFaceType!=GameFaceController.PlayStatus.Idle)
+        if(GameFaceController.SharedController.ChangeFaceStatus!=GameFaceController.PlayStatus.Idle)
         {
             return false;
         }

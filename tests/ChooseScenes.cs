@@ -28,7 +28,7 @@ public static class ChooseScenes
     /// <summary>Steps until the Map plays and takes its buttons (once the bride's face is set).</summary>
     public static void OnMap()
     {
-        Game.RunUntil(() => Game.InScene(GameSceneId.Map) && GameFaceController.SharedController.ChanceFaceType == GameFaceController.PlayStatus.Idle);
+        Game.RunUntil(() => Game.InScene(GameSceneId.Map) && GameFaceController.SharedController.ChangeFaceStatus == GameFaceController.PlayStatus.Idle);
     }
 
     /// <summary>Clicks the button and steps until the scene plays.</summary>

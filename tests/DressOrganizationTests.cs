@@ -216,7 +216,7 @@ public class DressOrganizationTests : World
         Game.Start();
         Scenes.PutMap();
         UICamera.Click(Scenes.Button(GameButtonId.Main_Start));
-        Game.RunUntil(() => Game.InScene(GameSceneId.Map) && GameFaceController.SharedController.ChanceFaceType == GameFaceController.PlayStatus.Idle);
+        Game.RunUntil(() => Game.InScene(GameSceneId.Map) && GameFaceController.SharedController.ChangeFaceStatus == GameFaceController.PlayStatus.Idle);
 
         // The bride wears what she was built with as her basic dress, and Julia's design over it.
         Transform tBride = GameMainController.SharedController.SceneCharacterTrans;

@@ -44,7 +44,7 @@ public class ScoreTests
         Game.Start();
         Scenes.PutMap();
         UICamera.Click(Scenes.Button(GameButtonId.Main_Start));
-        Game.RunUntil(() => Game.InScene(GameSceneId.Map) && GameFaceController.SharedController.ChanceFaceType == GameFaceController.PlayStatus.Idle);
+        Game.RunUntil(() => Game.InScene(GameSceneId.Map) && GameFaceController.SharedController.ChangeFaceStatus == GameFaceController.PlayStatus.Idle);
     }
 
     /// <summary>Dresses the bride in the items, by category, as the game dresses a design.</summary>

@@ -14,7 +14,7 @@ public class StoreTests
         Scenes.PutMap();
         StoreScene.PutNormalStore();
         UICamera.Click(Scenes.Button(GameButtonId.Main_Start));
-        Game.RunUntil(() => Game.InScene(GameSceneId.Map) && GameFaceController.SharedController.ChanceFaceType == GameFaceController.PlayStatus.Idle);
+        Game.RunUntil(() => Game.InScene(GameSceneId.Map) && GameFaceController.SharedController.ChangeFaceStatus == GameFaceController.PlayStatus.Idle);
         List<GameStoreController.EventState> tEvents = new List<GameStoreController.EventState>();
         GameStoreController.SharedController.onStoreEvent += tEvents.Add;
         return tEvents;
