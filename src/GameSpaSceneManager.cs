@@ -2784,17 +2784,17 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		{
 			mCurrentCukeNums = 0;
 			tNewCukeDesh = null;
-			foreach (SpaCategoryPropModel mSpaCategoryPropModel in mSpaCategoryPropModels)
+			foreach (SpaCategoryPropModel tSpaCategoryPropModel in mSpaCategoryPropModels)
 			{
-				if (!(mSpaCategoryPropModel.category == "mask"))
+				if (!(tSpaCategoryPropModel.category == "mask"))
 				{
 					continue;
 				}
-				foreach (SpaItemPropModel mSpaItemPropModel in mSpaCategoryPropModel.Items)
+				foreach (SpaItemPropModel tSpaItemPropModel in tSpaCategoryPropModel.Items)
 				{
-					if ("spa_01_mask_04" == mSpaItemPropModel.name)
+					if ("spa_01_mask_04" == tSpaItemPropModel.name)
 					{
-						mSpaItemPropModel.textureUI = mCukes[0];
+						tSpaItemPropModel.textureUI = mCukes[0];
 					}
 				}
 			}
@@ -3020,8 +3020,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 				return;
 			}
 		}
-		SpaItemPropModel mSpaItemPropModel = pGameUIDragButton.ItemData;
-		this.mSpaItemPropModel = mSpaItemPropModel;
+		mSpaItemPropModel = pGameUIDragButton.ItemData;
 		if (!mLeftCuke && !mRightCuke)
 		{
 			PlayAnimationWithStatus(mSpaItemPropModel, true);
@@ -3060,20 +3059,20 @@ public class GameSpaSceneManager : GameSceneManagerBase
 				return;
 			}
 		}
-		SpaItemPropModel mSpaItemPropModel = pGameUIDragButton.ItemData;
+		SpaItemPropModel tSpaItemPropModel = pGameUIDragButton.ItemData;
 		// Add and delete tools paint where they touch. Update tools (steam, perfume) only drive
 		// particles and the ring progress bar.
-		if (mSpaItemPropModel.operateMode == OperateMode.@add || mSpaItemPropModel.operateMode == OperateMode.delete)
+		if (tSpaItemPropModel.operateMode == OperateMode.@add || tSpaItemPropModel.operateMode == OperateMode.delete)
 		{
 			PaintSomething(pGameUIDragButton);
 		}
 		Camera mTargetCamera = NGUITools.FindCameraForLayer(pGameUIDragButton.gameObject.layer);
 		Vector3 pPropScreenPosition = mTargetCamera.WorldToScreenPoint(mResPointTrans.position);
-		if (mSpaItemPropModel.operateMode != OperateMode.update)
+		if (tSpaItemPropModel.operateMode != OperateMode.update)
 		{
 			return;
 		}
-		if (mSpaItemPropModel.mSpaCategoryPropModel.category == "steam")
+		if (tSpaItemPropModel.mSpaCategoryPropModel.category == "steam")
 		{
 			// Steam counts only while the tool's point projects onto the face collider. Leaving
 			// the face pauses the ring, the particles and the sound.
@@ -3118,7 +3117,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 				}
 			}
 		}
-		else if (mSpaItemPropModel.mSpaCategoryPropModel.category == "perfume")
+		else if (tSpaItemPropModel.mSpaCategoryPropModel.category == "perfume")
 		{
 			if (mRingProgressBar != null)
 			{
@@ -3151,8 +3150,8 @@ public class GameSpaSceneManager : GameSceneManagerBase
 	private void PreparePanit(GameUIDragButton pGameUIDragButton)
 	{
 		Debug.LogWarning("PreparePanit " + pGameUIDragButton.gameObject.name);
-		SpaItemPropModel mSpaItemPropModel = pGameUIDragButton.ItemData;
-		string category = mSpaItemPropModel.mSpaCategoryPropModel.category;
+		SpaItemPropModel tSpaItemPropModel = pGameUIDragButton.ItemData;
+		string category = tSpaItemPropModel.mSpaCategoryPropModel.category;
 		// Pimple, pouch and concealer paint on the main texture; all other tools use the
 		// _DetailTex1 kit.
 		mMakeupKit = mDetailTexMakeupKit;
@@ -3171,8 +3170,8 @@ public class GameSpaSceneManager : GameSceneManagerBase
 			Object.Destroy(mRingProgressBar);
 			mRingProgressBar = null;
 		}
-		SpaItemPropModel mSpaItemPropModel = pGameUIDragButton.ItemData;
-		if (mSpaItemPropModel.mSpaCategoryPropModel.category == "steam")
+		SpaItemPropModel tSpaItemPropModel = pGameUIDragButton.ItemData;
+		if (tSpaItemPropModel.mSpaCategoryPropModel.category == "steam")
 		{
 			// The ring for steam counts time and starts stopped; it runs only while over the face.
 			// Both rings call OnRingProgressBarFinlshed when full.
@@ -3183,7 +3182,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 			rPBar.mType = global::RingProgressBar.CountType.TimeCount;
 			mRingProgressBar.transform.localPosition = new Vector3(60f, 130f, 0f);
 		}
-		if (mSpaItemPropModel.mSpaCategoryPropModel.category == "perfume")
+		if (tSpaItemPropModel.mSpaCategoryPropModel.category == "perfume")
 		{
 			mRingProgressBar = TallenorGlobalDefs.AddChild(pGameUIDragButton.transform.gameObject, RingProgressBar);
 			mRingProgressBar.GetComponentInChildren<RingProgressBar>().RingProgressBarFinlshed += OnRingProgressBarFinlshed;
@@ -3217,16 +3216,16 @@ public class GameSpaSceneManager : GameSceneManagerBase
 	private void PaintSomething(GameUIDragButton pGameUIDragButton)
 	{
 		GameObject pGameUIDragButtonObject = pGameUIDragButton.transform.gameObject;
-		SpaItemPropModel mSpaItemPropModel = pGameUIDragButton.ItemData;
+		SpaItemPropModel tSpaItemPropModel = pGameUIDragButton.ItemData;
 		Camera mTargetCamera = NGUITools.FindCameraForLayer(pGameUIDragButtonObject.layer);
 		Vector3 pPropScreenPosition = mTargetCamera.WorldToScreenPoint(mResPointTrans.position);
 		Ray tRay = Camera.main.ScreenPointToRay(new Vector3(pPropScreenPosition.x, pPropScreenPosition.y, 0f));
 		if (mMeshCollider.Raycast(tRay, out hit, float.PositiveInfinity))
 		{
-			if (mSpaItemPropModel.mSpaCategoryPropModel.category == "pimple")
+			if (tSpaItemPropModel.mSpaCategoryPropModel.category == "pimple")
 			{
 				pGameUIDragButtonObject.GetComponent<AudioSource>().loop = false;
-				switch (mSpaItemPropModel.name)
+				switch (tSpaItemPropModel.name)
 				{
 				case "spa_01_pimple_01":
 					for (int i = 0; i < mPimpleSmearResult.marksResults.Length; i++)
@@ -3238,8 +3237,8 @@ public class GameSpaSceneManager : GameSceneManagerBase
 						{
 							Debug.Log("pimple : " + i);
 							mPimpleSmearResult.SomeFinished(i);
-							mSpaItemPropModel.PaintKit.Paint(new Vector2(mData.mRandPimplePos[i, 0], mData.mRandPimplePos[i, 1]));
-							mSpaItemPropModel.PaintKit.PaintEnd();
+							tSpaItemPropModel.PaintKit.Paint(new Vector2(mData.mRandPimplePos[i, 0], mData.mRandPimplePos[i, 1]));
+							tSpaItemPropModel.PaintKit.PaintEnd();
 							if (TallenorGlobalDefs.Settings_MusicIsOn)
 							{
 								pGameUIDragButtonObject.GetComponent<AudioSource>().Play();
@@ -3283,17 +3282,17 @@ public class GameSpaSceneManager : GameSceneManagerBase
 			}
 			else
 			{
-				if (mSpaItemPropModel.mSpaCategoryPropModel.category == "pouch" || mSpaItemPropModel.mSpaCategoryPropModel.category == "concealer")
+				if (tSpaItemPropModel.mSpaCategoryPropModel.category == "pouch" || tSpaItemPropModel.mSpaCategoryPropModel.category == "concealer")
 				{
 					MakeupKit.IsEraseMode = true;
 				}
-				mSpaItemPropModel.PaintKit.Paint(hit.textureCoord);
-				mSpaItemPropModel.PaintKit.PaintEnd();
+				tSpaItemPropModel.PaintKit.Paint(hit.textureCoord);
+				tSpaItemPropModel.PaintKit.PaintEnd();
 				float tLiquidHitSize = 45f;
 				float tHitSize = 20f;
 				// Cleanser, corneum and mask share six marks with a 45-unit box (about ±0.088 UV).
 				// Pouch uses 20 and concealer 45, on their own two marks.
-				if (mSpaItemPropModel.mSpaCategoryPropModel.category == "cleanser" && !mIsCurrentMaskFinished)
+				if (tSpaItemPropModel.mSpaCategoryPropModel.category == "cleanser" && !mIsCurrentMaskFinished)
 				{
 					for (int i = 0; i < mCleanserSmearResult.marksResults.Length; i++)
 					{
@@ -3307,7 +3306,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 						}
 					}
 				}
-				if (mSpaItemPropModel.mSpaCategoryPropModel.category == "corneum" && !mIsCurrentMaskFinished)
+				if (tSpaItemPropModel.mSpaCategoryPropModel.category == "corneum" && !mIsCurrentMaskFinished)
 				{
 					for (int i = 0; i < mCorneumSmearResult.marksResults.Length; i++)
 					{
@@ -3321,7 +3320,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 						}
 					}
 				}
-				if (mSpaItemPropModel.mSpaCategoryPropModel.category == "mask" && !mIsCurrentMaskFinished)
+				if (tSpaItemPropModel.mSpaCategoryPropModel.category == "mask" && !mIsCurrentMaskFinished)
 				{
 					for (int i = 0; i < mMaskSmearResult.marksResults.Length; i++)
 					{
@@ -3335,7 +3334,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 						}
 					}
 				}
-				if (mSpaItemPropModel.mSpaCategoryPropModel.category == "pouch")
+				if (tSpaItemPropModel.mSpaCategoryPropModel.category == "pouch")
 				{
 					for (int i = 0; i < mPouchSmearResult.marksResults.Length; i++)
 					{
@@ -3348,16 +3347,16 @@ public class GameSpaSceneManager : GameSceneManagerBase
 								StartCoroutine(FaceEffectShow());
 								// The brush is widened only for one full-face stamp that finishes
 								// the pouch, then restored to its previous size for the next drag.
-								float tBrushSize = mSpaItemPropModel.PaintKit.CurrentBrush.Size;
-								mSpaItemPropModel.PaintKit.CurrentBrush.Size = Screen.width * 2;
+								float tBrushSize = tSpaItemPropModel.PaintKit.CurrentBrush.Size;
+								tSpaItemPropModel.PaintKit.CurrentBrush.Size = Screen.width * 2;
 								mMainMakeupKit.Paint(new Vector2(0.5f, 0.5f));
-								mSpaItemPropModel.PaintKit.PaintEnd();
-								mSpaItemPropModel.PaintKit.CurrentBrush.Size = tBrushSize;
+								tSpaItemPropModel.PaintKit.PaintEnd();
+								tSpaItemPropModel.PaintKit.CurrentBrush.Size = tBrushSize;
 							}
 						}
 					}
 				}
-				if (mSpaItemPropModel.mSpaCategoryPropModel.category == "concealer")
+				if (tSpaItemPropModel.mSpaCategoryPropModel.category == "concealer")
 				{
 					for (int i = 0; i < mConcealerSmearResult.marksResults.Length; i++)
 					{
