@@ -1950,7 +1950,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		// steam, perfume). Cleanser and mask finish instead through the nozzle drag end.
 		if (mIsCurrentMaskFinished)
 		{
-			StartCoroutine(mCurrentDragFinishedSome(mGameUIDragButton));
+			StartCoroutine(CurrentDragFinishedSome(mGameUIDragButton));
 		}
 	}
 
@@ -1970,10 +1970,10 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		iTween.MoveTo(pGo, iTween.Hash("position", new Vector3(-100f, pGo.transform.localPosition.y, 0f), "islocal", true, "time", 0.3f));
 		isNoseStriping = false;
 		mNoseStripSignUsed = true;
-		StartCoroutine(mCurrentDragFinishedSome(PanelSpaItemParent.GetComponentInChildren<GameUIDragButton>()));
+		StartCoroutine(CurrentDragFinishedSome(PanelSpaItemParent.GetComponentInChildren<GameUIDragButton>()));
 	}
 
-	private IEnumerator mCurrentDragFinishedSome(GameUIDragButton pGameUIDragButton)
+	private IEnumerator CurrentDragFinishedSome(GameUIDragButton pGameUIDragButton)
 	{
 		if (pGameUIDragButton.ItemData.mSpaCategoryPropModel.category == mData.GetCategoryName(GameDressSubCategory.pouch))
 		{
@@ -2363,7 +2363,6 @@ public class GameSpaSceneManager : GameSceneManagerBase
 			mWorkDuration = Time.time + 0.1f;
 			if (!(mSpaItemPropModel == null))
 			{
-				Vector3 hitNear = Camera.main.transform.position;
 				Ray tRay = mMainCamera.ScreenPointToRay(pTargetScreenPos);
 				if (mTargetCollider.Raycast(tRay, out hit, float.PositiveInfinity))
 				{
