@@ -796,7 +796,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
 				tIconButton.ItemData = tIconItemData;
                 tObj.name = "_" + tIconItemData.itemInfo.name;
 				RoleItemData tRoleItemData = tObj.AddComponent<RoleItemData>();
-				tRoleItemData.RoleType = GetRoleItemType(pUICategoryData.Categories[0]);
+				tRoleItemData.RoleType = GetRoleType(pUICategoryData.Categories[0]);
 				// Only the first six items get their own morph index. Every later item reuses
 				// index 0.
 				if (i < 6)
@@ -837,7 +837,6 @@ public class GameRoleSceneManager : GameSceneManagerBase
 				tIconItemsCount++;
 			}
 
-            int tChildCount = tGrid.transform.childCount;
             tGrid.sorting = UIGrid.Sorting.None;
             
 			tGrid.repositionNow = true;
@@ -873,9 +872,9 @@ public class GameRoleSceneManager : GameSceneManagerBase
 	/// <summary>
 	/// Any name not listed falls back to the mouth type.
 	/// </summary>
-	private RoleTypes GetRoleItemType(string mCategorieName)
+	private RoleTypes GetRoleType(string pCategoryName)
 	{
-		switch (mCategorieName)
+		switch (pCategoryName)
 		{
 		case "rolenose":
 			return RoleTypes.BiZi;
@@ -1052,7 +1051,6 @@ public class GameRoleSceneManager : GameSceneManagerBase
 		}
 		mCurrIconSpriteButton = pItem.GetComponent<GameUIDressIconSpriteButton>();
         
-        GameUIDressIconSpriteButton tGameSprite = (GameUIDressIconSpriteButton) pItem;
         mCurrIconSpriteButton.Selected = true;
         GameFaceController.SharedController.SetTypeMegaMorph(pItem.GetComponent<RoleItemData>().RoleType, pItem.gameObject.GetComponent<RoleItemData>().index);
         SetRoleOritation(mCurCategory);

@@ -376,22 +376,14 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		mSpaCategoryPropModels = mSpaPropManager.SpaCategoryPropModels();
 		mScore = GameScoreManager.SharedScore;
 		mOperationsResults = new Dictionary<string, GameOperationScoreData>();
-		GameOperationScoreData value = new GameOperationScoreData(false, 20);
-		mOperationsResults.Add("cleanser", value);
-		value = new GameOperationScoreData(false, 20);
-		mOperationsResults.Add("nosestrip", value);
-		value = new GameOperationScoreData(false, 30);
-		mOperationsResults.Add("pimple", value);
-		value = new GameOperationScoreData(false, 30);
-		mOperationsResults.Add("mask", value);
-		value = new GameOperationScoreData(false, 20);
-		mOperationsResults.Add("steam", value);
-		value = new GameOperationScoreData(false, 20);
-		mOperationsResults.Add("pouch", value);
-		value = new GameOperationScoreData(false, 20);
-		mOperationsResults.Add("concealer", value);
-		value = new GameOperationScoreData(false, 20);
-		mOperationsResults.Add("perfume", value);
+		mOperationsResults.Add("cleanser", new GameOperationScoreData(false, 20));
+		mOperationsResults.Add("nosestrip", new GameOperationScoreData(false, 20));
+		mOperationsResults.Add("pimple", new GameOperationScoreData(false, 30));
+		mOperationsResults.Add("mask", new GameOperationScoreData(false, 30));
+		mOperationsResults.Add("steam", new GameOperationScoreData(false, 20));
+		mOperationsResults.Add("pouch", new GameOperationScoreData(false, 20));
+		mOperationsResults.Add("concealer", new GameOperationScoreData(false, 20));
+		mOperationsResults.Add("perfume", new GameOperationScoreData(false, 20));
 		mMarksResults = new List<MarksResult>();
 		mCleanserSmearResult = new MarksResult(6);
 		mMarksResults.Add(mCleanserSmearResult);
@@ -493,8 +485,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		mDressController.UpdateStyleItems(false, false, true);
 		mCharacterAnimationPlayer = roleTemp.GetComponent<TallenorRoleIdleAnimationPlayer>();
 		MegaMorph[] tMegaMorphs = mCharacterAnimationPlayer.transform.GetComponentsInChildren<MegaMorph>();
-		MegaMorph[] array = tMegaMorphs;
-		foreach (MegaMorph tMegaMorph in array)
+		foreach (MegaMorph tMegaMorph in tMegaMorphs)
 		{
 			if (tMegaMorph.gameObject.name == "character_face")
 			{
@@ -557,7 +548,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 			}
 		}
 		mMakeupKit = mDetailTexMakeupKit;
-		mNozzleRes = (GameObject)TallenorGlobalDefs.AddChild(mNozzleRootTrans.gameObject, Resources.Load("Prop/nozzle_001", typeof(GameObject)) as GameObject);
+		mNozzleRes = TallenorGlobalDefs.AddChild(mNozzleRootTrans.gameObject, Resources.Load("Prop/nozzle_001", typeof(GameObject)) as GameObject);
 		mNozzleResTweenScale = mNozzleRes.GetComponent<TweenScale>();
 		mNozzleRes.transform.localPosition = new Vector3(-0.2f, 0f, 0.1f);
 		mNozzleRes.transform.localEulerAngles = new Vector3(-43.5f, -100.4f, -84.6f);
@@ -843,27 +834,22 @@ public class GameSpaSceneManager : GameSceneManagerBase
 					{
 						if (item.Instance != null)
 						{
-							UITexture[] componentsInChildren = item.Instance.GetComponentsInChildren<UITexture>();
-							UITexture[] array = componentsInChildren;
-							int i;
-							for (i = 0; i < array.Length; i++)
+							UITexture[] tTextures = item.Instance.GetComponentsInChildren<UITexture>();
+							for (int i = 0; i < tTextures.Length; i++)
 							{
-								if (array[i].mainTexture != null)
+								if (tTextures[i].mainTexture != null)
 								{
-									Resources.UnloadAsset(array[i].mainTexture);
+									Resources.UnloadAsset(tTextures[i].mainTexture);
 								}
 							}
-							array = null;
-							UISprite[] xComponentsInChildren = item.Instance.GetComponentsInChildren<UISprite>();
-							UISprite[] array2 = xComponentsInChildren;
-							for (i = 0; i < array2.Length; i++)
+							UISprite[] tSprites = item.Instance.GetComponentsInChildren<UISprite>();
+							for (int i = 0; i < tSprites.Length; i++)
 							{
-								if (array2[i].atlas != null && array2[i].atlas.texture != null)
+								if (tSprites[i].atlas != null && tSprites[i].atlas.texture != null)
 								{
-									Resources.UnloadAsset(array2[i].atlas.texture);
+									Resources.UnloadAsset(tSprites[i].atlas.texture);
 								}
 							}
-							array2 = null;
 						}
 						Object.Destroy(item.Instance);
 						item.Instance = null;
@@ -904,8 +890,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		UISprite[] tSprites = mUiRootTrans.GetComponentsInChildren<UISprite>(true);
 		if (tSprites != null && tSprites.Length > 0)
 		{
-			UISprite[] array = tSprites;
-			foreach (UISprite tSprite in array)
+			foreach (UISprite tSprite in tSprites)
 			{
 				if (tSprite.atlas == null)
 				{
@@ -922,9 +907,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		mUiDressIconTransition.onUIAppeared += OnDressIconPanelAppeared;
 		mUiDressIconTransition.onUIDisappeared += OnDressIconPanelDisappeared;
 		bool tMusicIsOn = mMainController.MusicIsOn;
-		GameUISpriteIDButton[] componentsInChildren = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
-		GameUISpriteIDButton[] array2 = componentsInChildren;
-		foreach (GameUISpriteIDButton tButton in array2)
+		foreach (GameUISpriteIDButton tButton in mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>())
 		{
 			tButton.onWidgetClicked += OnSpriteButtonClicked;
 			tButton.onWidgetPressed += OnSpriteButtonPressed;
@@ -947,9 +930,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		if (mUiDressCategoryPanel != null)
 		{
 			UIGrid tUiGrid = mUiDressCategoryPanel.GetComponentInChildren<UIGrid>();
-			GameUIDressCategoryFrameSpriteButton[] componentsInChildren = tUiGrid.GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>();
-			GameUIDressCategoryFrameSpriteButton[] array = componentsInChildren;
-			foreach (GameUIDressCategoryFrameSpriteButton categoryButton in array)
+			foreach (GameUIDressCategoryFrameSpriteButton categoryButton in tUiGrid.GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>())
 			{
 				categoryButton.gameObject.SetActive(false);
 				Object.Destroy(categoryButton.gameObject);
@@ -1477,10 +1458,10 @@ public class GameSpaSceneManager : GameSceneManagerBase
 
 	private void ClickSwitchCategory()
 	{
-		BoxCollider[] list = mPropRootTrans.GetComponentsInChildren<BoxCollider>();
-		for (int i = 0; i < list.Length; i++)
+		BoxCollider[] tColliders = mPropRootTrans.GetComponentsInChildren<BoxCollider>();
+		for (int i = 0; i < tColliders.Length; i++)
 		{
-			Object.Destroy(list[i].gameObject);
+			Object.Destroy(tColliders[i].gameObject);
 		}
 		if (resTarget != null)
 		{
@@ -1596,7 +1577,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 			}
 			foreach (SpaItemPropModel mSpaItemPropModel in mSpaCategoryPropModel.Items)
 			{
-				GameObject tNew = (GameObject)TallenorGlobalDefs.AddChild(PanelSpaItemParent, GetUiSpriteButtonSpaIcon(mSpaCategoryPropModel.category, mSpaItemPropModel.name));
+				GameObject tNew = TallenorGlobalDefs.AddChild(PanelSpaItemParent, GetUiSpriteButtonSpaIcon(mSpaCategoryPropModel.category, mSpaItemPropModel.name));
 				tNew.transform.localPosition = mSpaItemPropModel.texturePos;
 				tNew.GetComponentInChildren<UIPlaySound>().enabled = tMusicIsOn;
 				// These two icons are stored in a different orientation and are rotated to fit the
@@ -1630,7 +1611,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 				tTempResTargets.Add(mDragButton.ItemData);
 				AudioSource tAudioSource = tNew.GetComponent<AudioSource>();
 				tAudioSource.loop = false;
-				tAudioSource.clip = (AudioClip)Resources.Load(mSpaItemPropModel.voice) as AudioClip;
+				tAudioSource.clip = (AudioClip)Resources.Load(mSpaItemPropModel.voice);
 				UIEventListener.Get(mDragButton.ItemData.Instance).onPress = new UIEventListener.BoolDelegate(OnPressPropItem);
 				UIEventListener.Get(mDragButton.ItemData.Instance).onDragStart = new UIEventListener.VoidDelegate(OnDragStartPropItem);
 				UIEventListener.Get(mDragButton.ItemData.Instance).onDrag = new UIEventListener.VectorDelegate(OnDragUpdatePropItem);
@@ -1882,7 +1863,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 			if (!mLeftCuke || !mRightCuke)
 			{
 				pGo.GetComponent<UISprite>().enabled = false;
-				GameObject tNewCuke = (GameObject)TallenorGlobalDefs.AddChild(PanelSpaItemParent, mCuke);
+				GameObject tNewCuke = TallenorGlobalDefs.AddChild(PanelSpaItemParent, mCuke);
 				tNewCuke.transform.position = mGameUIDragButton.propButtonAtlas.transform.position;
 				// A negative depth keeps placed cucumbers drawn below the tray's dragged sprites,
 				// which are set to -50 while dragging.
@@ -1918,7 +1899,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 				pGo.GetComponent<AudioSource>().Play();
 				mNosestrip.gameObject.AddComponent<AudioSource>();
 				mNosestrip.gameObject.GetComponent<AudioSource>().loop = false;
-				mNosestrip.gameObject.GetComponent<AudioSource>().clip = (AudioClip)Resources.Load("2.6") as AudioClip;
+				mNosestrip.gameObject.GetComponent<AudioSource>().clip = (AudioClip)Resources.Load("2.6");
 			}
 			// isNoseStriping blocks scene touch until the strip is peeled off in
 			// OnNosestripDragEnd.
@@ -1928,12 +1909,12 @@ public class GameSpaSceneManager : GameSceneManagerBase
 			iTween.MoveTo(mNosestrip.gameObject, iTween.Hash("position", mNoseStripObjectPos, "islocal", true, "time", 0.3f));
 			StartCoroutine(CleanNoseStrip());
 			// Every other tray sprite is hidden so only the strip on the nose can be dragged.
-			UISprite[] components = PanelSpaItemParent.GetComponentsInChildren<UISprite>();
-			for (int i = 0; i < components.Length; i++)
+			UISprite[] tSprites = PanelSpaItemParent.GetComponentsInChildren<UISprite>();
+			for (int i = 0; i < tSprites.Length; i++)
 			{
-				if (!(components[i] == mNosestrip))
+				if (!(tSprites[i] == mNosestrip))
 				{
-					components[i].enabled = false;
+					tSprites[i].enabled = false;
 				}
 			}
 		}
@@ -1969,7 +1950,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		// steam, perfume). Cleanser and mask finish instead through the nozzle drag end.
 		if (mIsCurrentMaskFinished)
 		{
-			StartCoroutine(mCurrentDragFinishedSome(mGameUIDragButton));
+			StartCoroutine(CurrentDragFinishedSome(mGameUIDragButton));
 		}
 	}
 
@@ -1989,10 +1970,10 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		iTween.MoveTo(pGo, iTween.Hash("position", new Vector3(-100f, pGo.transform.localPosition.y, 0f), "islocal", true, "time", 0.3f));
 		isNoseStriping = false;
 		mNoseStripSignUsed = true;
-		StartCoroutine(mCurrentDragFinishedSome(PanelSpaItemParent.GetComponentInChildren<GameUIDragButton>()));
+		StartCoroutine(CurrentDragFinishedSome(PanelSpaItemParent.GetComponentInChildren<GameUIDragButton>()));
 	}
 
-	private IEnumerator mCurrentDragFinishedSome(GameUIDragButton pGameUIDragButton)
+	private IEnumerator CurrentDragFinishedSome(GameUIDragButton pGameUIDragButton)
 	{
 		if (pGameUIDragButton.ItemData.mSpaCategoryPropModel.category == mData.GetCategoryName(GameDressSubCategory.pouch))
 		{
@@ -2208,8 +2189,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 	{
 		UIGrid grid = pUIPanel.GetComponentInChildren<UIGrid>();
 		GameUIDressCategoryFrameSpriteButton[] oldCategoryButtons = grid.GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>();
-		GameUIDressCategoryFrameSpriteButton[] array = oldCategoryButtons;
-		foreach (GameUIDressCategoryFrameSpriteButton categoryButton in array)
+		foreach (GameUIDressCategoryFrameSpriteButton categoryButton in oldCategoryButtons)
 		{
 			categoryButton.gameObject.SetActive(false);
 			Object.Destroy(categoryButton.gameObject);
@@ -2220,7 +2200,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 			List<TallenorUIDressCategoryData> uiCategoryDatas = mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex].AvailableUICategoryDatas;
 			foreach (TallenorUIDressCategoryData uiCategoryData in uiCategoryDatas)
 			{
-				GameObject categoryButtonObject = (GameObject)TallenorGlobalDefs.AddChild(grid.gameObject, uiCategoryButtonObjectPrefab);
+				GameObject categoryButtonObject = TallenorGlobalDefs.AddChild(grid.gameObject, uiCategoryButtonObjectPrefab);
 				if (categoryButtonObject == null)
 				{
 					continue;
@@ -2383,7 +2363,6 @@ public class GameSpaSceneManager : GameSceneManagerBase
 			mWorkDuration = Time.time + 0.1f;
 			if (!(mSpaItemPropModel == null))
 			{
-				Vector3 hitNear = Camera.main.transform.position;
 				Ray tRay = mMainCamera.ScreenPointToRay(pTargetScreenPos);
 				if (mTargetCollider.Raycast(tRay, out hit, float.PositiveInfinity))
 				{
@@ -2473,11 +2452,11 @@ public class GameSpaSceneManager : GameSceneManagerBase
 			{
 				return false;
 			}
-			for (int i2 = 0; i2 < mMaskScourResult.marksResults.Length; i2++)
+			for (int i = 0; i < mMaskScourResult.marksResults.Length; i++)
 			{
-				if (!mMaskScourResult.marksResults[i2] && IsHitMark(pHitPoint, mData.mRandMaskMarkPos, i2, tHitSize))
+				if (!mMaskScourResult.marksResults[i] && IsHitMark(pHitPoint, mData.mRandMaskMarkPos, i, tHitSize))
 				{
-					mMaskScourResult.SomeFinished(i2);
+					mMaskScourResult.SomeFinished(i);
 					if (mMaskScourResult.AllFinished(true))
 					{
 						return true;
@@ -2488,11 +2467,11 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		}
 		if (mSpaItemPropModel.mSpaCategoryPropModel.category == "corneum")
 		{
-			for (int i3 = 0; i3 < mCorneumScourResult.marksResults.Length; i3++)
+			for (int i = 0; i < mCorneumScourResult.marksResults.Length; i++)
 			{
-				if (!mCorneumScourResult.marksResults[i3] && IsHitMark(pHitPoint, mData.mRandMaskMarkPos, i3, tHitSize))
+				if (!mCorneumScourResult.marksResults[i] && IsHitMark(pHitPoint, mData.mRandMaskMarkPos, i, tHitSize))
 				{
-					mCorneumScourResult.SomeFinished(i3);
+					mCorneumScourResult.SomeFinished(i);
 					if (mCorneumScourResult.AllFinished(true))
 					{
 						return true;
@@ -2787,11 +2766,11 @@ public class GameSpaSceneManager : GameSceneManagerBase
 
 	private void ClearItemObjFun()
 	{
-		UISprite[] componentsInChildren = PanelSpaItemParent.GetComponentsInChildren<UISprite>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		UISprite[] tSprites = PanelSpaItemParent.GetComponentsInChildren<UISprite>();
+		for (int i = 0; i < tSprites.Length; i++)
 		{
-			componentsInChildren[i].atlas = null;
-			Object.Destroy(componentsInChildren[i].transform.gameObject);
+			tSprites[i].atlas = null;
+			Object.Destroy(tSprites[i].transform.gameObject);
 		}
 		mLeftCuke = false;
 		mRightCuke = false;
@@ -2804,17 +2783,17 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		{
 			mCurrentCukeNums = 0;
 			tNewCukeDesh = null;
-			foreach (SpaCategoryPropModel mSpaCategoryPropModel in mSpaCategoryPropModels)
+			foreach (SpaCategoryPropModel tSpaCategoryPropModel in mSpaCategoryPropModels)
 			{
-				if (!(mSpaCategoryPropModel.category == "mask"))
+				if (!(tSpaCategoryPropModel.category == "mask"))
 				{
 					continue;
 				}
-				foreach (SpaItemPropModel mSpaItemPropModel in mSpaCategoryPropModel.Items)
+				foreach (SpaItemPropModel tSpaItemPropModel in tSpaCategoryPropModel.Items)
 				{
-					if ("spa_01_mask_04" == mSpaItemPropModel.name)
+					if ("spa_01_mask_04" == tSpaItemPropModel.name)
 					{
-						mSpaItemPropModel.textureUI = mCukes[0];
+						tSpaItemPropModel.textureUI = mCukes[0];
 					}
 				}
 			}
@@ -3040,8 +3019,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 				return;
 			}
 		}
-		SpaItemPropModel mSpaItemPropModel = pGameUIDragButton.ItemData;
-		this.mSpaItemPropModel = mSpaItemPropModel;
+		mSpaItemPropModel = pGameUIDragButton.ItemData;
 		if (!mLeftCuke && !mRightCuke)
 		{
 			PlayAnimationWithStatus(mSpaItemPropModel, true);
@@ -3080,20 +3058,20 @@ public class GameSpaSceneManager : GameSceneManagerBase
 				return;
 			}
 		}
-		SpaItemPropModel mSpaItemPropModel = pGameUIDragButton.ItemData;
+		SpaItemPropModel tSpaItemPropModel = pGameUIDragButton.ItemData;
 		// Add and delete tools paint where they touch. Update tools (steam, perfume) only drive
 		// particles and the ring progress bar.
-		if (mSpaItemPropModel.operateMode == OperateMode.@add || mSpaItemPropModel.operateMode == OperateMode.delete)
+		if (tSpaItemPropModel.operateMode == OperateMode.@add || tSpaItemPropModel.operateMode == OperateMode.delete)
 		{
 			PaintSomething(pGameUIDragButton);
 		}
 		Camera mTargetCamera = NGUITools.FindCameraForLayer(pGameUIDragButton.gameObject.layer);
 		Vector3 pPropScreenPosition = mTargetCamera.WorldToScreenPoint(mResPointTrans.position);
-		if (mSpaItemPropModel.operateMode != OperateMode.update)
+		if (tSpaItemPropModel.operateMode != OperateMode.update)
 		{
 			return;
 		}
-		if (mSpaItemPropModel.mSpaCategoryPropModel.category == "steam")
+		if (tSpaItemPropModel.mSpaCategoryPropModel.category == "steam")
 		{
 			// Steam counts only while the tool's point projects onto the face collider. Leaving
 			// the face pauses the ring, the particles and the sound.
@@ -3138,7 +3116,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 				}
 			}
 		}
-		else if (mSpaItemPropModel.mSpaCategoryPropModel.category == "perfume")
+		else if (tSpaItemPropModel.mSpaCategoryPropModel.category == "perfume")
 		{
 			if (mRingProgressBar != null)
 			{
@@ -3171,8 +3149,8 @@ public class GameSpaSceneManager : GameSceneManagerBase
 	private void PreparePanit(GameUIDragButton pGameUIDragButton)
 	{
 		Debug.LogWarning("PreparePanit " + pGameUIDragButton.gameObject.name);
-		SpaItemPropModel mSpaItemPropModel = pGameUIDragButton.ItemData;
-		string category = mSpaItemPropModel.mSpaCategoryPropModel.category;
+		SpaItemPropModel tSpaItemPropModel = pGameUIDragButton.ItemData;
+		string category = tSpaItemPropModel.mSpaCategoryPropModel.category;
 		// Pimple, pouch and concealer paint on the main texture; all other tools use the
 		// _DetailTex1 kit.
 		mMakeupKit = mDetailTexMakeupKit;
@@ -3191,21 +3169,21 @@ public class GameSpaSceneManager : GameSceneManagerBase
 			Object.Destroy(mRingProgressBar);
 			mRingProgressBar = null;
 		}
-		SpaItemPropModel mSpaItemPropModel = pGameUIDragButton.ItemData;
-		if (mSpaItemPropModel.mSpaCategoryPropModel.category == "steam")
+		SpaItemPropModel tSpaItemPropModel = pGameUIDragButton.ItemData;
+		if (tSpaItemPropModel.mSpaCategoryPropModel.category == "steam")
 		{
 			// The ring for steam counts time and starts stopped; it runs only while over the face.
 			// Both rings call OnRingProgressBarFinlshed when full.
-			mRingProgressBar = (GameObject)TallenorGlobalDefs.AddChild(pGameUIDragButton.transform.gameObject, RingProgressBar);
+			mRingProgressBar = TallenorGlobalDefs.AddChild(pGameUIDragButton.transform.gameObject, RingProgressBar);
 			RingProgressBar rPBar = mRingProgressBar.GetComponentInChildren<RingProgressBar>();
 			rPBar.Status = global::RingProgressBar.RingStatus.Stop;
 			rPBar.RingProgressBarFinlshed += OnRingProgressBarFinlshed;
 			rPBar.mType = global::RingProgressBar.CountType.TimeCount;
 			mRingProgressBar.transform.localPosition = new Vector3(60f, 130f, 0f);
 		}
-		if (mSpaItemPropModel.mSpaCategoryPropModel.category == "perfume")
+		if (tSpaItemPropModel.mSpaCategoryPropModel.category == "perfume")
 		{
-			mRingProgressBar = (GameObject)TallenorGlobalDefs.AddChild(pGameUIDragButton.transform.gameObject, RingProgressBar);
+			mRingProgressBar = TallenorGlobalDefs.AddChild(pGameUIDragButton.transform.gameObject, RingProgressBar);
 			mRingProgressBar.GetComponentInChildren<RingProgressBar>().RingProgressBarFinlshed += OnRingProgressBarFinlshed;
 			mRingProgressBar.transform.localPosition = new Vector3(60f, 130f, 0f);
 			mRingProgressBar.GetComponentInChildren<RingProgressBar>().mType = global::RingProgressBar.CountType.NumCount;
@@ -3237,35 +3215,35 @@ public class GameSpaSceneManager : GameSceneManagerBase
 	private void PaintSomething(GameUIDragButton pGameUIDragButton)
 	{
 		GameObject pGameUIDragButtonObject = pGameUIDragButton.transform.gameObject;
-		SpaItemPropModel mSpaItemPropModel = pGameUIDragButton.ItemData;
+		SpaItemPropModel tSpaItemPropModel = pGameUIDragButton.ItemData;
 		Camera mTargetCamera = NGUITools.FindCameraForLayer(pGameUIDragButtonObject.layer);
 		Vector3 pPropScreenPosition = mTargetCamera.WorldToScreenPoint(mResPointTrans.position);
 		Ray tRay = Camera.main.ScreenPointToRay(new Vector3(pPropScreenPosition.x, pPropScreenPosition.y, 0f));
 		if (mMeshCollider.Raycast(tRay, out hit, float.PositiveInfinity))
 		{
-			if (mSpaItemPropModel.mSpaCategoryPropModel.category == "pimple")
+			if (tSpaItemPropModel.mSpaCategoryPropModel.category == "pimple")
 			{
 				pGameUIDragButtonObject.GetComponent<AudioSource>().loop = false;
-				switch (mSpaItemPropModel.name)
+				switch (tSpaItemPropModel.name)
 				{
 				case "spa_01_pimple_01":
-					for (int i2 = 0; i2 < mPimpleSmearResult.marksResults.Length; i2++)
+					for (int i = 0; i < mPimpleSmearResult.marksResults.Length; i++)
 					{
 						// Pimple hits use a 6-unit box (about ±0.012 UV) around the six random
 						// pimple positions. Each hit paints that exact pimple, not the touch
 						// point.
-						if (!mPimpleSmearResult.marksResults[i2] && IsHitMark(hit.textureCoord, mData.mRandPimplePos, i2, 6f))
+						if (!mPimpleSmearResult.marksResults[i] && IsHitMark(hit.textureCoord, mData.mRandPimplePos, i, 6f))
 						{
-							Debug.Log("pimple : " + i2);
-							mPimpleSmearResult.SomeFinished(i2);
-							mSpaItemPropModel.PaintKit.Paint(new Vector2(mData.mRandPimplePos[i2, 0], mData.mRandPimplePos[i2, 1]));
-							mSpaItemPropModel.PaintKit.PaintEnd();
+							Debug.Log("pimple : " + i);
+							mPimpleSmearResult.SomeFinished(i);
+							tSpaItemPropModel.PaintKit.Paint(new Vector2(mData.mRandPimplePos[i, 0], mData.mRandPimplePos[i, 1]));
+							tSpaItemPropModel.PaintKit.PaintEnd();
 							if (TallenorGlobalDefs.Settings_MusicIsOn)
 							{
 								pGameUIDragButtonObject.GetComponent<AudioSource>().Play();
 							}
 							StartCoroutine(PalyOperationAnimation(mData.mCharacterPain));
-							StartCoroutine(PlayPimpleParticle(i2));
+							StartCoroutine(PlayPimpleParticle(i));
 							// Pimples finish only when all six are both smeared and scoured,
 							// whichever tool completes last.
 							if (mPimpleScourResult.AllFinished(false) && mPimpleSmearResult.AllFinished(false) && !mIsCurrentMaskFinished)
@@ -3278,18 +3256,18 @@ public class GameSpaSceneManager : GameSceneManagerBase
 					}
 					break;
 				case "spa_01_pimple_02":
-					for (int l = 0; l < mPimpleScourResult.marksResults.Length; l++)
+					for (int i = 0; i < mPimpleScourResult.marksResults.Length; i++)
 					{
-						if (!mPimpleScourResult.marksResults[l] && IsHitMark(hit.textureCoord, mData.mRandPimplePos, l, 6f))
+						if (!mPimpleScourResult.marksResults[i] && IsHitMark(hit.textureCoord, mData.mRandPimplePos, i, 6f))
 						{
-							mPimpleScourResult.SomeFinished(l);
-							MakeupKit.Paint(new Vector2(mData.mRandPimplePos[l, 0], mData.mRandPimplePos[l, 1]));
+							mPimpleScourResult.SomeFinished(i);
+							MakeupKit.Paint(new Vector2(mData.mRandPimplePos[i, 0], mData.mRandPimplePos[i, 1]));
 							MakeupKit.PaintEnd();
 							if (TallenorGlobalDefs.Settings_MusicIsOn)
 							{
 								pGameUIDragButtonObject.GetComponent<AudioSource>().Play();
 							}
-							StartCoroutine(PlayPimpleParticle(l));
+							StartCoroutine(PlayPimpleParticle(i));
 							if (mPimpleScourResult.AllFinished(false) && mPimpleSmearResult.AllFinished(false) && !mIsCurrentMaskFinished)
 							{
 								mIsCurrentMaskFinished = true;
@@ -3303,23 +3281,23 @@ public class GameSpaSceneManager : GameSceneManagerBase
 			}
 			else
 			{
-				if (mSpaItemPropModel.mSpaCategoryPropModel.category == "pouch" || mSpaItemPropModel.mSpaCategoryPropModel.category == "concealer")
+				if (tSpaItemPropModel.mSpaCategoryPropModel.category == "pouch" || tSpaItemPropModel.mSpaCategoryPropModel.category == "concealer")
 				{
 					MakeupKit.IsEraseMode = true;
 				}
-				mSpaItemPropModel.PaintKit.Paint(hit.textureCoord);
-				mSpaItemPropModel.PaintKit.PaintEnd();
+				tSpaItemPropModel.PaintKit.Paint(hit.textureCoord);
+				tSpaItemPropModel.PaintKit.PaintEnd();
 				float tLiquidHitSize = 45f;
 				float tHitSize = 20f;
 				// Cleanser, corneum and mask share six marks with a 45-unit box (about ±0.088 UV).
 				// Pouch uses 20 and concealer 45, on their own two marks.
-				if (mSpaItemPropModel.mSpaCategoryPropModel.category == "cleanser" && !mIsCurrentMaskFinished)
+				if (tSpaItemPropModel.mSpaCategoryPropModel.category == "cleanser" && !mIsCurrentMaskFinished)
 				{
-					for (int num = 0; num < mCleanserSmearResult.marksResults.Length; num++)
+					for (int i = 0; i < mCleanserSmearResult.marksResults.Length; i++)
 					{
-						if (!mCleanserSmearResult.marksResults[num] && IsHitMark(hit.textureCoord, mData.mRandMaskMarkPos, num, tLiquidHitSize) && !mIsCurrentMaskFinished)
+						if (!mCleanserSmearResult.marksResults[i] && IsHitMark(hit.textureCoord, mData.mRandMaskMarkPos, i, tLiquidHitSize) && !mIsCurrentMaskFinished)
 						{
-							mCleanserSmearResult.SomeFinished(num);
+							mCleanserSmearResult.SomeFinished(i);
 							if (mCleanserSmearResult.AllFinished(true))
 							{
 								mIsCurrentMaskFinished = true;
@@ -3327,13 +3305,13 @@ public class GameSpaSceneManager : GameSceneManagerBase
 						}
 					}
 				}
-				if (mSpaItemPropModel.mSpaCategoryPropModel.category == "corneum" && !mIsCurrentMaskFinished)
+				if (tSpaItemPropModel.mSpaCategoryPropModel.category == "corneum" && !mIsCurrentMaskFinished)
 				{
-					for (int num2 = 0; num2 < mCorneumSmearResult.marksResults.Length; num2++)
+					for (int i = 0; i < mCorneumSmearResult.marksResults.Length; i++)
 					{
-						if (!mCorneumSmearResult.marksResults[num2] && IsHitMark(hit.textureCoord, mData.mRandMaskMarkPos, num2, tLiquidHitSize) && !mIsCurrentMaskFinished)
+						if (!mCorneumSmearResult.marksResults[i] && IsHitMark(hit.textureCoord, mData.mRandMaskMarkPos, i, tLiquidHitSize) && !mIsCurrentMaskFinished)
 						{
-							mCorneumSmearResult.SomeFinished(num2);
+							mCorneumSmearResult.SomeFinished(i);
 							if (mCorneumSmearResult.AllFinished(true) && !mIsCurrentMaskFinished)
 							{
 								mIsCurrentMaskFinished = true;
@@ -3341,13 +3319,13 @@ public class GameSpaSceneManager : GameSceneManagerBase
 						}
 					}
 				}
-				if (mSpaItemPropModel.mSpaCategoryPropModel.category == "mask" && !mIsCurrentMaskFinished)
+				if (tSpaItemPropModel.mSpaCategoryPropModel.category == "mask" && !mIsCurrentMaskFinished)
 				{
-					for (int num3 = 0; num3 < mMaskSmearResult.marksResults.Length; num3++)
+					for (int i = 0; i < mMaskSmearResult.marksResults.Length; i++)
 					{
-						if (!mMaskSmearResult.marksResults[num3] && IsHitMark(hit.textureCoord, mData.mRandMaskMarkPos, num3, tLiquidHitSize) && !mIsCurrentMaskFinished)
+						if (!mMaskSmearResult.marksResults[i] && IsHitMark(hit.textureCoord, mData.mRandMaskMarkPos, i, tLiquidHitSize) && !mIsCurrentMaskFinished)
 						{
-							mMaskSmearResult.SomeFinished(num3);
+							mMaskSmearResult.SomeFinished(i);
 							if (mMaskSmearResult.AllFinished(true) && !mIsCurrentMaskFinished)
 							{
 								mIsCurrentMaskFinished = true;
@@ -3355,35 +3333,35 @@ public class GameSpaSceneManager : GameSceneManagerBase
 						}
 					}
 				}
-				if (mSpaItemPropModel.mSpaCategoryPropModel.category == "pouch")
+				if (tSpaItemPropModel.mSpaCategoryPropModel.category == "pouch")
 				{
-					for (int num4 = 0; num4 < mPouchSmearResult.marksResults.Length; num4++)
+					for (int i = 0; i < mPouchSmearResult.marksResults.Length; i++)
 					{
-						if (!mPouchSmearResult.marksResults[num4] && IsHitMark(hit.textureCoord, mData.mRandPouchMarkPos, num4, tHitSize) && !mIsCurrentMaskFinished)
+						if (!mPouchSmearResult.marksResults[i] && IsHitMark(hit.textureCoord, mData.mRandPouchMarkPos, i, tHitSize) && !mIsCurrentMaskFinished)
 						{
-							mPouchSmearResult.SomeFinished(num4);
+							mPouchSmearResult.SomeFinished(i);
 							if (mPouchSmearResult.AllFinished(true))
 							{
 								mIsCurrentMaskFinished = true;
 								StartCoroutine(FaceEffectShow());
 								// The brush is widened only for one full-face stamp that finishes
 								// the pouch, then restored to its previous size for the next drag.
-								float tBrushSize = mSpaItemPropModel.PaintKit.CurrentBrush.Size;
-								mSpaItemPropModel.PaintKit.CurrentBrush.Size = Screen.width * 2;
+								float tBrushSize = tSpaItemPropModel.PaintKit.CurrentBrush.Size;
+								tSpaItemPropModel.PaintKit.CurrentBrush.Size = Screen.width * 2;
 								mMainMakeupKit.Paint(new Vector2(0.5f, 0.5f));
-								mSpaItemPropModel.PaintKit.PaintEnd();
-								mSpaItemPropModel.PaintKit.CurrentBrush.Size = tBrushSize;
+								tSpaItemPropModel.PaintKit.PaintEnd();
+								tSpaItemPropModel.PaintKit.CurrentBrush.Size = tBrushSize;
 							}
 						}
 					}
 				}
-				if (mSpaItemPropModel.mSpaCategoryPropModel.category == "concealer")
+				if (tSpaItemPropModel.mSpaCategoryPropModel.category == "concealer")
 				{
-					for (int j = 0; j < mConcealerSmearResult.marksResults.Length; j++)
+					for (int i = 0; i < mConcealerSmearResult.marksResults.Length; i++)
 					{
-						if (!mConcealerSmearResult.marksResults[j] && IsHitMark(hit.textureCoord, mData.mRandconcealerMarkPos, j, tLiquidHitSize) && !mIsCurrentMaskFinished)
+						if (!mConcealerSmearResult.marksResults[i] && IsHitMark(hit.textureCoord, mData.mRandconcealerMarkPos, i, tLiquidHitSize) && !mIsCurrentMaskFinished)
 						{
-							mConcealerSmearResult.SomeFinished(j);
+							mConcealerSmearResult.SomeFinished(i);
 							if (mConcealerSmearResult.AllFinished(true))
 							{
 								mIsCurrentMaskFinished = true;
