@@ -273,8 +273,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 		mUiDressIconTransition.disappearCoroutneFunc = DressIconPanelDisappear;
 		
 		bool musicState = mMainController.MusicIsOn;
-		GameUISpriteIDButton[] buttons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
-		foreach (GameUISpriteIDButton button in buttons)
+		foreach (GameUISpriteIDButton button in mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>())
 		{
 			button.onWidgetClicked += OnSpriteButtonClicked;
 			button.onWidgetPressed += OnSpriteButtonPressed;
@@ -286,8 +285,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 			}
 		}
 		
-		GameUISwitchSpriteIDButton[] switchButtons = mUiRootTrans.GetComponentsInChildren<GameUISwitchSpriteIDButton>();
-		foreach (GameUISwitchSpriteIDButton switchButton in switchButtons)
+		foreach (GameUISwitchSpriteIDButton switchButton in mUiRootTrans.GetComponentsInChildren<GameUISwitchSpriteIDButton>())
 		{
 			switchButton.onWidgetClicked += OnSwitchSpriteButtonClicked;
 			switchButton.onWidgetPressed += OnSwitchSpriteButtonPressed;
@@ -1095,8 +1093,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 			currStepData.AddDressedSlotInfo(mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex - 1].DressedSlotInfo);
 		}
 		
-		Dictionary<GameDressSubCategory, string> uiSubCategories = mData.DressUISubCategoryInfos(mData.DressCategoryStepOrders[mCurrDressUICategoryStepIndex]);
-		foreach (string uiSubCategoryName in uiSubCategories.Values)
+		foreach (string uiSubCategoryName in mData.DressUISubCategoryInfos(mData.DressCategoryStepOrders[mCurrDressUICategoryStepIndex]).Values)
 		{
 			TallenorUIDressCategoryData uiSubCategoryData = mDressAssetManager.DressUICategoryData(uiSubCategoryName);
 			if (null == uiSubCategoryData)
@@ -1123,8 +1120,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 					continue;
 				}
 				
-				Dictionary<string, TallenorDressIconCategoryItemData> tmpItemDatas = itemPackData.ItemDatas;
-				foreach (TallenorDressIconCategoryItemData itemData in tmpItemDatas.Values)
+				foreach (TallenorDressIconCategoryItemData itemData in itemPackData.ItemDatas.Values)
 				{
 					// Items without an icon or an icon atlas entry cannot be shown and are
 					// dropped.
@@ -1167,8 +1163,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 	{
 		UIGrid grid = pUIPanel.GetComponentInChildren<UIGrid>();
 		
-		GameUIDressCategoryFrameSpriteButton[] items = grid.GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>();
-		foreach (GameUIDressCategoryFrameSpriteButton item in items)
+		foreach (GameUIDressCategoryFrameSpriteButton item in grid.GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>())
 		{
 			// Buttons are turned off before Destroy because Destroy only takes effect at the end
 			// of the frame and the grid would otherwise still lay them out.
@@ -1180,8 +1175,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 		if (mCurrDressUICategoryStepIndex >= 0 && mCurrDressUICategoryStepIndex < mData.DressCategoryStepOrders.Length)
 		{
 			bool musicState = mMainController.MusicIsOn;
-			List<TallenorUIDressCategoryData> uiCategoryDatas = mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex].AvailableUICategoryDatas;
-			foreach (TallenorUIDressCategoryData uiCategoryData in uiCategoryDatas)
+			foreach (TallenorUIDressCategoryData uiCategoryData in mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex].AvailableUICategoryDatas)
 			{
 				GameObject uiCategoryButtonObject = GlobalCommon.TallenorGlobalDefs.AddChild(grid.gameObject, uiCategoryButtonObjectPrefab);
 				if (null == uiCategoryButtonObject)
@@ -1222,8 +1216,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 		
 		List<TallenorAssetBundleRefData> tmpRefDatas = new List<TallenorAssetBundleRefData>();
 		
-		GameUIDressIconSpriteButton[] items = grid.GetComponentsInChildren<GameUIDressIconSpriteButton>();
-		foreach (GameUIDressIconSpriteButton item in items)
+		foreach (GameUIDressIconSpriteButton item in grid.GetComponentsInChildren<GameUIDressIconSpriteButton>())
 		{
 			// Bundle references of the old icons are collected so their unused data can be freed
 			// after the new icons are in place.
@@ -1572,8 +1565,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 		GameDressMainCategory[] mainCategoies = mData.DressCategoryStepOrders;
 		for (int i = 0; i < mainCategoies.Length; i++)
 		{
-			Dictionary<GameDressSubCategory, string> uiSubCategories = mData.DressUISubCategoryInfos(mData.DressCategoryStepOrders[i]);
-			foreach (string uiSubCategoryName in uiSubCategories.Values)
+			foreach (string uiSubCategoryName in mData.DressUISubCategoryInfos(mData.DressCategoryStepOrders[i]).Values)
 			{
 				TallenorUIDressCategoryData uiSubCategoryData = mDressAssetManager.DressUICategoryData(uiSubCategoryName);
 				if (null == uiSubCategoryData)
@@ -1599,8 +1591,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 				
 				foreach (TallenorDressCategoryItemPackData itemPackData in itemPackDatas)
 				{
-					Dictionary<string, TallenorDressIconCategoryItemData> tmpItemDatas = itemPackData.ItemDatas;
-					foreach (TallenorDressIconCategoryItemData itemData in tmpItemDatas.Values)
+					foreach (TallenorDressIconCategoryItemData itemData in itemPackData.ItemDatas.Values)
 					{
 						// Matching is by reference, so only the exact data object from the asset
 						// manager is found.
@@ -1658,8 +1649,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 	{
 		UIGrid grid = mUiDressCategoryPanel.GetComponentInChildren<UIGrid>();
 		
-		GameUIDressCategoryFrameSpriteButton[] categoryButtons = grid.gameObject.GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>();
-		foreach (GameUIDressCategoryFrameSpriteButton categoryButton in categoryButtons)
+		foreach (GameUIDressCategoryFrameSpriteButton categoryButton in grid.gameObject.GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>())
 		{
 			if (categoryButton.ItemData == mCurrUICategoryData)
 			{
@@ -1683,8 +1673,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 		{
 			foreach (TallenorDressCategoryItemPackData itemPackData in itemPackDatas)
 			{
-				Dictionary<string, TallenorDressIconCategoryItemData> tmpItemDatas = itemPackData.ItemDatas;
-				foreach (TallenorDressIconCategoryItemData itemData in tmpItemDatas.Values)
+				foreach (TallenorDressIconCategoryItemData itemData in itemPackData.ItemDatas.Values)
 				{
 					if (mDressController.StyleItemIsDressed(itemData.itemInfo.name))
 					{
@@ -2030,8 +2019,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 	
 	public void ShowColorButtons(bool status)
 	{
-		GameDressColorButton[] buttons = mUiRootTrans.GetComponentsInChildren<GameDressColorButton>();
-		foreach (GameDressColorButton button in buttons)
+		foreach (GameDressColorButton button in mUiRootTrans.GetComponentsInChildren<GameDressColorButton>())
 		{
 			button.ShowColorButton(status);
 		}
