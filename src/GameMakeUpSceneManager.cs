@@ -362,8 +362,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 
 		// 打开声效开关
 		bool aUiSoundIsOn = mMainController.MusicIsOn;
-		GameUISpriteIDButton[] tSprButtons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
-		foreach (GameUISpriteIDButton tSprBtton in tSprButtons)
+		foreach (GameUISpriteIDButton tSprBtton in mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>())
 		{
 			tSprBtton.onWidgetClicked	+= OnSpriteButtonClicked;
 			tSprBtton.onWidgetPressed	+= OnSpriteButtonPressed;
@@ -375,8 +374,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		}
 
 		// 打开声效开关
-		GameUISwitchSpriteIDButton[] tSwtButtons = mUiRootTrans.GetComponentsInChildren<GameUISwitchSpriteIDButton>();
-		foreach (GameUISwitchSpriteIDButton tSwtButton in tSwtButtons)
+		foreach (GameUISwitchSpriteIDButton tSwtButton in mUiRootTrans.GetComponentsInChildren<GameUISwitchSpriteIDButton>())
 		{
 			tSwtButton.onWidgetClicked	+= OnSwitchSpriteButtonClicked;
 			tSwtButton.onWidgetPressed	+= OnSwitchSpriteButtonPressed;
@@ -1040,8 +1038,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 			tStepData.AddDressedSlotInfo(mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex - 1].DressedSlotInfo);
 		}
 		
-		Dictionary<GameDressSubCategory, string>	tCategorys = mData.DressUISubCategoryInfos(GameDressMainCategory.Makeup);
-		foreach (string tSubCategoryName in tCategorys.Values)
+		foreach (string tSubCategoryName in mData.DressUISubCategoryInfos(GameDressMainCategory.Makeup).Values)
 		{
 			TallenorUIDressCategoryData	tUiCategoryData = mDressAssetManager.DressUICategoryData(tSubCategoryName);
 			if (tUiCategoryData == null || !tUiCategoryData.ShouldShowInPanel)
@@ -1061,8 +1058,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				{
 					continue;
 				}
-				Dictionary<string, TallenorDressIconCategoryItemData>	tItemDatas = tCategoryItemPackData.ItemDatas;
-				foreach (TallenorDressIconCategoryItemData tItemData in tItemDatas.Values)
+				foreach (TallenorDressIconCategoryItemData tItemData in tCategoryItemPackData.ItemDatas.Values)
 				{
 					// Items without an icon or an atlas sprite name cannot be drawn in the grid,
 					// so they are left out.
@@ -1095,8 +1091,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 
 		resetCharacterPos();
 
-		GameUIDressCategoryFrameSpriteButton[] tUiItems	= tUiGrid.GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>();
-		foreach (GameUIDressCategoryFrameSpriteButton tUiItem in tUiItems)
+		foreach (GameUIDressCategoryFrameSpriteButton tUiItem in tUiGrid.GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>())
 		{
 			// The button is deactivated before Destroy because Destroy only takes effect at the
 			// end of the frame. Without this, the grid reposition in the same frame would still
@@ -1108,8 +1103,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		if (mCurrDressUICategoryStepIndex >= 0 && mCurrDressUICategoryStepIndex < mData.DressCategoryStepOrders.Length)
 		{
 			bool		aUiSoundIsOn		= mMainController.MusicIsOn;
-			List<TallenorUIDressCategoryData>	tAvailableUICategoryDatas = mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex].AvailableUICategoryDatas;
-			foreach	(TallenorUIDressCategoryData tUiCategoryData in tAvailableUICategoryDatas)
+			foreach	(TallenorUIDressCategoryData tUiCategoryData in mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex].AvailableUICategoryDatas)
 			{
 				GameObject tCategoryItem = TallenorGlobalDefs.AddChild(tUiGrid.gameObject, uiCategoryButtonObjectPrefab);
 				if (tCategoryItem == null)
@@ -1165,9 +1159,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 
 		// 删除所有
 		List<TallenorAssetBundleRefData> tEraseBundleRefList = new List<TallenorAssetBundleRefData>();
-		GameUIDressIconSpriteButton[] tUiItems = tUiGrid.GetComponentsInChildren<GameUIDressIconSpriteButton>();
 
-		foreach (GameUIDressIconSpriteButton tUiItem in tUiItems)
+		foreach (GameUIDressIconSpriteButton tUiItem in tUiGrid.GetComponentsInChildren<GameUIDressIconSpriteButton>())
 		{
 			// Bundles that belonged to removed icons are collected so their unused data can be
 			// released at the end, after the new icons have taken their own references.
@@ -1319,8 +1312,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 			// This lookup throws KeyNotFoundException for any category not registered in Init. A
 			// new category needs both a cell height and a spring position.
 			tUiGrid.cellHeight = mCategoryUiGridCellHeight[tCategoryName];
-			BoxCollider[] tColliders = tUiGrid.GetComponentsInChildren<BoxCollider> ();
-			foreach(BoxCollider tItem in tColliders)
+			foreach(BoxCollider tItem in tUiGrid.GetComponentsInChildren<BoxCollider> ())
 			{
 				UISprite tSprite = tItem.gameObject.GetComponent<UISprite>();
 				Vector3 tVector = tItem.size;
