@@ -128,8 +128,7 @@ public class GameDressColorButton : TallenorCommon.GlobalCommon.TallenorUISprite
 	{
 		// Selection is exclusive among sibling colour buttons under the same parent, including
 		// this one.
-		GameDressColorButton[] tChildButtons = pButton.transform.parent.GetComponentsInChildren<GameDressColorButton>();
-		foreach(GameDressColorButton tButton in tChildButtons)
+		foreach(GameDressColorButton tButton in pButton.transform.parent.GetComponentsInChildren<GameDressColorButton>())
 		{
 			if(tButton == pButton)
 			{

@@ -240,8 +240,7 @@ public class GameGroomDressSceneManager : GameSceneManagerBase
 
 		bool mSoundPlayEnable = mMainController.MusicIsOn;
 		
-		GameUISpriteIDButton[] mButtons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton> ();
-		foreach (GameUISpriteIDButton mButton in mButtons) {
+		foreach (GameUISpriteIDButton mButton in mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton> ()) {
 			
 			mButton.onWidgetClicked += OnSpriteButtonClicked;
 			mButton.onWidgetPressed += OnSpriteButtonPressed;

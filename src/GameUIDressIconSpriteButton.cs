@@ -175,8 +175,7 @@ public class GameUIDressIconSpriteButton : TallenorCommon.GlobalCommon.TallenorU
 		// as "selected_lock" becomes the select target only.
 		if (this.selectTarget == null || this.unselectTarget == null || this.lockTarget == null || this.newTarget == null || this.getFreeTarget == null)
 		{
-			UISprite[] tAllSprites = gameObject.GetComponentsInChildren<UISprite>(true);
-            foreach(UISprite rSprite in tAllSprites)
+            foreach(UISprite rSprite in gameObject.GetComponentsInChildren<UISprite>(true))
             {
 				if (rSprite == target)
 				{
