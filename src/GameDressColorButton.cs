@@ -45,7 +45,7 @@ public class GameDressColorButton : TallenorCommon.GlobalCommon.TallenorUISprite
 		}
 
 		// Assumes the item data is a style item; any other data type throws an invalid cast here.
-		string tItemStyleCategory = ((TallenorDressStyleCategoryItemData)(object)this.mItemData).StyleItemInfo.category;
+		string tItemStyleCategory = ((TallenorDressStyleCategoryItemData)this.mItemData).StyleItemInfo.category;
 		string tHairStyleCategory = GameData.SharedData.GetCategoryName(GameDressSubCategory.Hair);
 		if (tHairStyleCategory != null && tItemStyleCategory.Equals(tHairStyleCategory))
 		{

@@ -865,7 +865,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 			else
 			{
 				mDressAssetManager.DressStylePackCancelNewUnlockFlag(
-					(TallenorDressStylePackInfo)itemData.linkedIconPackBundleData.IconPackInfo,
+					itemData.linkedIconPackBundleData.IconPackInfo,
 					itemData.StyleItemInfo.id);
 				
 				iconItem.IsNew = false;
