@@ -1775,10 +1775,10 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				tData.brushMask = Resources.Load("brush/brush") as Texture2D;
 				tData.eraseMask = Resources.Load("brush/brush") as Texture2D;
 				tData.canvasMask = Resources.Load("Makeup/lipstick_mask") as Texture2D;
-				TallenorDressModelPackBundleRefData	tBundleData1	= pItemData.linkedModelPackBundleData;
-				TallenorDressMaterialInfo			tMatInfo1		= pItemData.linkedModelItemInfo.materialInfos[0];
-				Texture2D tlPatternMap = (Texture2D)tBundleData1.UseTexture(tMatInfo1.commonPropertyInfo.textures[0]);
-				tData.patternMask = tlPatternMap;
+				TallenorDressModelPackBundleRefData	tLipStickBundleData	= pItemData.linkedModelPackBundleData;
+				TallenorDressMaterialInfo			tLipStickMatInfo		= pItemData.linkedModelItemInfo.materialInfos[0];
+				Texture2D tLipStickPatternMap = (Texture2D)tLipStickBundleData.UseTexture(tLipStickMatInfo.commonPropertyInfo.textures[0]);
+				tData.patternMask = tLipStickPatternMap;
 				tData.patternFillMode = TallenorMakeupPattern.FillMode.CanvasArea;
 				break;
 
@@ -1789,10 +1789,10 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				tData.eraseMask = Resources.Load("brush/brush") as Texture2D;
 				tData.canvasMask = Resources.Load("Makeup/cheek_mask") as Texture2D;
 				
-				TallenorDressModelPackBundleRefData	tBundleData2	= pItemData.linkedModelPackBundleData;
-				TallenorDressMaterialInfo			tMatInfo2		= pItemData.linkedModelItemInfo.materialInfos[0];
-				Texture2D tcPatternMap = (Texture2D)tBundleData2.UseTexture(tMatInfo2.commonPropertyInfo.textures[0]);
-				tData.patternMask = tcPatternMap;
+				TallenorDressModelPackBundleRefData	tRougeBundleData	= pItemData.linkedModelPackBundleData;
+				TallenorDressMaterialInfo			tRougeMatInfo		= pItemData.linkedModelItemInfo.materialInfos[0];
+				Texture2D tRougePatternMap = (Texture2D)tRougeBundleData.UseTexture(tRougeMatInfo.commonPropertyInfo.textures[0]);
+				tData.patternMask = tRougePatternMap;
 				tData.patternFillMode = TallenorMakeupPattern.FillMode.CanvasArea;
 				break;
 
@@ -1803,10 +1803,10 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				tData.eraseMask = Resources.Load("brush/brush_a10") as Texture2D;
 				tData.canvasMask = Resources.Load("Makeup/eyeshadow_mask") as Texture2D;
 
-				TallenorDressModelPackBundleRefData	tBundleData3	= pItemData.linkedModelPackBundleData;
-				TallenorDressMaterialInfo			tMatInfo3		= pItemData.linkedModelItemInfo.materialInfos[0];
-				Texture2D toPatternMap = (Texture2D)tBundleData3.UseTexture(tMatInfo3.commonPropertyInfo.textures[0]);
-				tData.patternMask = toPatternMap;
+				TallenorDressModelPackBundleRefData	tEyeShadowBundleData	= pItemData.linkedModelPackBundleData;
+				TallenorDressMaterialInfo			tEyeShadowMatInfo		= pItemData.linkedModelItemInfo.materialInfos[0];
+				Texture2D tEyeShadowPatternMap = (Texture2D)tEyeShadowBundleData.UseTexture(tEyeShadowMatInfo.commonPropertyInfo.textures[0]);
+				tData.patternMask = tEyeShadowPatternMap;
 				tData.patternFillMode = TallenorMakeupPattern.FillMode.CanvasArea;
 				break;
 
@@ -1817,10 +1817,10 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				tData.eraseMask = Resources.Load("brush/brush") as Texture2D;
 				tData.canvasMask = Resources.Load("Makeup/eyeline_mask") as Texture2D;
 
-				TallenorDressModelPackBundleRefData	tBundleData4	= pItemData.linkedModelPackBundleData;
-				TallenorDressMaterialInfo			tMatInfo4		= pItemData.linkedModelItemInfo.materialInfos[0];
-				Texture2D tpPatternMap = (Texture2D)tBundleData4.UseTexture(tMatInfo4.commonPropertyInfo.textures[0]);
-				tData.patternMask = tpPatternMap;
+				TallenorDressModelPackBundleRefData	tEyeLineBundleData	= pItemData.linkedModelPackBundleData;
+				TallenorDressMaterialInfo			tEyeLineMatInfo		= pItemData.linkedModelItemInfo.materialInfos[0];
+				Texture2D tEyeLinePatternMap = (Texture2D)tEyeLineBundleData.UseTexture(tEyeLineMatInfo.commonPropertyInfo.textures[0]);
+				tData.patternMask = tEyeLinePatternMap;
 				tData.patternFillMode = TallenorMakeupPattern.FillMode.CanvasArea;
 				break;
 		}
