@@ -510,7 +510,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 		
 		// The skinned meshes are baked at unit content scale so the collider geometry is not
 		// scaled twice by the zoom; the original scale is restored right after baking.
-		Vector3 tmp = mContentRootTrans.localScale;
+		Vector3 originalScale = mContentRootTrans.localScale;
 		mContentRootTrans.localScale = Vector3.one;
 		
 		List<MeshCollider> addedColliders = new List<MeshCollider>();
@@ -552,7 +552,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 			mesh.name = renderer.sharedMesh.name;
 			collider.sharedMesh = mesh;
 		}
-		mContentRootTrans.localScale = tmp;
+		mContentRootTrans.localScale = originalScale;
 		
 		// The body capsule is turned off during the pick so the ray reaches the clothing colliders
 		// inside it, then put back to its previous state.

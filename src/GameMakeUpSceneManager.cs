@@ -754,26 +754,26 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		{
 			TallenorDressStyleCategoryItemData tStyleCatItemData = (TallenorDressStyleCategoryItemData) iconItem.ItemData;
 
-			string tStr = iconItem.name;
+			string tStyleItemName = iconItem.name;
 
-			Debug.LogWarning("name " + tStr);
+			Debug.LogWarning("name " + tStyleItemName);
 
 			// Unlocked icon names carry a "_" prefix for grid sorting, which is removed here to
 			// get the style item name.
-			if(tStr.StartsWith("_"))
+			if(tStyleItemName.StartsWith("_"))
 			{
-				tStr = tStr.Remove(0, 1);
+				tStyleItemName = tStyleItemName.Remove(0, 1);
 			}
 
-			if(mDressController.StyleItemIsDressed(tStr))
+			if(mDressController.StyleItemIsDressed(tStyleItemName))
 			{
-				mDressController.PrepareRemoveStyleItem(tStr, tStyleCatItemData);
+				mDressController.PrepareRemoveStyleItem(tStyleItemName, tStyleCatItemData);
 			}
 			else
 			{
 				mDressAssetManager.DressStylePackCancelNewUnlockFlag(tStyleCatItemData.linkedIconPackBundleData.IconPackInfo, tStyleCatItemData.StyleItemInfo.id);
 				iconItem.IsNew = false;
-				mDressController.PrepareAddStyleItem(tStr, tStyleCatItemData);
+				mDressController.PrepareAddStyleItem(tStyleItemName, tStyleCatItemData);
 			}
 
 			mPlayStatus = PlayStatus.DressPrepare;
@@ -1191,8 +1191,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				GameObject tClearBtnObj = TallenorGlobalDefs.AddChild(tUiGrid.gameObject, uiIconClearItemObjectPrefab);
 				tClearBtnObj.name = "__Clear";
 				GameUIDressIconSpriteButton tIconBtn = tClearBtnObj.GetComponent<GameUIDressIconSpriteButton>();
-				Vector3 vTemp = tClearBtnObj.transform.position;
-				vTemp.y = 50;
+				Vector3 tPos = tClearBtnObj.transform.position;
+				tPos.y = 50;
 
 				tIconBtn.onWidgetClicked += OnDressIconClearItemClicked;
 				tIconBtn.onWidgetPressed += OnDressIconClearItemPressed;

@@ -10,9 +10,9 @@ public class GameUiMakeupModifyUIScrpit : MonoBehaviour {
     // Use this for initialization
     void Start () {
   
-        GameUIMakeUpDragButton temp = transform.GetComponentInParent<GameUIMakeUpDragButton>();
+        GameUIMakeUpDragButton tDragButton = transform.GetComponentInParent<GameUIMakeUpDragButton>();
 
-        mParentUISprite = temp.gameObject.GetComponent<UISprite>();
+        mParentUISprite = tDragButton.gameObject.GetComponent<UISprite>();
 
         mUISprite = transform.GetComponent<UISprite>();
         mUISprite.spriteName = mParentUISprite.spriteName;
