@@ -632,7 +632,7 @@ public class GameGroomDressSceneManager : GameSceneManagerBase
 	/// Hides the map button first, then waits for any running scene transition to finish before
 	/// playing the animation.
 	/// </summary>
-	IEnumerator LeaveScene (Animation tAnim)
+	IEnumerator LeaveScene (Animation pAnim)
 	{
 		if (mMapBtn != null) {
 			mMapBtn.SetActive (false);
@@ -644,17 +644,17 @@ public class GameGroomDressSceneManager : GameSceneManagerBase
         TallenorRoleIdleAnimData[] tTallenorRoleIdleAnimData = mData.mCharacterGroomInvitationAnimDatas;
 
         //从邀请函动画池里随机取得一个动画播放
-        int tInvitationAnim = tTallenorRoleIdleAnimData.Length;
+        int tInvitationAnimCount = tTallenorRoleIdleAnimData.Length;
         // Random.Range with int arguments excludes the upper bound, so any index 0..Length-1 can
         // be picked. An empty pool would make the indexing below fail.
-        int tRan = Random.Range(0, tInvitationAnim);
+        int tAnimIndex = Random.Range(0, tInvitationAnimCount);
 
-        tAnim.Play(tTallenorRoleIdleAnimData[tRan].AnimName);
+        pAnim.Play(tTallenorRoleIdleAnimData[tAnimIndex].AnimName);
 
-        AnimationClip tAC = tAnim.GetClip(tTallenorRoleIdleAnimData[tRan].AnimName);
+        AnimationClip tAnimClip = pAnim.GetClip(tTallenorRoleIdleAnimData[tAnimIndex].AnimName);
 
         //等待到动画完成
-        yield return new WaitForSeconds(tAC.length);
+        yield return new WaitForSeconds(tAnimClip.length);
 
 		PSDKAnimationScene("Wedding_Ceremony_Select_groom");
 		
