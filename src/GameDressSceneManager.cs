@@ -1381,10 +1381,10 @@ public class GameDressSceneManager : GameSceneManagerBase
 			
 			if(pUICategoryData.IsNew)
 			{
-				// numberOfCols is the number of rows rounded up, e.g. 7 items at 2 per line gives
+				// numberOfRows is the number of rows rounded up, e.g. 7 items at 2 per line gives
 				// 4; the offset is rows times cell height.
-				int numberOfCols = ((tmpItemDatas.Count + grid.maxPerLine  - 1 ) / grid.maxPerLine ) ;
-				float offset = numberOfCols * grid.cellHeight;
+				int numberOfRows = ((tmpItemDatas.Count + grid.maxPerLine  - 1 ) / grid.maxPerLine ) ;
+				float offset = numberOfRows * grid.cellHeight;
 				pUIPanel.transform.localPosition += new Vector3(0,offset,0);
 				pUIPanel.clipOffset -= new Vector2(0,offset);
 			}
