@@ -926,13 +926,13 @@ public class GameDressSceneManager : GameSceneManagerBase
 			
 			if (iconItem.name.Contains("style 024"))
 			{
-				pAutoYawX = -5;
-				pIsShoes = true;
+				mAutoYawX = -5;
+				mIsShoes = true;
 			}
 			else
 			{
-				pAutoYawX = 6.5f;
-				pIsShoes = false;
+				mAutoYawX = 6.5f;
+				mIsShoes = false;
 			}
 			// The change takes effect in PlayUpdate once the queued style assets are loaded.
 			mPlayStatus = PlayStatus.DressPrepare;
@@ -1798,8 +1798,8 @@ public class GameDressSceneManager : GameSceneManagerBase
 				// shoes category keeps the 1.5 zoom.
 				if(categoryName != "shoes")
 				{
-					pAutoYawX = 6.5f;
-					pIsShoes = false;
+					mAutoYawX = 6.5f;
+					mIsShoes = false;
 				}
 				
 				TallenorDressGlobalCatetoryInfo categoryInfo = mDressAssetManager.GetDressCategoryInfo(categoryName);
@@ -1808,14 +1808,14 @@ public class GameDressSceneManager : GameSceneManagerBase
 		}
 	}
 	
-	private float pAutoYawX;
+	private float mAutoYawX;
 	
-	private bool pIsShoes;
+	private bool mIsShoes;
 	
 	private IEnumerator FocusSceneContent(Vector3 pPosition, Vector3 pScale, float pCharacterAngle, float pDuration)
 	{
 		// The shoe state replaces the category's scale with a fixed 1.5.
-		if(pIsShoes)
+		if(mIsShoes)
 		{
 			pScale = Vector3.one*1.5f;
 		}
@@ -1874,7 +1874,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 			mCharacterTrans.localEulerAngles = characterEulerAngles;
 			FitToBackgroundEdges();
 
-			mCharacterAutoYaw.xawAmount = Mathf.Lerp(mCharacterAutoYaw.xawAmount, pAutoYawX, Time.deltaTime * 3);
+			mCharacterAutoYaw.xawAmount = Mathf.Lerp(mCharacterAutoYaw.xawAmount, mAutoYawX, Time.deltaTime * 3);
 			
 			// Gestures set the stop flag to give control back right away; the content stays where
 			// it is.
