@@ -238,16 +238,16 @@ public class GameGroomDressSceneManager : GameSceneManagerBase
 		base.InitUI ();
 		mUiRootTrans.gameObject.name = "UI Root (2D) - GroomDress";
 
-		bool mSoundPlayEnable = mMainController.MusicIsOn;
+		bool tSoundPlayEnable = mMainController.MusicIsOn;
 		
-		foreach (GameUISpriteIDButton mButton in mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton> ()) {
+		foreach (GameUISpriteIDButton tButton in mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton> ()) {
 			
-			mButton.onWidgetClicked += OnSpriteButtonClicked;
-			mButton.onWidgetPressed += OnSpriteButtonPressed;
+			tButton.onWidgetClicked += OnSpriteButtonClicked;
+			tButton.onWidgetPressed += OnSpriteButtonPressed;
 
-			UIPlaySound mBtnSound = mButton.GetComponent<UIPlaySound> ();
-			if (mBtnSound != null) {
-				mBtnSound.enabled = mSoundPlayEnable;
+			UIPlaySound tBtnSound = tButton.GetComponent<UIPlaySound> ();
+			if (tBtnSound != null) {
+				tBtnSound.enabled = tSoundPlayEnable;
 			}
 		}
 		mMapBtn = GameObject.Find ("UI - Sprite Button (Id) - map");
@@ -345,8 +345,8 @@ public class GameGroomDressSceneManager : GameSceneManagerBase
 	{
 		mCharacterTrans.gameObject.SetActive (mCharacterTransActive);
 
-		foreach (Transform mContentTrans in mRoleContents) {
-			Destroy (mContentTrans.gameObject);
+		foreach (Transform tContentTrans in mRoleContents) {
+			Destroy (tContentTrans.gameObject);
 		}
 
 		// Unloading and collecting come after the groom roots are destroyed, so their prefab
