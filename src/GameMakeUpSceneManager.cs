@@ -1577,14 +1577,14 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 
 	private System.Collections.IEnumerator DressIconPanelAppear(float pNormalizedTime, Action pEndAction)
 	{
-		UIScrollView mUiScrollView = mUiDressIconTransition.GetComponent<UIScrollView>();
-		mUiScrollView.enabled = false;
-		UIGrid		pUiGrid       = mUiScrollView.GetComponentInChildren<UIGrid>();
+		UIScrollView tUiScrollView = mUiDressIconTransition.GetComponent<UIScrollView>();
+		tUiScrollView.enabled = false;
+		UIGrid		tUiGrid       = tUiScrollView.GetComponentInChildren<UIGrid>();
 		UIPanel		panel         = mUiDressIconTransition.GetComponent<UIPanel>();
 		Vector3		pos           = panel.transform.localPosition;
 		// The appear target is shifted half a grid cell from the clip offset, so the first row
 		// settles partly inset.
-		pos.y = pos.y + (panel.clipOffset.y - pUiGrid.cellHeight * 0.5f);
+		pos.y = pos.y + (panel.clipOffset.y - tUiGrid.cellHeight * 0.5f);
 
 		SpringPanel tSpringPanel = SpringPanel.Begin(mUiDressIconTransition.gameObject, pos, 13f);
 
@@ -1602,19 +1602,19 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		{
 			pEndAction();
 		}
-		mUiScrollView.enabled = true;
+		tUiScrollView.enabled = true;
 	}
 
 	private System.Collections.IEnumerator DressIconPanelDisappear(float pNormalizedTime, Action pEndAction)
 	{
-		UIScrollView mUiScrollView = mUiDressIconTransition.GetComponent<UIScrollView>();
-		mUiScrollView.enabled = false;
-		UIGrid		pUiGrid       = mUiScrollView.GetComponentInChildren<UIGrid>();
+		UIScrollView tUiScrollView = mUiDressIconTransition.GetComponent<UIScrollView>();
+		tUiScrollView.enabled = false;
+		UIGrid		tUiGrid       = tUiScrollView.GetComponentInChildren<UIGrid>();
 		UIPanel		panel         = mUiDressIconTransition.GetComponent<UIPanel>();
 		Vector3		pos           = panel.transform.localPosition;
 		// The disappear target lies the full clip height plus one cell below the clip offset, so
 		// the whole list slides out of view.
-		pos.y = pos.y + (panel.clipOffset.y - panel.baseClipRegion.w - pUiGrid.cellHeight);
+		pos.y = pos.y + (panel.clipOffset.y - panel.baseClipRegion.w - tUiGrid.cellHeight);
 
 		SpringPanel tSpringPanel = SpringPanel.Begin(mUiDressIconTransition.gameObject, pos, 13f);
 		
@@ -1632,7 +1632,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		{
 			pEndAction();
 		}
-		mUiScrollView.enabled = true;
+		tUiScrollView.enabled = true;
 	}
 
 	private System.Collections.IEnumerator FocusSceneContent(Vector3 pPosition, Vector3 pScale, float pCharacterAngle, float pDuration)
