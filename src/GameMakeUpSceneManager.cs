@@ -1312,14 +1312,14 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 			// This lookup throws KeyNotFoundException for any category not registered in Init. A
 			// new category needs both a cell height and a spring position.
 			tUiGrid.cellHeight = mCategoryUiGridCellHeight[tCategoryName];
-			foreach(BoxCollider tItem in tUiGrid.GetComponentsInChildren<BoxCollider> ())
+			foreach(BoxCollider tCollider in tUiGrid.GetComponentsInChildren<BoxCollider> ())
 			{
-				UISprite tSprite = tItem.gameObject.GetComponent<UISprite>();
-				Vector3 tVector = tItem.size;
+				UISprite tSprite = tCollider.gameObject.GetComponent<UISprite>();
+				Vector3 tVector = tCollider.size;
 				// Colliders are resized to the sprite width and the cell height, so touch areas
 				// tile the grid with no gaps. This overrides the fixed 200×114 size set above for
 				// each icon.
-				tItem.size = new Vector3(tSprite.localSize.x, mCategoryUiGridCellHeight[tCategoryName], tVector.z);
+				tCollider.size = new Vector3(tSprite.localSize.x, mCategoryUiGridCellHeight[tCategoryName], tVector.z);
 			}
 
 			tUiGrid.sorting = UIGrid.Sorting.Alphabetic;
@@ -1960,24 +1960,24 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		mCharacterAnimationPlayer.UpdateAnimationDatas(mData.CharacterSpaEyeAnimPlayerData, true, true);
 	}
 
-	private void OnUpdateDragItem(GameMakeupToolController pGoController)
+	private void OnUpdateDragItem(GameMakeupToolController pToolController)
 	{
-		Vector3 tPos = pGoController.transform.TransformPoint(pGoController.TargetButtonRecord.targetWorkPos);
-		Camera tNgCamera = NGUITools.FindCameraForLayer(pGoController.gameObject.layer);
+		Vector3 tPos = pToolController.transform.TransformPoint(pToolController.TargetButtonRecord.targetWorkPos);
+		Camera tNgCamera = NGUITools.FindCameraForLayer(pToolController.gameObject.layer);
 		tPos = tNgCamera.WorldToScreenPoint(tPos);
 		mMakeupController.ProcessMakeupUpdate(tPos);
 	}
 
-	private void OnEndDragItem(GameMakeupToolController pGoController)
+	private void OnEndDragItem(GameMakeupToolController pToolController)
 	{
 		mCharacterAnimationPlayer.UpdateAnimationDatas(mData.CharacterMakeupPoseAnimPlayerData, true, true);
 		SetFromMakeup();
 		
-		TallenorDressStyleCategoryItemData	tStyleCatItemData = (TallenorDressStyleCategoryItemData) pGoController.TargetButtonRecord.GetComponent<GameUIDressIconSpriteButton>().ItemData;
+		TallenorDressStyleCategoryItemData	tStyleCatItemData = (TallenorDressStyleCategoryItemData) pToolController.TargetButtonRecord.GetComponent<GameUIDressIconSpriteButton>().ItemData;
 		SetOptionResult(tStyleCatItemData.StyleItemInfo.category);
 	}
 
-	private void OnPressItem(GameMakeupToolController pGo, bool isPressed)
+	private void OnPressItem(GameMakeupToolController pToolController, bool isPressed)
 	{
 		if (isPressed)
 		{
