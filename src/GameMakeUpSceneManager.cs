@@ -1756,7 +1756,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				tData.stepType = MakeupStepType.LipGloss;
 				// The layer ids here (lips 1, cheek 2, eyeshadow 3, eyeliner 4) are fixed per
 				// type. They are separate from the canvas layer set from MakeupLayerIdDictionary.
-				tData.layerId = 1;
+				tData.layerId = (int)MakeupLayerId.LayerId_LipGloss;
 				tData.brushMask = Resources.Load("brush/brush") as Texture2D;
 				tData.eraseMask = Resources.Load("brush/brush") as Texture2D;
 				tData.canvasMask = Resources.Load("Makeup/lipstick_mask") as Texture2D;
@@ -1771,7 +1771,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 
 			case	MakeupStepType.LipStick:
 				tData.stepType = MakeupStepType.LipStick;
-				tData.layerId = 1;
+				tData.layerId = (int)MakeupLayerId.LayerId_LipGloss;
 				tData.brushMask = Resources.Load("brush/brush") as Texture2D;
 				tData.eraseMask = Resources.Load("brush/brush") as Texture2D;
 				tData.canvasMask = Resources.Load("Makeup/lipstick_mask") as Texture2D;
@@ -1784,7 +1784,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 
 			case	MakeupStepType.Rouge:
 				tData.stepType = MakeupStepType.Rouge;
-				tData.layerId = 2;
+				tData.layerId = (int)MakeupLayerId.LayerId_Rouge;
 				tData.brushMask = Resources.Load("brush/brush") as Texture2D;
 				tData.eraseMask = Resources.Load("brush/brush") as Texture2D;
 				tData.canvasMask = Resources.Load("Makeup/cheek_mask") as Texture2D;
@@ -1798,7 +1798,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 
 			case	MakeupStepType.EyeShadow:
 				tData.stepType = MakeupStepType.EyeShadow;
-				tData.layerId = 3;
+				tData.layerId = (int)MakeupLayerId.LayerId_EyeShadow;
 				tData.brushMask = Resources.Load("brush/brush_a10") as Texture2D;
 				tData.eraseMask = Resources.Load("brush/brush_a10") as Texture2D;
 				tData.canvasMask = Resources.Load("Makeup/eyeshadow_mask") as Texture2D;
@@ -1812,7 +1812,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 
 			case	MakeupStepType.EyeLine:
 				tData.stepType = MakeupStepType.EyeLine;
-				tData.layerId = 4;
+				tData.layerId = (int)MakeupLayerId.LayerId_EyeLine;
 				tData.brushMask = Resources.Load("brush/brush") as Texture2D;
 				tData.eraseMask = Resources.Load("brush/brush") as Texture2D;
 				tData.canvasMask = Resources.Load("Makeup/eyeline_mask") as Texture2D;
