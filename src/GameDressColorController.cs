@@ -73,13 +73,13 @@ public class GameDressColorController
         mUISpriteData = Thumb.GetAtlasSprite();
 
         // 初始化颜色Slider的数据回调
-        UIProgressBar pProgressBar = mColorSlider.GetComponent<UIProgressBar>();
+        UIProgressBar tProgressBar = mColorSlider.GetComponent<UIProgressBar>();
         // Setting the value here can fire onChange before any item is chosen; ValueChange treats
         // that first call as initialisation only.
-        pProgressBar.value = 0;
-        EventDelegate.Add(pProgressBar.onChange, ValueChange);
+        tProgressBar.value = 0;
+        EventDelegate.Add(tProgressBar.onChange, ValueChange);
 
-        pProgressBar.onDragFinished += SliderDragFinished;
+        tProgressBar.onDragFinished += SliderDragFinished;
 
         // 获得滑块块
         mSliderBlock = mColorSlider.transform.Find("Thumb");
@@ -106,16 +106,16 @@ public class GameDressColorController
             mSkinnedMeshRenderer = null;
             mItemData = value;
 
-            string pItemName = mItemData.itemInfo.name;
+            string tItemName = mItemData.itemInfo.name;
 
             // 保存Item原始颜色
-            if (!mStyleItemDefaultColor.ContainsKey(pItemName))
+            if (!mStyleItemDefaultColor.ContainsKey(tItemName))
             {
                 UpdateSkinnedMeshRenderer();
 
                 if (mSkinnedMeshRenderer != null)
                 {
-                    mStyleItemDefaultColor.Add(pItemName, mSkinnedMeshRenderer.material.color);
+                    mStyleItemDefaultColor.Add(tItemName, mSkinnedMeshRenderer.material.color);
                 }
             }
         }
@@ -132,8 +132,8 @@ public class GameDressColorController
             return (false);
         }
 
-        UIProgressBar pProgressBar = mColorSlider.GetComponent<UIProgressBar>();
-        if (pProgressBar == null)
+        UIProgressBar tProgressBar = mColorSlider.GetComponent<UIProgressBar>();
+        if (tProgressBar == null)
         {
             return (false);
         }
@@ -146,15 +146,15 @@ public class GameDressColorController
         }
 
         // 颜色图被修改
-        string pCategoryName = ((TallenorDressStyleCategoryItemData)(mItemData)).StyleItemInfo.category;
-        string pateName = GameData.SharedData.GetDressColorSliderPalette(pCategoryName);
+        string tCategoryName = ((TallenorDressStyleCategoryItemData)(mItemData)).StyleItemInfo.category;
+        string tPaletteName = GameData.SharedData.GetDressColorSliderPalette(tCategoryName);
 
-        if (!string.IsNullOrEmpty(pateName))
+        if (!string.IsNullOrEmpty(tPaletteName))
         {
-            UISprite pSprite = mColorSlider.GetComponent<UISprite>();
-            pSprite.spriteName = pateName;
-            mTexture = (Texture2D)pSprite.atlas.texture;
-            mUISpriteData = pSprite.GetAtlasSprite();
+            UISprite tSprite = mColorSlider.GetComponent<UISprite>();
+            tSprite.spriteName = tPaletteName;
+            mTexture = (Texture2D)tSprite.atlas.texture;
+            mUISpriteData = tSprite.GetAtlasSprite();
         }
         else
         {
@@ -165,7 +165,7 @@ public class GameDressColorController
         // The value is set once the item's palette is in place, so a change samples that palette.
         // 当mItemData为null时，没有改变Slider的value。由于值没有变化，不会触发ValueChang()，这样的过程说明mItemData的值已经设置过颜色
         // 变化时，再判断当前选中回来的颜色是否是默认的
-        pProgressBar.value = curSliderValue;
+        tProgressBar.value = curSliderValue;
         IsSlideringBlock = false;
 
         UpdateSliderBlock(IsDefaultSliderColor(curSliderValue));
@@ -178,16 +178,16 @@ public class GameDressColorController
     public void RemoveUnusedStyleItemColors()
     {
         // 保存所有带颜色信息的Item
-        List<string> pStyleItemKeys = new List<string>();
+        List<string> tStyleItemKeys = new List<string>();
 
-        // 要先将key值复制出来，在pStyleItemKeys循环中删除mStyleItemColorSliderValue中的值，将会出现System.InvalidOperationException: Collection was modified;
-        pStyleItemKeys.AddRange(mStyleItemColorSliderValue.Keys);
+        // 要先将key值复制出来，在tStyleItemKeys循环中删除mStyleItemColorSliderValue中的值，将会出现System.InvalidOperationException: Collection was modified;
+        tStyleItemKeys.AddRange(mStyleItemColorSliderValue.Keys);
 
-        foreach (string pCurStyleItemName in pStyleItemKeys)
+        foreach (string tCurStyleItemName in tStyleItemKeys)
         {
-            if (!TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers.ContainsKey(pCurStyleItemName))
+            if (!TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers.ContainsKey(tCurStyleItemName))
             {
-                mStyleItemColorSliderValue.Remove(pCurStyleItemName);
+                mStyleItemColorSliderValue.Remove(tCurStyleItemName);
             }
         }
     }
@@ -311,15 +311,15 @@ public class GameDressColorController
             return;
         }
 
-        string pCategoryName = ((TallenorDressStyleCategoryItemData)(mItemData)).StyleItemInfo.category;
+        string tCategoryName = ((TallenorDressStyleCategoryItemData)(mItemData)).StyleItemInfo.category;
         // 是否头发
-        if (pCategoryName.Equals(GameData.SharedData.GetCategoryName(GameDressSubCategory.Hair)))
+        if (tCategoryName.Equals(GameData.SharedData.GetCategoryName(GameDressSubCategory.Hair)))
         {
-            foreach (Material pMaterial in mSkinnedMeshRenderer.materials)
+            foreach (Material tMaterial in mSkinnedMeshRenderer.materials)
             {
-                if (pMaterial.HasProperty("_Graycolor"))
+                if (tMaterial.HasProperty("_Graycolor"))
                 {
-                    pMaterial.SetColor("_Graycolor", pColor);
+                    tMaterial.SetColor("_Graycolor", pColor);
                 }
             }
 
@@ -330,15 +330,15 @@ public class GameDressColorController
         else
         {
             // 因为ColoringBook这套前端shader的名称和其他的都不一样，暂时用以下方法替换颜色：  _Color  & _Discolor
-            foreach (Material pMaterial in mSkinnedMeshRenderer.materials)
+            foreach (Material tMaterial in mSkinnedMeshRenderer.materials)
             {
-                if (pMaterial.HasProperty("_Discolor"))
+                if (tMaterial.HasProperty("_Discolor"))
                 {
-                    pMaterial.SetColor("_Discolor", pColor);
+                    tMaterial.SetColor("_Discolor", pColor);
                 }
                 else
                 {
-                    pMaterial.SetColor("_Color", pColor);
+                    tMaterial.SetColor("_Color", pColor);
                 }
             }
         }
