@@ -68,9 +68,9 @@ public class GameDressColorController
         }
 
         // 初始化颜色调色板的图片
-        UISprite Thumb = mColorSlider.GetComponent<UISprite>();
-        mTexture = (Texture2D)Thumb.atlas.texture;
-        mUISpriteData = Thumb.GetAtlasSprite();
+        UISprite tPaletteSprite = mColorSlider.GetComponent<UISprite>();
+        mTexture = (Texture2D)tPaletteSprite.atlas.texture;
+        mUISpriteData = tPaletteSprite.GetAtlasSprite();
 
         // 初始化颜色Slider的数据回调
         UIProgressBar tProgressBar = mColorSlider.GetComponent<UIProgressBar>();

@@ -227,8 +227,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		mCharacterAnimationPlayer.enabled = false;
 
 		mCharacterTrans.GetComponent<Animation>().Play("breathe");
-		MegaMorph detailTest = mCharacterTrans.GetComponentInChildren<MegaMorph>();
-		SkinnedMeshRenderer skin = detailTest.GetComponentInChildren<SkinnedMeshRenderer>();
+		MegaMorph makeupTargetMorph = mCharacterTrans.GetComponentInChildren<MegaMorph>();
+		SkinnedMeshRenderer skin = makeupTargetMorph.GetComponentInChildren<SkinnedMeshRenderer>();
 		// The third detail texture is replaced with an empty texture so the painted makeup starts
 		// from a blank layer.
 		if(skin.material.HasProperty("_DetailTex3"))
@@ -237,7 +237,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		}
 
 		// 获取化妆操作目标
-		mMakeupController.SetMakeupTarget(detailTest.transform);
+		mMakeupController.SetMakeupTarget(makeupTargetMorph.transform);
 
 		mHideCategorys = new List<SkinnedMeshRenderer>();
 		// Items covering the face are hidden for painting and restored in CleanContent.
