@@ -882,10 +882,10 @@ public class GameDressSceneManager : GameSceneManagerBase
 					{
 						if (pair.Value is TallenorDressStyleCategoryItemData)
 						{
-							TallenorDressStyleCategoryItemData tmpData = (TallenorDressStyleCategoryItemData)pair.Value;
+							TallenorDressStyleCategoryItemData suitPieceData = (TallenorDressStyleCategoryItemData)pair.Value;
 							// The suit's own category entry is skipped so only the separate pieces
 							// are added.
-							if (tmpData.StyleItemInfo.category == mData.GetCategoryName(GameDressSubCategory.Suit))
+							if (suitPieceData.StyleItemInfo.category == mData.GetCategoryName(GameDressSubCategory.Suit))
 							{
 								continue;
 							}
