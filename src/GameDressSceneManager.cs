@@ -273,8 +273,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 		mUiDressIconTransition.disappearCoroutneFunc = DressIconPanelDisappear;
 		
 		bool musicState = mMainController.MusicIsOn;
-		GameUISpriteIDButton[] buttons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
-		foreach (GameUISpriteIDButton button in buttons)
+		foreach (GameUISpriteIDButton button in mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>())
 		{
 			button.onWidgetClicked += OnSpriteButtonClicked;
 			button.onWidgetPressed += OnSpriteButtonPressed;
@@ -286,8 +285,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 			}
 		}
 		
-		GameUISwitchSpriteIDButton[] switchButtons = mUiRootTrans.GetComponentsInChildren<GameUISwitchSpriteIDButton>();
-		foreach (GameUISwitchSpriteIDButton switchButton in switchButtons)
+		foreach (GameUISwitchSpriteIDButton switchButton in mUiRootTrans.GetComponentsInChildren<GameUISwitchSpriteIDButton>())
 		{
 			switchButton.onWidgetClicked += OnSwitchSpriteButtonClicked;
 			switchButton.onWidgetPressed += OnSwitchSpriteButtonPressed;
@@ -512,7 +510,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 		
 		// The skinned meshes are baked at unit content scale so the collider geometry is not
 		// scaled twice by the zoom; the original scale is restored right after baking.
-		Vector3 tmp = mContentRootTrans.localScale;
+		Vector3 originalScale = mContentRootTrans.localScale;
 		mContentRootTrans.localScale = Vector3.one;
 		
 		List<MeshCollider> addedColliders = new List<MeshCollider>();
@@ -554,7 +552,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 			mesh.name = renderer.sharedMesh.name;
 			collider.sharedMesh = mesh;
 		}
-		mContentRootTrans.localScale = tmp;
+		mContentRootTrans.localScale = originalScale;
 		
 		// The body capsule is turned off during the pick so the ray reaches the clothing colliders
 		// inside it, then put back to its previous state.
@@ -867,7 +865,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 			else
 			{
 				mDressAssetManager.DressStylePackCancelNewUnlockFlag(
-					(TallenorDressStylePackInfo)itemData.linkedIconPackBundleData.IconPackInfo,
+					itemData.linkedIconPackBundleData.IconPackInfo,
 					itemData.StyleItemInfo.id);
 				
 				iconItem.IsNew = false;
@@ -884,10 +882,10 @@ public class GameDressSceneManager : GameSceneManagerBase
 					{
 						if (pair.Value is TallenorDressStyleCategoryItemData)
 						{
-							TallenorDressStyleCategoryItemData tmpData = (TallenorDressStyleCategoryItemData)pair.Value;
+							TallenorDressStyleCategoryItemData suitPieceData = (TallenorDressStyleCategoryItemData)pair.Value;
 							// The suit's own category entry is skipped so only the separate pieces
 							// are added.
-							if (tmpData.StyleItemInfo.category == mData.GetCategoryName(GameDressSubCategory.Suit))
+							if (suitPieceData.StyleItemInfo.category == mData.GetCategoryName(GameDressSubCategory.Suit))
 							{
 								continue;
 							}
@@ -928,13 +926,13 @@ public class GameDressSceneManager : GameSceneManagerBase
 			
 			if (iconItem.name.Contains("style 024"))
 			{
-				pAutoYawX = -5;
-				pIsShoes = true;
+				mAutoYawX = -5;
+				mIsShoes = true;
 			}
 			else
 			{
-				pAutoYawX = 6.5f;
-				pIsShoes = false;
+				mAutoYawX = 6.5f;
+				mIsShoes = false;
 			}
 			// The change takes effect in PlayUpdate once the queued style assets are loaded.
 			mPlayStatus = PlayStatus.DressPrepare;
@@ -1095,8 +1093,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 			currStepData.AddDressedSlotInfo(mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex - 1].DressedSlotInfo);
 		}
 		
-		Dictionary<GameDressSubCategory, string> uiSubCategories = mData.DressUISubCategoryInfos(mData.DressCategoryStepOrders[mCurrDressUICategoryStepIndex]);
-		foreach (string uiSubCategoryName in uiSubCategories.Values)
+		foreach (string uiSubCategoryName in mData.DressUISubCategoryInfos(mData.DressCategoryStepOrders[mCurrDressUICategoryStepIndex]).Values)
 		{
 			TallenorUIDressCategoryData uiSubCategoryData = mDressAssetManager.DressUICategoryData(uiSubCategoryName);
 			if (null == uiSubCategoryData)
@@ -1123,8 +1120,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 					continue;
 				}
 				
-				Dictionary<string, TallenorDressIconCategoryItemData> tmpItemDatas = itemPackData.ItemDatas;
-				foreach (TallenorDressIconCategoryItemData itemData in tmpItemDatas.Values)
+				foreach (TallenorDressIconCategoryItemData itemData in itemPackData.ItemDatas.Values)
 				{
 					// Items without an icon or an icon atlas entry cannot be shown and are
 					// dropped.
@@ -1167,8 +1163,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 	{
 		UIGrid grid = pUIPanel.GetComponentInChildren<UIGrid>();
 		
-		GameUIDressCategoryFrameSpriteButton[] items = grid.GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>();
-		foreach (GameUIDressCategoryFrameSpriteButton item in items)
+		foreach (GameUIDressCategoryFrameSpriteButton item in grid.GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>())
 		{
 			// Buttons are turned off before Destroy because Destroy only takes effect at the end
 			// of the frame and the grid would otherwise still lay them out.
@@ -1180,8 +1175,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 		if (mCurrDressUICategoryStepIndex >= 0 && mCurrDressUICategoryStepIndex < mData.DressCategoryStepOrders.Length)
 		{
 			bool musicState = mMainController.MusicIsOn;
-			List<TallenorUIDressCategoryData> uiCategoryDatas = mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex].AvailableUICategoryDatas;
-			foreach (TallenorUIDressCategoryData uiCategoryData in uiCategoryDatas)
+			foreach (TallenorUIDressCategoryData uiCategoryData in mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex].AvailableUICategoryDatas)
 			{
 				GameObject uiCategoryButtonObject = GlobalCommon.TallenorGlobalDefs.AddChild(grid.gameObject, uiCategoryButtonObjectPrefab);
 				if (null == uiCategoryButtonObject)
@@ -1222,8 +1216,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 		
 		List<TallenorAssetBundleRefData> tmpRefDatas = new List<TallenorAssetBundleRefData>();
 		
-		GameUIDressIconSpriteButton[] items = grid.GetComponentsInChildren<GameUIDressIconSpriteButton>();
-		foreach (GameUIDressIconSpriteButton item in items)
+		foreach (GameUIDressIconSpriteButton item in grid.GetComponentsInChildren<GameUIDressIconSpriteButton>())
 		{
 			// Bundle references of the old icons are collected so their unused data can be freed
 			// after the new icons are in place.
@@ -1388,10 +1381,10 @@ public class GameDressSceneManager : GameSceneManagerBase
 			
 			if(pUICategoryData.IsNew)
 			{
-				// numberOfCols is the number of rows rounded up, e.g. 7 items at 2 per line gives
+				// numberOfRows is the number of rows rounded up, e.g. 7 items at 2 per line gives
 				// 4; the offset is rows times cell height.
-				int numberOfCols = ((tmpItemDatas.Count + grid.maxPerLine  - 1 ) / grid.maxPerLine ) ;
-				float offset = numberOfCols * grid.cellHeight;
+				int numberOfRows = ((tmpItemDatas.Count + grid.maxPerLine  - 1 ) / grid.maxPerLine ) ;
+				float offset = numberOfRows * grid.cellHeight;
 				pUIPanel.transform.localPosition += new Vector3(0,offset,0);
 				pUIPanel.clipOffset -= new Vector2(0,offset);
 			}
@@ -1572,8 +1565,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 		GameDressMainCategory[] mainCategoies = mData.DressCategoryStepOrders;
 		for (int i = 0; i < mainCategoies.Length; i++)
 		{
-			Dictionary<GameDressSubCategory, string> uiSubCategories = mData.DressUISubCategoryInfos(mData.DressCategoryStepOrders[i]);
-			foreach (string uiSubCategoryName in uiSubCategories.Values)
+			foreach (string uiSubCategoryName in mData.DressUISubCategoryInfos(mData.DressCategoryStepOrders[i]).Values)
 			{
 				TallenorUIDressCategoryData uiSubCategoryData = mDressAssetManager.DressUICategoryData(uiSubCategoryName);
 				if (null == uiSubCategoryData)
@@ -1599,8 +1591,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 				
 				foreach (TallenorDressCategoryItemPackData itemPackData in itemPackDatas)
 				{
-					Dictionary<string, TallenorDressIconCategoryItemData> tmpItemDatas = itemPackData.ItemDatas;
-					foreach (TallenorDressIconCategoryItemData itemData in tmpItemDatas.Values)
+					foreach (TallenorDressIconCategoryItemData itemData in itemPackData.ItemDatas.Values)
 					{
 						// Matching is by reference, so only the exact data object from the asset
 						// manager is found.
@@ -1658,8 +1649,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 	{
 		UIGrid grid = mUiDressCategoryPanel.GetComponentInChildren<UIGrid>();
 		
-		GameUIDressCategoryFrameSpriteButton[] categoryButtons = grid.gameObject.GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>();
-		foreach (GameUIDressCategoryFrameSpriteButton categoryButton in categoryButtons)
+		foreach (GameUIDressCategoryFrameSpriteButton categoryButton in grid.gameObject.GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>())
 		{
 			if (categoryButton.ItemData == mCurrUICategoryData)
 			{
@@ -1683,8 +1673,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 		{
 			foreach (TallenorDressCategoryItemPackData itemPackData in itemPackDatas)
 			{
-				Dictionary<string, TallenorDressIconCategoryItemData> tmpItemDatas = itemPackData.ItemDatas;
-				foreach (TallenorDressIconCategoryItemData itemData in tmpItemDatas.Values)
+				foreach (TallenorDressIconCategoryItemData itemData in itemPackData.ItemDatas.Values)
 				{
 					if (mDressController.StyleItemIsDressed(itemData.itemInfo.name))
 					{
@@ -1809,8 +1798,8 @@ public class GameDressSceneManager : GameSceneManagerBase
 				// shoes category keeps the 1.5 zoom.
 				if(categoryName != "shoes")
 				{
-					pAutoYawX = 6.5f;
-					pIsShoes = false;
+					mAutoYawX = 6.5f;
+					mIsShoes = false;
 				}
 				
 				TallenorDressGlobalCatetoryInfo categoryInfo = mDressAssetManager.GetDressCategoryInfo(categoryName);
@@ -1819,14 +1808,14 @@ public class GameDressSceneManager : GameSceneManagerBase
 		}
 	}
 	
-	private float pAutoYawX;
+	private float mAutoYawX;
 	
-	private bool pIsShoes;
+	private bool mIsShoes;
 	
 	private IEnumerator FocusSceneContent(Vector3 pPosition, Vector3 pScale, float pCharacterAngle, float pDuration)
 	{
 		// The shoe state replaces the category's scale with a fixed 1.5.
-		if(pIsShoes)
+		if(mIsShoes)
 		{
 			pScale = Vector3.one*1.5f;
 		}
@@ -1885,7 +1874,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 			mCharacterTrans.localEulerAngles = characterEulerAngles;
 			FitToBackgroundEdges();
 
-			mCharacterAutoYaw.xawAmount = Mathf.Lerp(mCharacterAutoYaw.xawAmount, pAutoYawX, Time.deltaTime * 3);
+			mCharacterAutoYaw.xawAmount = Mathf.Lerp(mCharacterAutoYaw.xawAmount, mAutoYawX, Time.deltaTime * 3);
 			
 			// Gestures set the stop flag to give control back right away; the content stays where
 			// it is.
@@ -2030,8 +2019,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 	
 	public void ShowColorButtons(bool status)
 	{
-		GameDressColorButton[] buttons = mUiRootTrans.GetComponentsInChildren<GameDressColorButton>();
-		foreach (GameDressColorButton button in buttons)
+		foreach (GameDressColorButton button in mUiRootTrans.GetComponentsInChildren<GameDressColorButton>())
 		{
 			button.ShowColorButton(status);
 		}

@@ -238,17 +238,16 @@ public class GameGroomDressSceneManager : GameSceneManagerBase
 		base.InitUI ();
 		mUiRootTrans.gameObject.name = "UI Root (2D) - GroomDress";
 
-		bool mSoundPlayEnable = mMainController.MusicIsOn;
+		bool tSoundPlayEnable = mMainController.MusicIsOn;
 		
-		GameUISpriteIDButton[] mButtons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton> ();
-		foreach (GameUISpriteIDButton mButton in mButtons) {
+		foreach (GameUISpriteIDButton tButton in mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton> ()) {
 			
-			mButton.onWidgetClicked += OnSpriteButtonClicked;
-			mButton.onWidgetPressed += OnSpriteButtonPressed;
+			tButton.onWidgetClicked += OnSpriteButtonClicked;
+			tButton.onWidgetPressed += OnSpriteButtonPressed;
 
-			UIPlaySound mBtnSound = mButton.GetComponent<UIPlaySound> ();
-			if (mBtnSound != null) {
-				mBtnSound.enabled = mSoundPlayEnable;
+			UIPlaySound tBtnSound = tButton.GetComponent<UIPlaySound> ();
+			if (tBtnSound != null) {
+				tBtnSound.enabled = tSoundPlayEnable;
 			}
 		}
 		mMapBtn = GameObject.Find ("UI - Sprite Button (Id) - map");
@@ -346,8 +345,8 @@ public class GameGroomDressSceneManager : GameSceneManagerBase
 	{
 		mCharacterTrans.gameObject.SetActive (mCharacterTransActive);
 
-		foreach (Transform mContentTrans in mRoleContents) {
-			Destroy (mContentTrans.gameObject);
+		foreach (Transform tContentTrans in mRoleContents) {
+			Destroy (tContentTrans.gameObject);
 		}
 
 		// Unloading and collecting come after the groom roots are destroyed, so their prefab
@@ -633,7 +632,7 @@ public class GameGroomDressSceneManager : GameSceneManagerBase
 	/// Hides the map button first, then waits for any running scene transition to finish before
 	/// playing the animation.
 	/// </summary>
-	IEnumerator LeaveScene (Animation tAnim)
+	IEnumerator LeaveScene (Animation pAnim)
 	{
 		if (mMapBtn != null) {
 			mMapBtn.SetActive (false);
@@ -645,17 +644,17 @@ public class GameGroomDressSceneManager : GameSceneManagerBase
         TallenorRoleIdleAnimData[] tTallenorRoleIdleAnimData = mData.mCharacterGroomInvitationAnimDatas;
 
         //从邀请函动画池里随机取得一个动画播放
-        int tInvitationAnim = tTallenorRoleIdleAnimData.Length;
+        int tInvitationAnimCount = tTallenorRoleIdleAnimData.Length;
         // Random.Range with int arguments excludes the upper bound, so any index 0..Length-1 can
         // be picked. An empty pool would make the indexing below fail.
-        int tRan = Random.Range(0, tInvitationAnim);
+        int tAnimIndex = Random.Range(0, tInvitationAnimCount);
 
-        tAnim.Play(tTallenorRoleIdleAnimData[tRan].AnimName);
+        pAnim.Play(tTallenorRoleIdleAnimData[tAnimIndex].AnimName);
 
-        AnimationClip tAC = tAnim.GetClip(tTallenorRoleIdleAnimData[tRan].AnimName);
+        AnimationClip tAnimClip = pAnim.GetClip(tTallenorRoleIdleAnimData[tAnimIndex].AnimName);
 
         //等待到动画完成
-        yield return new WaitForSeconds(tAC.length);
+        yield return new WaitForSeconds(tAnimClip.length);
 
 		PSDKAnimationScene("Wedding_Ceremony_Select_groom");
 		

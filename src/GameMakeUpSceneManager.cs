@@ -227,8 +227,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		mCharacterAnimationPlayer.enabled = false;
 
 		mCharacterTrans.GetComponent<Animation>().Play("breathe");
-		MegaMorph detailTest = mCharacterTrans.GetComponentInChildren<MegaMorph>();
-		SkinnedMeshRenderer skin = detailTest.GetComponentInChildren<SkinnedMeshRenderer>();
+		MegaMorph makeupTargetMorph = mCharacterTrans.GetComponentInChildren<MegaMorph>();
+		SkinnedMeshRenderer skin = makeupTargetMorph.GetComponentInChildren<SkinnedMeshRenderer>();
 		// The third detail texture is replaced with an empty texture so the painted makeup starts
 		// from a blank layer.
 		if(skin.material.HasProperty("_DetailTex3"))
@@ -237,7 +237,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		}
 
 		// 获取化妆操作目标
-		mMakeupController.SetMakeupTarget(detailTest.transform);
+		mMakeupController.SetMakeupTarget(makeupTargetMorph.transform);
 
 		mHideCategorys = new List<SkinnedMeshRenderer>();
 		// Items covering the face are hidden for painting and restored in CleanContent.
@@ -362,8 +362,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 
 		// 打开声效开关
 		bool aUiSoundIsOn = mMainController.MusicIsOn;
-		GameUISpriteIDButton[] tSprButtons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
-		foreach (GameUISpriteIDButton tSprBtton in tSprButtons)
+		foreach (GameUISpriteIDButton tSprBtton in mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>())
 		{
 			tSprBtton.onWidgetClicked	+= OnSpriteButtonClicked;
 			tSprBtton.onWidgetPressed	+= OnSpriteButtonPressed;
@@ -375,8 +374,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		}
 
 		// 打开声效开关
-		GameUISwitchSpriteIDButton[] tSwtButtons = mUiRootTrans.GetComponentsInChildren<GameUISwitchSpriteIDButton>();
-		foreach (GameUISwitchSpriteIDButton tSwtButton in tSwtButtons)
+		foreach (GameUISwitchSpriteIDButton tSwtButton in mUiRootTrans.GetComponentsInChildren<GameUISwitchSpriteIDButton>())
 		{
 			tSwtButton.onWidgetClicked	+= OnSwitchSpriteButtonClicked;
 			tSwtButton.onWidgetPressed	+= OnSwitchSpriteButtonPressed;
@@ -756,26 +754,26 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		{
 			TallenorDressStyleCategoryItemData tStyleCatItemData = (TallenorDressStyleCategoryItemData) iconItem.ItemData;
 
-			string tStr = iconItem.name;
+			string tStyleItemName = iconItem.name;
 
-			Debug.LogWarning("name " + tStr);
+			Debug.LogWarning("name " + tStyleItemName);
 
 			// Unlocked icon names carry a "_" prefix for grid sorting, which is removed here to
 			// get the style item name.
-			if(tStr.StartsWith("_"))
+			if(tStyleItemName.StartsWith("_"))
 			{
-				tStr = tStr.Remove(0, 1);
+				tStyleItemName = tStyleItemName.Remove(0, 1);
 			}
 
-			if(mDressController.StyleItemIsDressed(tStr))
+			if(mDressController.StyleItemIsDressed(tStyleItemName))
 			{
-				mDressController.PrepareRemoveStyleItem(tStr, tStyleCatItemData);
+				mDressController.PrepareRemoveStyleItem(tStyleItemName, tStyleCatItemData);
 			}
 			else
 			{
 				mDressAssetManager.DressStylePackCancelNewUnlockFlag(tStyleCatItemData.linkedIconPackBundleData.IconPackInfo, tStyleCatItemData.StyleItemInfo.id);
 				iconItem.IsNew = false;
-				mDressController.PrepareAddStyleItem(tStr, tStyleCatItemData);
+				mDressController.PrepareAddStyleItem(tStyleItemName, tStyleCatItemData);
 			}
 
 			mPlayStatus = PlayStatus.DressPrepare;
@@ -1040,8 +1038,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 			tStepData.AddDressedSlotInfo(mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex - 1].DressedSlotInfo);
 		}
 		
-		Dictionary<GameDressSubCategory, string>	tCategorys = mData.DressUISubCategoryInfos(GameDressMainCategory.Makeup);
-		foreach (string tSubCategoryName in tCategorys.Values)
+		foreach (string tSubCategoryName in mData.DressUISubCategoryInfos(GameDressMainCategory.Makeup).Values)
 		{
 			TallenorUIDressCategoryData	tUiCategoryData = mDressAssetManager.DressUICategoryData(tSubCategoryName);
 			if (tUiCategoryData == null || !tUiCategoryData.ShouldShowInPanel)
@@ -1061,8 +1058,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				{
 					continue;
 				}
-				Dictionary<string, TallenorDressIconCategoryItemData>	tItemDatas = tCategoryItemPackData.ItemDatas;
-				foreach (TallenorDressIconCategoryItemData tItemData in tItemDatas.Values)
+				foreach (TallenorDressIconCategoryItemData tItemData in tCategoryItemPackData.ItemDatas.Values)
 				{
 					// Items without an icon or an atlas sprite name cannot be drawn in the grid,
 					// so they are left out.
@@ -1095,8 +1091,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 
 		resetCharacterPos();
 
-		GameUIDressCategoryFrameSpriteButton[] tUiItems	= tUiGrid.GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>();
-		foreach (GameUIDressCategoryFrameSpriteButton tUiItem in tUiItems)
+		foreach (GameUIDressCategoryFrameSpriteButton tUiItem in tUiGrid.GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>())
 		{
 			// The button is deactivated before Destroy because Destroy only takes effect at the
 			// end of the frame. Without this, the grid reposition in the same frame would still
@@ -1108,8 +1103,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		if (mCurrDressUICategoryStepIndex >= 0 && mCurrDressUICategoryStepIndex < mData.DressCategoryStepOrders.Length)
 		{
 			bool		aUiSoundIsOn		= mMainController.MusicIsOn;
-			List<TallenorUIDressCategoryData>	tAvailableUICategoryDatas = mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex].AvailableUICategoryDatas;
-			foreach	(TallenorUIDressCategoryData tUiCategoryData in tAvailableUICategoryDatas)
+			foreach	(TallenorUIDressCategoryData tUiCategoryData in mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex].AvailableUICategoryDatas)
 			{
 				GameObject tCategoryItem = TallenorGlobalDefs.AddChild(tUiGrid.gameObject, uiCategoryButtonObjectPrefab);
 				if (tCategoryItem == null)
@@ -1165,9 +1159,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 
 		// 删除所有
 		List<TallenorAssetBundleRefData> tEraseBundleRefList = new List<TallenorAssetBundleRefData>();
-		GameUIDressIconSpriteButton[] tUiItems = tUiGrid.GetComponentsInChildren<GameUIDressIconSpriteButton>();
 
-		foreach (GameUIDressIconSpriteButton tUiItem in tUiItems)
+		foreach (GameUIDressIconSpriteButton tUiItem in tUiGrid.GetComponentsInChildren<GameUIDressIconSpriteButton>())
 		{
 			// Bundles that belonged to removed icons are collected so their unused data can be
 			// released at the end, after the new icons have taken their own references.
@@ -1198,8 +1191,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				GameObject tClearBtnObj = TallenorGlobalDefs.AddChild(tUiGrid.gameObject, uiIconClearItemObjectPrefab);
 				tClearBtnObj.name = "__Clear";
 				GameUIDressIconSpriteButton tIconBtn = tClearBtnObj.GetComponent<GameUIDressIconSpriteButton>();
-				Vector3 vTemp = tClearBtnObj.transform.position;
-				vTemp.y = 50;
+				Vector3 tPos = tClearBtnObj.transform.position;
+				tPos.y = 50;
 
 				tIconBtn.onWidgetClicked += OnDressIconClearItemClicked;
 				tIconBtn.onWidgetPressed += OnDressIconClearItemPressed;
@@ -1319,15 +1312,14 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 			// This lookup throws KeyNotFoundException for any category not registered in Init. A
 			// new category needs both a cell height and a spring position.
 			tUiGrid.cellHeight = mCategoryUiGridCellHeight[tCategoryName];
-			BoxCollider[] tColliders = tUiGrid.GetComponentsInChildren<BoxCollider> ();
-			foreach(BoxCollider tItem in tColliders)
+			foreach(BoxCollider tCollider in tUiGrid.GetComponentsInChildren<BoxCollider> ())
 			{
-				UISprite tSprite = tItem.gameObject.GetComponent<UISprite>();
-				Vector3 tVector = tItem.size;
+				UISprite tSprite = tCollider.gameObject.GetComponent<UISprite>();
+				Vector3 tVector = tCollider.size;
 				// Colliders are resized to the sprite width and the cell height, so touch areas
 				// tile the grid with no gaps. This overrides the fixed 200×114 size set above for
 				// each icon.
-				tItem.size = new Vector3(tSprite.localSize.x, mCategoryUiGridCellHeight[tCategoryName], tVector.z);
+				tCollider.size = new Vector3(tSprite.localSize.x, mCategoryUiGridCellHeight[tCategoryName], tVector.z);
 			}
 
 			tUiGrid.sorting = UIGrid.Sorting.Alphabetic;
@@ -1585,14 +1577,14 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 
 	private System.Collections.IEnumerator DressIconPanelAppear(float pNormalizedTime, Action pEndAction)
 	{
-		UIScrollView mUiScrollView = mUiDressIconTransition.GetComponent<UIScrollView>();
-		mUiScrollView.enabled = false;
-		UIGrid		pUiGrid       = mUiScrollView.GetComponentInChildren<UIGrid>();
+		UIScrollView tUiScrollView = mUiDressIconTransition.GetComponent<UIScrollView>();
+		tUiScrollView.enabled = false;
+		UIGrid		tUiGrid       = tUiScrollView.GetComponentInChildren<UIGrid>();
 		UIPanel		panel         = mUiDressIconTransition.GetComponent<UIPanel>();
 		Vector3		pos           = panel.transform.localPosition;
 		// The appear target is shifted half a grid cell from the clip offset, so the first row
 		// settles partly inset.
-		pos.y = pos.y + (panel.clipOffset.y - pUiGrid.cellHeight * 0.5f);
+		pos.y = pos.y + (panel.clipOffset.y - tUiGrid.cellHeight * 0.5f);
 
 		SpringPanel tSpringPanel = SpringPanel.Begin(mUiDressIconTransition.gameObject, pos, 13f);
 
@@ -1610,19 +1602,19 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		{
 			pEndAction();
 		}
-		mUiScrollView.enabled = true;
+		tUiScrollView.enabled = true;
 	}
 
 	private System.Collections.IEnumerator DressIconPanelDisappear(float pNormalizedTime, Action pEndAction)
 	{
-		UIScrollView mUiScrollView = mUiDressIconTransition.GetComponent<UIScrollView>();
-		mUiScrollView.enabled = false;
-		UIGrid		pUiGrid       = mUiScrollView.GetComponentInChildren<UIGrid>();
+		UIScrollView tUiScrollView = mUiDressIconTransition.GetComponent<UIScrollView>();
+		tUiScrollView.enabled = false;
+		UIGrid		tUiGrid       = tUiScrollView.GetComponentInChildren<UIGrid>();
 		UIPanel		panel         = mUiDressIconTransition.GetComponent<UIPanel>();
 		Vector3		pos           = panel.transform.localPosition;
 		// The disappear target lies the full clip height plus one cell below the clip offset, so
 		// the whole list slides out of view.
-		pos.y = pos.y + (panel.clipOffset.y - panel.baseClipRegion.w - pUiGrid.cellHeight);
+		pos.y = pos.y + (panel.clipOffset.y - panel.baseClipRegion.w - tUiGrid.cellHeight);
 
 		SpringPanel tSpringPanel = SpringPanel.Begin(mUiDressIconTransition.gameObject, pos, 13f);
 		
@@ -1640,7 +1632,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		{
 			pEndAction();
 		}
-		mUiScrollView.enabled = true;
+		tUiScrollView.enabled = true;
 	}
 
 	private System.Collections.IEnumerator FocusSceneContent(Vector3 pPosition, Vector3 pScale, float pCharacterAngle, float pDuration)
@@ -1764,7 +1756,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				tData.stepType = MakeupStepType.LipGloss;
 				// The layer ids here (lips 1, cheek 2, eyeshadow 3, eyeliner 4) are fixed per
 				// type. They are separate from the canvas layer set from MakeupLayerIdDictionary.
-				tData.layerId = 1;
+				tData.layerId = (int)MakeupLayerId.LayerId_LipGloss;
 				tData.brushMask = Resources.Load("brush/brush") as Texture2D;
 				tData.eraseMask = Resources.Load("brush/brush") as Texture2D;
 				tData.canvasMask = Resources.Load("Makeup/lipstick_mask") as Texture2D;
@@ -1779,56 +1771,56 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 
 			case	MakeupStepType.LipStick:
 				tData.stepType = MakeupStepType.LipStick;
-				tData.layerId = 1;
+				tData.layerId = (int)MakeupLayerId.LayerId_LipGloss;
 				tData.brushMask = Resources.Load("brush/brush") as Texture2D;
 				tData.eraseMask = Resources.Load("brush/brush") as Texture2D;
 				tData.canvasMask = Resources.Load("Makeup/lipstick_mask") as Texture2D;
-				TallenorDressModelPackBundleRefData	tBundleData1	= pItemData.linkedModelPackBundleData;
-				TallenorDressMaterialInfo			tMatInfo1		= pItemData.linkedModelItemInfo.materialInfos[0];
-				Texture2D tlPatternMap = (Texture2D)tBundleData1.UseTexture(tMatInfo1.commonPropertyInfo.textures[0]);
-				tData.patternMask = tlPatternMap;
+				TallenorDressModelPackBundleRefData	tLipStickBundleData	= pItemData.linkedModelPackBundleData;
+				TallenorDressMaterialInfo			tLipStickMatInfo		= pItemData.linkedModelItemInfo.materialInfos[0];
+				Texture2D tLipStickPatternMap = (Texture2D)tLipStickBundleData.UseTexture(tLipStickMatInfo.commonPropertyInfo.textures[0]);
+				tData.patternMask = tLipStickPatternMap;
 				tData.patternFillMode = TallenorMakeupPattern.FillMode.CanvasArea;
 				break;
 
 			case	MakeupStepType.Rouge:
 				tData.stepType = MakeupStepType.Rouge;
-				tData.layerId = 2;
+				tData.layerId = (int)MakeupLayerId.LayerId_Rouge;
 				tData.brushMask = Resources.Load("brush/brush") as Texture2D;
 				tData.eraseMask = Resources.Load("brush/brush") as Texture2D;
 				tData.canvasMask = Resources.Load("Makeup/cheek_mask") as Texture2D;
 				
-				TallenorDressModelPackBundleRefData	tBundleData2	= pItemData.linkedModelPackBundleData;
-				TallenorDressMaterialInfo			tMatInfo2		= pItemData.linkedModelItemInfo.materialInfos[0];
-				Texture2D tcPatternMap = (Texture2D)tBundleData2.UseTexture(tMatInfo2.commonPropertyInfo.textures[0]);
-				tData.patternMask = tcPatternMap;
+				TallenorDressModelPackBundleRefData	tRougeBundleData	= pItemData.linkedModelPackBundleData;
+				TallenorDressMaterialInfo			tRougeMatInfo		= pItemData.linkedModelItemInfo.materialInfos[0];
+				Texture2D tRougePatternMap = (Texture2D)tRougeBundleData.UseTexture(tRougeMatInfo.commonPropertyInfo.textures[0]);
+				tData.patternMask = tRougePatternMap;
 				tData.patternFillMode = TallenorMakeupPattern.FillMode.CanvasArea;
 				break;
 
 			case	MakeupStepType.EyeShadow:
 				tData.stepType = MakeupStepType.EyeShadow;
-				tData.layerId = 3;
+				tData.layerId = (int)MakeupLayerId.LayerId_EyeShadow;
 				tData.brushMask = Resources.Load("brush/brush_a10") as Texture2D;
 				tData.eraseMask = Resources.Load("brush/brush_a10") as Texture2D;
 				tData.canvasMask = Resources.Load("Makeup/eyeshadow_mask") as Texture2D;
 
-				TallenorDressModelPackBundleRefData	tBundleData3	= pItemData.linkedModelPackBundleData;
-				TallenorDressMaterialInfo			tMatInfo3		= pItemData.linkedModelItemInfo.materialInfos[0];
-				Texture2D toPatternMap = (Texture2D)tBundleData3.UseTexture(tMatInfo3.commonPropertyInfo.textures[0]);
-				tData.patternMask = toPatternMap;
+				TallenorDressModelPackBundleRefData	tEyeShadowBundleData	= pItemData.linkedModelPackBundleData;
+				TallenorDressMaterialInfo			tEyeShadowMatInfo		= pItemData.linkedModelItemInfo.materialInfos[0];
+				Texture2D tEyeShadowPatternMap = (Texture2D)tEyeShadowBundleData.UseTexture(tEyeShadowMatInfo.commonPropertyInfo.textures[0]);
+				tData.patternMask = tEyeShadowPatternMap;
 				tData.patternFillMode = TallenorMakeupPattern.FillMode.CanvasArea;
 				break;
 
 			case	MakeupStepType.EyeLine:
 				tData.stepType = MakeupStepType.EyeLine;
-				tData.layerId = 4;
+				tData.layerId = (int)MakeupLayerId.LayerId_EyeLine;
 				tData.brushMask = Resources.Load("brush/brush") as Texture2D;
 				tData.eraseMask = Resources.Load("brush/brush") as Texture2D;
 				tData.canvasMask = Resources.Load("Makeup/eyeline_mask") as Texture2D;
 
-				TallenorDressModelPackBundleRefData	tBundleData4	= pItemData.linkedModelPackBundleData;
-				TallenorDressMaterialInfo			tMatInfo4		= pItemData.linkedModelItemInfo.materialInfos[0];
-				Texture2D tpPatternMap = (Texture2D)tBundleData4.UseTexture(tMatInfo4.commonPropertyInfo.textures[0]);
-				tData.patternMask = tpPatternMap;
+				TallenorDressModelPackBundleRefData	tEyeLineBundleData	= pItemData.linkedModelPackBundleData;
+				TallenorDressMaterialInfo			tEyeLineMatInfo		= pItemData.linkedModelItemInfo.materialInfos[0];
+				Texture2D tEyeLinePatternMap = (Texture2D)tEyeLineBundleData.UseTexture(tEyeLineMatInfo.commonPropertyInfo.textures[0]);
+				tData.patternMask = tEyeLinePatternMap;
 				tData.patternFillMode = TallenorMakeupPattern.FillMode.CanvasArea;
 				break;
 		}
@@ -1968,24 +1960,24 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		mCharacterAnimationPlayer.UpdateAnimationDatas(mData.CharacterSpaEyeAnimPlayerData, true, true);
 	}
 
-	private void OnUpdateDragItem(GameMakeupToolController pGoController)
+	private void OnUpdateDragItem(GameMakeupToolController pToolController)
 	{
-		Vector3 tPos = pGoController.transform.TransformPoint(pGoController.TargetButtonRecord.targetWorkPos);
-		Camera tNgCamera = NGUITools.FindCameraForLayer(pGoController.gameObject.layer);
+		Vector3 tPos = pToolController.transform.TransformPoint(pToolController.TargetButtonRecord.targetWorkPos);
+		Camera tNgCamera = NGUITools.FindCameraForLayer(pToolController.gameObject.layer);
 		tPos = tNgCamera.WorldToScreenPoint(tPos);
 		mMakeupController.ProcessMakeupUpdate(tPos);
 	}
 
-	private void OnEndDragItem(GameMakeupToolController pGoController)
+	private void OnEndDragItem(GameMakeupToolController pToolController)
 	{
 		mCharacterAnimationPlayer.UpdateAnimationDatas(mData.CharacterMakeupPoseAnimPlayerData, true, true);
 		SetFromMakeup();
 		
-		TallenorDressStyleCategoryItemData	tStyleCatItemData = (TallenorDressStyleCategoryItemData) pGoController.TargetButtonRecord.GetComponent<GameUIDressIconSpriteButton>().ItemData;
+		TallenorDressStyleCategoryItemData	tStyleCatItemData = (TallenorDressStyleCategoryItemData) pToolController.TargetButtonRecord.GetComponent<GameUIDressIconSpriteButton>().ItemData;
 		SetOptionResult(tStyleCatItemData.StyleItemInfo.category);
 	}
 
-	private void OnPressItem(GameMakeupToolController pGo, bool isPressed)
+	private void OnPressItem(GameMakeupToolController pToolController, bool isPressed)
 	{
 		if (isPressed)
 		{
