@@ -337,22 +337,22 @@ public class GamePhotoSceneManager : GameSceneManagerBase
         {
             if(pDoubleTimeDuration < Time.time)
             {
-                var d = mData.GamePhotoSceneDoubleBrideAnimDatas();
-                pDoubleTimeDuration = Time.time + mCharacterTrans.GetComponent<Animation>()[d.TargetAnimName].length ;
-                mCharacterTrans.GetComponent<Animation>().Play(d.TargetAnimName);
-                mGroomTrans.GetComponent<Animation>().Play(d.TargetAnimName);
+                var doublePoseAnim = mData.GamePhotoSceneDoubleBrideAnimDatas();
+                pDoubleTimeDuration = Time.time + mCharacterTrans.GetComponent<Animation>()[doublePoseAnim.TargetAnimName].length ;
+                mCharacterTrans.GetComponent<Animation>().Play(doublePoseAnim.TargetAnimName);
+                mGroomTrans.GetComponent<Animation>().Play(doublePoseAnim.TargetAnimName);
             }
         }
         else
         {
             if(pSingleTimeDuration < Time.time)
             {
-                List<GameSceneSimpleAnimData> lian = mData.GameScenePlayerAnimDatas(GameCharacterAnimType.Photo_SinglePos);
+                List<GameSceneSimpleAnimData> singlePoseAnims = mData.GameScenePlayerAnimDatas(GameCharacterAnimType.Photo_SinglePos);
                 // Integer Random.Range excludes the upper bound, so the index is always within the
                 // list.
-                int index = UnityEngine.Random.Range(0, lian.Count);
-                pSingleTimeDuration = Time.time + mCharacterTrans.GetComponent<Animation>()[lian[index].TargetAnimName].length;
-                mCharacterTrans.GetComponent<Animation>().Play(lian[index].TargetAnimName);
+                int index = UnityEngine.Random.Range(0, singlePoseAnims.Count);
+                pSingleTimeDuration = Time.time + mCharacterTrans.GetComponent<Animation>()[singlePoseAnims[index].TargetAnimName].length;
+                mCharacterTrans.GetComponent<Animation>().Play(singlePoseAnims[index].TargetAnimName);
             }
         }
     }
@@ -674,16 +674,16 @@ public class GamePhotoSceneManager : GameSceneManagerBase
                 }
                 else
                 {
-                    var v = mBackgroundRootTrans.InverseTransformPoint(TallenorGlobalDefs.GetWorldPos(mMainCamera, pDragGesture.Position, mBackgroundRootTrans.position.z));
-                    v.z = 0.0f;
+                    var dragPos = mBackgroundRootTrans.InverseTransformPoint(TallenorGlobalDefs.GetWorldPos(mMainCamera, pDragGesture.Position, mBackgroundRootTrans.position.z));
+                    dragPos.z = 0.0f;
                     // Background panning is horizontal only: y is pinned to the start point and z
                     // to the background plane, so each update passes just the x step to the
                     // controller.
-                    v.y = mHitPointPos.y;
+                    dragPos.y = mHitPointPos.y;
                     // mHitPointOffset is reused here as the per-update step, not the character
                     // offset it holds while dragging the character.
-                    mHitPointOffset = v - mHitPointPos;
-                    mHitPointPos = v;
+                    mHitPointOffset = dragPos - mHitPointPos;
+                    mHitPointPos = dragPos;
                     mBackgroundController.OnGestureDraging(mHitPointOffset);
                 }
                 break;
