@@ -33,22 +33,22 @@ internal class SceneImageBackground
 			return;
 		}
 		this.mUiBackground.mainTexture = null;
-		TallenorAssetRefData value = this.mLinkedAssetDataNode.Value;
-		if (value != null)
+		TallenorAssetRefData assetData = this.mLinkedAssetDataNode.Value;
+		if (assetData != null)
 		{
-			if (value is TallenorAssetBundleAssetRefData<Texture2D>)
+			if (assetData is TallenorAssetBundleAssetRefData<Texture2D>)
 			{
-				TallenorAssetBundleAssetRefData<Texture2D> cocoAssetBundleAssetRefData = (TallenorAssetBundleAssetRefData<Texture2D>)value;
-				cocoAssetBundleAssetRefData.UnuseAsset();
+				TallenorAssetBundleAssetRefData<Texture2D> bundleAssetData = (TallenorAssetBundleAssetRefData<Texture2D>)assetData;
+				bundleAssetData.UnuseAsset();
 			}
-			else if (value is TallenorTextureRefData)
+			else if (assetData is TallenorTextureRefData)
 			{
-				TallenorTextureRefData cocoTextureRefData = (TallenorTextureRefData)value;
-				cocoTextureRefData.UnuseTexture();
+				TallenorTextureRefData textureData = (TallenorTextureRefData)assetData;
+				textureData.UnuseTexture();
 			}
 			// Runs after the unuse call so the data just released can be freed along with other
 			// unused entries.
-			value.CleanAllUnusedDatas();
+			assetData.CleanAllUnusedDatas();
 		}
 		this.mIsCleaned = true;
 	}
@@ -128,21 +128,21 @@ internal class SceneImageBackground
 	/// </summary>
 	private void UpdateBackgroundTexture()
 	{
-		Texture2D texture2D = null;
+		Texture2D texture = null;
 		if (this.mLinkedAssetDataNode.Value is TallenorAssetBundleAssetRefData<Texture2D>)
 		{
-			TallenorAssetBundleAssetRefData<Texture2D> cocoAssetBundleAssetRefData = (TallenorAssetBundleAssetRefData<Texture2D>)this.mLinkedAssetDataNode.Value;
-			texture2D = cocoAssetBundleAssetRefData.UseAsset();
+			TallenorAssetBundleAssetRefData<Texture2D> bundleAssetData = (TallenorAssetBundleAssetRefData<Texture2D>)this.mLinkedAssetDataNode.Value;
+			texture = bundleAssetData.UseAsset();
 		}
 		else if (this.mLinkedAssetDataNode.Value is TallenorTextureRefData)
 		{
-			TallenorTextureRefData cocoTextureRefData = (TallenorTextureRefData)this.mLinkedAssetDataNode.Value;
-			texture2D = cocoTextureRefData.UseTexture();
+			TallenorTextureRefData textureData = (TallenorTextureRefData)this.mLinkedAssetDataNode.Value;
+			texture = textureData.UseTexture();
 		}
-		if (texture2D != null && this.mUiBackground != null)
+		if (texture != null && this.mUiBackground != null)
 		{
-			this.mUiBackground.mainTexture = texture2D;
-			this.mUiBackground.name = texture2D.name;
+			this.mUiBackground.mainTexture = texture;
+			this.mUiBackground.name = texture.name;
 			TallenorGlobalDefs.NormalizeUITextureUVRect(this.mUiBackground, false);
 		}
 	}
