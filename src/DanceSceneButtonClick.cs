@@ -68,8 +68,7 @@ public class DanceSceneButtonClick : DanceSceneButton
 	IEnumerator ShowMissEffect ()
 	{
 		// Blanking every child sprite hides the button art so only the score effect stays visible.
-		UISprite[] tSprites = transform.GetComponentsInChildren<UISprite> ();
-		foreach (UISprite tSprite in tSprites) {
+		foreach (UISprite tSprite in transform.GetComponentsInChildren<UISprite> ()) {
 			tSprite.spriteName = string.Empty;
 		}
 		mScoreMiss.SetActive (true);
@@ -120,8 +119,7 @@ public class DanceSceneButtonClick : DanceSceneButton
 	IEnumerator ShowClickEffects ()
 	{
 		isClicked = true;
-		UISprite[] tSprites = transform.GetComponentsInChildren<UISprite> ();
-		foreach (UISprite tSprite in tSprites) {
+		foreach (UISprite tSprite in transform.GetComponentsInChildren<UISprite> ()) {
 			tSprite.spriteName = string.Empty;
 		}
 		if (mOnceScore == 3) {
@@ -138,8 +136,7 @@ public class DanceSceneButtonClick : DanceSceneButton
 			mScoreMiss.GetComponent<Animation> ().Play ("Dance_UI_Cool_Effect");
 		}
 		
-		ParticleSystem[] tParticles = GetComponentsInChildren<ParticleSystem> ();
-		foreach (ParticleSystem tParticle in tParticles) {
+		foreach (ParticleSystem tParticle in GetComponentsInChildren<ParticleSystem> ()) {
 			tParticle.Play ();
 		}
 		yield return new WaitForSeconds (1.0f);

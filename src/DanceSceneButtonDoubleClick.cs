@@ -108,8 +108,7 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 			mDanceButton1.GetComponent<BoxCollider> ().size = new Vector3 (0, 0, 0);
 			mDanceButton2.GetComponent<BoxCollider> ().size = new Vector3 (0, 0, 0);
 			
-			UISprite[] tSprites = transform.GetComponentsInChildren<UISprite> ();
-			foreach (UISprite tSprite in tSprites) {
+			foreach (UISprite tSprite in transform.GetComponentsInChildren<UISprite> ()) {
 				tSprite.spriteName = string.Empty;
 			}
 			mFlash.SetActive (false);
@@ -125,8 +124,7 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 			sendOnceScore (mOnceScore);
 			mDanceButton2.GetComponent<BoxCollider> ().size = new Vector3 (0, 0, 0);
 			
-			UISprite[] tSprites = mDanceButton2.transform.GetComponentsInChildren<UISprite> ();
-			foreach (UISprite tSprite in tSprites) {
+			foreach (UISprite tSprite in mDanceButton2.transform.GetComponentsInChildren<UISprite> ()) {
 				tSprite.spriteName = string.Empty;
 			}
 			mFlash.SetActive (false);
@@ -139,8 +137,7 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 			sendOnceScore (mOnceScore);
 			mDanceButton1.GetComponent<BoxCollider> ().size = new Vector3 (0, 0, 0);
 			
-			UISprite[] tSprites = mDanceButton1.transform.GetComponentsInChildren<UISprite> ();
-			foreach (UISprite tSprite in tSprites) {
+			foreach (UISprite tSprite in mDanceButton1.transform.GetComponentsInChildren<UISprite> ()) {
 				tSprite.spriteName = string.Empty;
 			}
 			mFlash.SetActive (false);
@@ -245,8 +242,7 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 	
 	IEnumerator showClickEffects ()
 	{
-		UISprite[] tSprites = mCurClickButton.transform.GetComponentsInChildren<UISprite> ();
-		foreach (UISprite tSprite in tSprites) {
+		foreach (UISprite tSprite in mCurClickButton.transform.GetComponentsInChildren<UISprite> ()) {
 			tSprite.spriteName = string.Empty;
 		}
 		mFlash.SetActive (false);
@@ -284,8 +280,7 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 				mScoreMiss [1].GetComponent<Animation> ().Play ("Dance_UI_Cool_Effect");
 			}
 		}
-		ParticleSystem[] tParticles = mCurClickButton.transform.GetComponentsInChildren<ParticleSystem> ();
-		foreach (ParticleSystem tParticle in tParticles) {
+		foreach (ParticleSystem tParticle in mCurClickButton.transform.GetComponentsInChildren<ParticleSystem> ()) {
 			tParticle.Play ();
 		}
 		yield return new WaitForSeconds (1.0f);
