@@ -804,10 +804,9 @@ public class GameDanceSceneManager : GameSceneManagerBase
         mCharacterRootTrans.GetComponent<WindowAutoYaw>().enabled = false;
         mCharacterTrans.gameObject.SetActive(true);//Sure active.
         mDressController.UpdateStyleItems(false, true, true);
-        var tHideCategorys = mData.danceHideCategorys;
         // Renderers hidden for the dance are recorded, so CleanContent can show them again.
         mHideCategorys = new List<SkinnedMeshRenderer>();
-        foreach (var tCategoryName in tHideCategorys)
+        foreach (var tCategoryName in mData.danceHideCategorys)
         {
             var tRenderer = FindCurDressedStyleMeshRenderer(tCategoryName);
             if (tRenderer != null)
@@ -1020,8 +1019,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
     {
         mDanceTutorialObj = TallenorGlobalDefs.AddChild(GameMainController.SharedController.ScreenRootTrans.gameObject, mPopupDanceTutorial);
         iTween.ScaleFrom(mDanceTutorialObj, iTween.Hash("scale", Vector3.one * 0.01f, "time", 1, "easetype", iTween.EaseType.easeOutBack));
-        var tSpriteButtons = mDanceTutorialObj.GetComponentsInChildren<GameUISpriteIDButton>();
-        foreach (var tSpriteButton in tSpriteButtons)
+        foreach (var tSpriteButton in mDanceTutorialObj.GetComponentsInChildren<GameUISpriteIDButton>())
         {
             tSpriteButton.onWidgetClicked += OnSpriteButtonClicked;
             tSpriteButton.onWidgetPressed += OnSpriteButtonPressed;
@@ -1920,8 +1918,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
         mPauseDance = mUiRootTrans.GetComponentInChildren<GameUISwitchSpriteIDButton>();
         mPauseDance.onWidgetClicked += OnSwitchSpriteButtonClicked;
         mPauseDance.onWidgetPressed += OnSwitchSpriteButtonPressed;
-        var tSpriteButtons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
-        foreach (var tSpriteButton in tSpriteButtons)
+        foreach (var tSpriteButton in mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>())
         {
             tSpriteButton.onWidgetClicked += OnSpriteButtonClicked;
             tSpriteButton.onWidgetPressed += OnSpriteButtonPressed;
@@ -2521,8 +2518,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
         mDancePauseObj = TallenorGlobalDefs.AddChild(GameMainController.SharedController.ScreenRootTrans.gameObject, mPopupDancePause);
         mDancePauseObj.transform.localPosition = new Vector3(0f, 0f, -1f);
         iTween.ScaleFrom(mDancePauseObj, iTween.Hash("scale", Vector3.one * 0.01f, "time", 1, "easetype", iTween.EaseType.easeOutBounce, "ignoretimescale", true));
-        var tSpriteButton = mDancePauseObj.GetComponentsInChildren<GameUISpriteIDButton>();
-        foreach (var tButton in tSpriteButton)
+        foreach (var tButton in mDancePauseObj.GetComponentsInChildren<GameUISpriteIDButton>())
         {
             tButton.onWidgetClicked += OnSpriteButtonClicked;
             tButton.onWidgetPressed += OnSpriteButtonPressed;
@@ -2544,14 +2540,12 @@ public class GameDanceSceneManager : GameSceneManagerBase
     {
         if (mDancePauseObj != null)
         {
-            var tSpriteButtons = mDancePauseObj.GetComponentsInChildren<GameUISpriteIDButton>();
-            foreach (var tButton in tSpriteButtons)
+            foreach (var tButton in mDancePauseObj.GetComponentsInChildren<GameUISpriteIDButton>())
             {
                 tButton.onWidgetClicked -= OnSpriteButtonClicked;
                 tButton.onWidgetPressed -= OnSpriteButtonPressed;
             }
-            var tTextures = mDancePauseObj.GetComponentsInChildren<UITexture>();
-            foreach (var tTexture in tTextures)
+            foreach (var tTexture in mDancePauseObj.GetComponentsInChildren<UITexture>())
             {
                 tTexture.mainTexture = null;
             }
