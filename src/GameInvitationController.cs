@@ -106,8 +106,7 @@ public class GameInvitationController : MonoBehaviour
         }
 
         #region GameScene中显示剩余时间
-        Transform[] pAllTransforms = InvitationParentObject.GetComponentsInChildren<Transform>();
-        foreach (Transform pTrans in pAllTransforms)
+        foreach (Transform pTrans in InvitationParentObject.GetComponentsInChildren<Transform>())
         {
             string pTransName = pTrans.name.ToLower();
             if (pTransName.Contains("cardposition"))

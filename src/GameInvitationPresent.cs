@@ -73,8 +73,7 @@ public class GameInvitationPresent : MonoBehaviour
 			// Keeps the panel's own depth, so the close animation moves the panel only in x and y.
 			mTipPos.z = mPopupPanel.transform.localPosition.z;
 			
-			var buttons = mPopupPanel.GetComponentsInChildren<GameUISpriteIDButton>();
-			foreach (var button in buttons)
+			foreach (var button in mPopupPanel.GetComponentsInChildren<GameUISpriteIDButton>())
 			{
 				button.onWidgetClicked += OnSpriteButtonClicked;
 				button.onWidgetPressed += OnSpriteButtonPressed;

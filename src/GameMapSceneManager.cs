@@ -85,8 +85,7 @@ public class GameMapSceneManager : GameSceneManagerBase
         mInvitationController.Init();
         mInvitationController.onInvitationFinished += OnInvitationFinished;
 
-		GameUISpriteIDButton[] buttons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
-        foreach(GameUISpriteIDButton button in buttons)
+        foreach(GameUISpriteIDButton button in mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>())
         {
             switch(button.buttonId)
             {
@@ -147,8 +146,7 @@ public class GameMapSceneManager : GameSceneManagerBase
     {
         if(mUiRootTrans != null)
         {
-		    GameUISpriteIDButton[] buttons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
-		    foreach(GameUISpriteIDButton button in buttons)
+		    foreach(GameUISpriteIDButton button in mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>())
 		    {
                 button.onWidgetClicked -= OnSpriteButtonClicked;
 				button.onWidgetPressed -= OnSpriteButtonPressed;
@@ -886,8 +884,7 @@ public class GameMapSceneManager : GameSceneManagerBase
 
        //显示选择Button
         GameObject tutorialObj = GlobalCommon.TallenorGlobalDefs.AddChild(mGameMainController.ScreenRootTrans.gameObject, firstGameTutorialPrefab);
-        GameUISpriteIDButton[] buttons = tutorialObj.GetComponentsInChildren<GameUISpriteIDButton>();
-        foreach(GameUISpriteIDButton button in buttons)
+        foreach(GameUISpriteIDButton button in tutorialObj.GetComponentsInChildren<GameUISpriteIDButton>())
         {
             if(button.buttonId == GameButtonId.Map_Tutorial_SelectRole)
             {

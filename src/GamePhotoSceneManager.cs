@@ -217,8 +217,7 @@ public class GamePhotoSceneManager : GameSceneManagerBase
         UpdateMoveBackgroundTips(true);
 
         // Init buttons.
-        var buttons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
-        foreach (var button in buttons)
+        foreach (var button in mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>())
         {
             button.onWidgetClicked += OnSpriteButtonClicked;
             button.onWidgetPressed += OnSpriteButtonPressed;
@@ -227,8 +226,7 @@ public class GamePhotoSceneManager : GameSceneManagerBase
         }
 
         // Init switch buttons.
-        var switchButtons = mUiRootTrans.GetComponentsInChildren<GameUISwitchSpriteIDButton>();
-        foreach (var button in switchButtons)
+        foreach (var button in mUiRootTrans.GetComponentsInChildren<GameUISwitchSpriteIDButton>())
         {
             button.onWidgetClicked += OnSwitchSpriteButtonClicked;
             button.onWidgetPressed += OnSwitchSpriteButtonPressed;
