@@ -446,14 +446,12 @@ public class GameWeddingSceneManager : GameSceneManagerBase
             yield return new WaitForEndOfFrame();
         }
 
-        List<TallenorDressCategoryItemPackData> categoryDatas = pUiCategoryData.CategoryItemPackDatas;
-        foreach (TallenorDressCategoryItemPackData categoryData in categoryDatas)
+        foreach (TallenorDressCategoryItemPackData categoryData in pUiCategoryData.CategoryItemPackDatas)
         {
-            Dictionary<string, TallenorDressIconCategoryItemData> categoryItemDatas = categoryData.ItemDatas;
             // ringIndex counts every item, skipped ones included, so the first-item selection and
             // GPHelper's index follow the data order, not what is on screen.
             int ringIndex = 0;
-            foreach (TallenorDressIconCategoryItemData itemData in categoryItemDatas.Values)
+            foreach (TallenorDressIconCategoryItemData itemData in categoryData.ItemDatas.Values)
             {    
                 ringIndex++;
                 
@@ -709,14 +707,12 @@ public class GameWeddingSceneManager : GameSceneManagerBase
         // match is left out, and a duplicate name adds several entries.
         Transform[] bones = mBrideRingAnim.transform.GetComponentsInChildren<Transform>();
 
-        Transform[] tBones = tRingPerfeb.bones;
-
         List<Transform> tTransforms = new List<Transform>();
-        foreach (var tItem in tBones)
+        foreach (var tBone in tRingPerfeb.bones)
         {
             foreach (var bone in bones)
             {
-                if (tItem == null || bone == null || tItem.name != bone.name) continue;
+                if (tBone == null || bone == null || tBone.name != bone.name) continue;
                 tTransforms.Add(bone);
             }
         }
