@@ -187,9 +187,9 @@ public class GamePhotoSceneManager : GameSceneManagerBase
         }
 
         // The scene leaves in single mode, with the character's collider narrowed back.
-        if (pIsDoubleMode)
+        if (mIsDoubleMode)
         {
-            pIsDoubleMode = false;
+            mIsDoubleMode = false;
             mPlayerCapsuleCollider.radius = 0.1f;
         }
 
@@ -316,9 +316,9 @@ public class GamePhotoSceneManager : GameSceneManagerBase
         base.PlayEnd();
     }
 
-    bool pIsDoubleMode;
-    float pDoubleTimeDuration;
-    float pSingleTimeDuration = 0;
+    bool mIsDoubleMode;
+    float mDoubleAnimEndTime;
+    float mSingleAnimEndTime = 0;
 
     /// <summary>
     /// Chooses a new pose whenever the last clip's length has elapsed. Double mode plays the same
@@ -331,25 +331,25 @@ public class GamePhotoSceneManager : GameSceneManagerBase
 
         mBackgroundController.UpdateCameraBackgroundTextureDirection();
 
-        if(pIsDoubleMode)
+        if(mIsDoubleMode)
         {
-            if(pDoubleTimeDuration < Time.time)
+            if(mDoubleAnimEndTime < Time.time)
             {
                 var doublePoseAnim = mData.GamePhotoSceneDoubleBrideAnimDatas();
-                pDoubleTimeDuration = Time.time + mCharacterTrans.GetComponent<Animation>()[doublePoseAnim.TargetAnimName].length ;
+                mDoubleAnimEndTime = Time.time + mCharacterTrans.GetComponent<Animation>()[doublePoseAnim.TargetAnimName].length ;
                 mCharacterTrans.GetComponent<Animation>().Play(doublePoseAnim.TargetAnimName);
                 mGroomTrans.GetComponent<Animation>().Play(doublePoseAnim.TargetAnimName);
             }
         }
         else
         {
-            if(pSingleTimeDuration < Time.time)
+            if(mSingleAnimEndTime < Time.time)
             {
                 List<GameSceneSimpleAnimData> singlePoseAnims = mData.GameScenePlayerAnimDatas(GameCharacterAnimType.Photo_SinglePos);
                 // Integer Random.Range excludes the upper bound, so the index is always within the
                 // list.
                 int index = UnityEngine.Random.Range(0, singlePoseAnims.Count);
-                pSingleTimeDuration = Time.time + mCharacterTrans.GetComponent<Animation>()[singlePoseAnims[index].TargetAnimName].length;
+                mSingleAnimEndTime = Time.time + mCharacterTrans.GetComponent<Animation>()[singlePoseAnims[index].TargetAnimName].length;
                 mCharacterTrans.GetComponent<Animation>().Play(singlePoseAnims[index].TargetAnimName);
             }
         }
@@ -872,10 +872,10 @@ public class GamePhotoSceneManager : GameSceneManagerBase
                 {
                     break;
                 }
-                var screenshotCapturePerfab = Instantiate(Resources.Load(screenshotCaptureObjectPrefabName)) as GameObject;
-                if (screenshotCapturePerfab != null)
+                var screenshotCaptureObj = Instantiate(Resources.Load(screenshotCaptureObjectPrefabName)) as GameObject;
+                if (screenshotCaptureObj != null)
                 {
-                    mGameScreenshotCapture = screenshotCapturePerfab.GetComponent<GameScreenshotCapture>();
+                    mGameScreenshotCapture = screenshotCaptureObj.GetComponent<GameScreenshotCapture>();
                     mGameScreenshotCapture.onScreenshotProcessFinished += OnScreenshotProcessFinished;
                     // Set only when the prefab loaded, so a failed load never leaves touch
                     // blocked.
@@ -901,18 +901,18 @@ public class GamePhotoSceneManager : GameSceneManagerBase
                 // Entering double mode zeroes the double timer and leaving it zeroes the single
                 // timer, so PlayUpdate starts the new mode's first animation on the next frame
                 // instead of waiting out the old clip.
-                pDoubleTimeDuration = pIsDoubleMode ? 0 : pDoubleTimeDuration;
-                pSingleTimeDuration = pIsDoubleMode ? pSingleTimeDuration : 0;
-                pIsDoubleMode = !pIsDoubleMode;
+                mDoubleAnimEndTime = mIsDoubleMode ? 0 : mDoubleAnimEndTime;
+                mSingleAnimEndTime = mIsDoubleMode ? mSingleAnimEndTime : 0;
+                mIsDoubleMode = !mIsDoubleMode;
 
                 // The sprite shows the mode the next tap will switch to.
-                mSingleToDoubleSprite.spriteName = pIsDoubleMode ? "bride_photo_single" : "bride_photo_double";
+                mSingleToDoubleSprite.spriteName = mIsDoubleMode ? "bride_photo_single" : "bride_photo_double";
                 mSingleToDoubleSprite.MakePixelPerfect();
 
-                mGroomTrans.gameObject.SetActive(pIsDoubleMode);
+                mGroomTrans.gameObject.SetActive(mIsDoubleMode);
                 // The wider collider covers the groom standing beside the bride, so drags that
                 // start on either one pick the character.
-                mPlayerCapsuleCollider.radius = pIsDoubleMode ? 0.3f : 0.1f;
+                mPlayerCapsuleCollider.radius = mIsDoubleMode ? 0.3f : 0.1f;
                 break;
             default:
                 ret = false;
