@@ -987,10 +987,10 @@ public class GameMapSceneManager : GameSceneManagerBase
 	/// </summary>
 	void showRateus()
 	{
-		GameObject RetausPrefab = Instantiate(Resources.Load("common_retaus")) as GameObject;
-		if(RetausPrefab != null)
+		GameObject retausObj = Instantiate(Resources.Load("common_retaus")) as GameObject;
+		if(retausObj != null)
 		{
-			mGameRetaus = RetausPrefab.GetComponent<GameRetaus>();
+			mGameRetaus = retausObj.GetComponent<GameRetaus>();
 			mGameRetaus.onRetausProcessFinished += OnRetausProcessFinished;
 			mRetausIsProcessing = true;
 		}
