@@ -67,10 +67,10 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 		// Slope of the line between the buttons; the flash is centred between them, turned by its
 		// angle in degrees, and stretched so its texture width spans their distance, e.g. buttons
 		// 200 apart with a 100-wide texture give x scale 2.
-		float angle = (tVec2.y - tVec1.y) / (tVec2.x - tVec1.x);
-		float tRadian = 57.29578f * (Mathf.Atan (angle) );
+		float slope = (tVec2.y - tVec1.y) / (tVec2.x - tVec1.x);
+		float tDegrees = 57.29578f * (Mathf.Atan (slope) );
 		mFlash.transform.localPosition = new Vector3 ((tVec1.x + tVec2.x) / 2.0f, (tVec1.y + tVec2.y) / 2.0f, mFlash.transform.localPosition.z);
-		mFlash.transform.Rotate (new Vector3 (0.0f, 0.0f, tRadian));
+		mFlash.transform.Rotate (new Vector3 (0.0f, 0.0f, tDegrees));
 		mFlash.transform.localScale = new Vector3 (tDis / mFlashWidth, mFlash.transform.localScale.y, mFlash.transform.localScale.z);
 		
 		mIsCanClick = canClick;
