@@ -141,25 +141,25 @@ public class GameUiInvitationAutoController : MonoBehaviour
 
         // Player ids 1 to 4 are used both as GamePlayerTypes values and as head sprite numbers.
         int tCurrentPlayerId = (int)(GameData.SharedData.CurrentPlayerType);
-        int tBridemaidId = 0;
+        int tSenderPlayerId = 0;
         MessageSender tSender = currMessageObj.GetComponent<GameChooseMessageSender>().mMessageSender;
         switch (tSender)
         {
             // Bride
             case MessageSender.Bride:
                 senderName.text = GameData.SharedData.CurrentPlayerDatas(GameData.SharedData.CurrentPlayerType).playerName;
-                tBridemaidId = tCurrentPlayerId;
+                tSenderPlayerId = tCurrentPlayerId;
                 break;
 
             // Bridemaid
             case MessageSender.Bridemaid:
                 // 要先跑一次，略過當前的 avator ，防止讓玩家覺得像是跟自己互動
-                tBridemaidId = UnityEngine.Random.Range(1, 5);
-                while (tBridemaidId == tCurrentPlayerId)
+                tSenderPlayerId = UnityEngine.Random.Range(1, 5);
+                while (tSenderPlayerId == tCurrentPlayerId)
                 {
-                    tBridemaidId = UnityEngine.Random.Range(1, 5);
+                    tSenderPlayerId = UnityEngine.Random.Range(1, 5);
                 }
-                senderName.text = GameData.SharedData.CurrentPlayerDatas((GamePlayerTypes)tBridemaidId).playerName;
+                senderName.text = GameData.SharedData.CurrentPlayerDatas((GamePlayerTypes)tSenderPlayerId).playerName;
                 break;
 
             // Groom
@@ -176,7 +176,7 @@ public class GameUiInvitationAutoController : MonoBehaviour
         }
 
         // Bride uses the player's own id. Any other id, including the untouched 0, shows head_01.
-        switch (tBridemaidId)
+        switch (tSenderPlayerId)
         {
             case 1: uisprite.spriteName = "head_01"; break;
             case 2: uisprite.spriteName = "head_02"; break;
