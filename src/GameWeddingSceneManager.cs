@@ -423,30 +423,30 @@ public class GameWeddingSceneManager : GameSceneManagerBase
 
         Dictionary<GameDressSubCategory, string> subUICategoryInfos = mData.DressUISubCategoryInfos(GameDressMainCategory.Dressup);
 
-        TallenorUIDressCategoryData pUiCategoryData = null;
+        TallenorUIDressCategoryData uiCategoryData = null;
         foreach (string uiCategory in subUICategoryInfos.Values)
         {
             // The ring category is found by comparing display names; when nothing matches, the
             // error is logged but the null still reaches the wait below.
             if (uiCategory == mData.GetCategoryName(GameDressSubCategory.Ring))
             {
-                pUiCategoryData = TallenorDressAssetManager.SharedManager.DressUICategoryData(uiCategory);
+                uiCategoryData = TallenorDressAssetManager.SharedManager.DressUICategoryData(uiCategory);
                 break;
             }
         }
 
-        if (pUiCategoryData == null)
+        if (uiCategoryData == null)
         {
             Debug.LogError("undefined");
         }
 
         // Icons cannot be shown until their atlases are loaded.
-        while (!mDressController.UiCategoryIconUiAtlasesIsReady(pUiCategoryData))
+        while (!mDressController.UiCategoryIconUiAtlasesIsReady(uiCategoryData))
         {
             yield return new WaitForEndOfFrame();
         }
 
-        foreach (TallenorDressCategoryItemPackData categoryData in pUiCategoryData.CategoryItemPackDatas)
+        foreach (TallenorDressCategoryItemPackData categoryData in uiCategoryData.CategoryItemPackDatas)
         {
             // ringIndex counts every item, skipped ones included, so the first-item selection and
             // GPHelper's index follow the data order, not what is on screen.
