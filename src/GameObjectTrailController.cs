@@ -25,7 +25,7 @@ public class GameObjectTrailController : MonoBehaviour
     {
         // The rotation is applied per frame, so the speed follows the frame rate.
         transform.RotateAround(Vector3.zero, Vector3.down, roatateSpeed);
-        float mSpeed = Vector3.SqrMagnitude(targetWeaponTrail.transform.position - mRecordPos);
+        float movedSqrDistance = Vector3.SqrMagnitude(targetWeaponTrail.transform.position - mRecordPos);
         mRecordPos = targetWeaponTrail.transform.position;
         // Frame time (already scaled by timeScale) is capped at 0.066 s, so one frame adds at most 22
         // substeps.
