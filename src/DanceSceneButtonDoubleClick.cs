@@ -67,10 +67,10 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 		// Slope of the line between the buttons; the flash is centred between them, turned by its
 		// angle in degrees, and stretched so its texture width spans their distance, e.g. buttons
 		// 200 apart with a 100-wide texture give x scale 2.
-		float angle = (tVec2.y - tVec1.y) / (tVec2.x - tVec1.x);
-		float tRadian = 57.29578f * (Mathf.Atan (angle) );
+		float slope = (tVec2.y - tVec1.y) / (tVec2.x - tVec1.x);
+		float tDegrees = 57.29578f * (Mathf.Atan (slope) );
 		mFlash.transform.localPosition = new Vector3 ((tVec1.x + tVec2.x) / 2.0f, (tVec1.y + tVec2.y) / 2.0f, mFlash.transform.localPosition.z);
-		mFlash.transform.Rotate (new Vector3 (0.0f, 0.0f, tRadian));
+		mFlash.transform.Rotate (new Vector3 (0.0f, 0.0f, tDegrees));
 		mFlash.transform.localScale = new Vector3 (tDis / mFlashWidth, mFlash.transform.localScale.y, mFlash.transform.localScale.z);
 		
 		mIsCanClick = canClick;
@@ -108,8 +108,7 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 			mDanceButton1.GetComponent<BoxCollider> ().size = new Vector3 (0, 0, 0);
 			mDanceButton2.GetComponent<BoxCollider> ().size = new Vector3 (0, 0, 0);
 			
-			UISprite[] tSprites = transform.GetComponentsInChildren<UISprite> ();
-			foreach (UISprite tSprite in tSprites) {
+			foreach (UISprite tSprite in transform.GetComponentsInChildren<UISprite> ()) {
 				tSprite.spriteName = string.Empty;
 			}
 			mFlash.SetActive (false);
@@ -125,8 +124,7 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 			sendOnceScore (mOnceScore);
 			mDanceButton2.GetComponent<BoxCollider> ().size = new Vector3 (0, 0, 0);
 			
-			UISprite[] tSprites = mDanceButton2.transform.GetComponentsInChildren<UISprite> ();
-			foreach (UISprite tSprite in tSprites) {
+			foreach (UISprite tSprite in mDanceButton2.transform.GetComponentsInChildren<UISprite> ()) {
 				tSprite.spriteName = string.Empty;
 			}
 			mFlash.SetActive (false);
@@ -139,8 +137,7 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 			sendOnceScore (mOnceScore);
 			mDanceButton1.GetComponent<BoxCollider> ().size = new Vector3 (0, 0, 0);
 			
-			UISprite[] tSprites = mDanceButton1.transform.GetComponentsInChildren<UISprite> ();
-			foreach (UISprite tSprite in tSprites) {
+			foreach (UISprite tSprite in mDanceButton1.transform.GetComponentsInChildren<UISprite> ()) {
 				tSprite.spriteName = string.Empty;
 			}
 			mFlash.SetActive (false);
@@ -245,8 +242,7 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 	
 	IEnumerator showClickEffects ()
 	{
-		UISprite[] tSprites = mCurClickButton.transform.GetComponentsInChildren<UISprite> ();
-		foreach (UISprite tSprite in tSprites) {
+		foreach (UISprite tSprite in mCurClickButton.transform.GetComponentsInChildren<UISprite> ()) {
 			tSprite.spriteName = string.Empty;
 		}
 		mFlash.SetActive (false);
@@ -284,8 +280,7 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 				mScoreMiss [1].GetComponent<Animation> ().Play ("Dance_UI_Cool_Effect");
 			}
 		}
-		ParticleSystem[] tParticles = mCurClickButton.transform.GetComponentsInChildren<ParticleSystem> ();
-		foreach (ParticleSystem tParticle in tParticles) {
+		foreach (ParticleSystem tParticle in mCurClickButton.transform.GetComponentsInChildren<ParticleSystem> ()) {
 			tParticle.Play ();
 		}
 		yield return new WaitForSeconds (1.0f);

@@ -187,9 +187,9 @@ public class GamePhotoSceneManager : GameSceneManagerBase
         }
 
         // The scene leaves in single mode, with the character's collider narrowed back.
-        if (pIsDoubleMode)
+        if (mIsDoubleMode)
         {
-            pIsDoubleMode = false;
+            mIsDoubleMode = false;
             mPlayerCapsuleCollider.radius = 0.1f;
         }
 
@@ -217,8 +217,7 @@ public class GamePhotoSceneManager : GameSceneManagerBase
         UpdateMoveBackgroundTips(true);
 
         // Init buttons.
-        var buttons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
-        foreach (var button in buttons)
+        foreach (var button in mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>())
         {
             button.onWidgetClicked += OnSpriteButtonClicked;
             button.onWidgetPressed += OnSpriteButtonPressed;
@@ -227,8 +226,7 @@ public class GamePhotoSceneManager : GameSceneManagerBase
         }
 
         // Init switch buttons.
-        var switchButtons = mUiRootTrans.GetComponentsInChildren<GameUISwitchSpriteIDButton>();
-        foreach (var button in switchButtons)
+        foreach (var button in mUiRootTrans.GetComponentsInChildren<GameUISwitchSpriteIDButton>())
         {
             button.onWidgetClicked += OnSwitchSpriteButtonClicked;
             button.onWidgetPressed += OnSwitchSpriteButtonPressed;
@@ -318,9 +316,9 @@ public class GamePhotoSceneManager : GameSceneManagerBase
         base.PlayEnd();
     }
 
-    bool pIsDoubleMode;
-    float pDoubleTimeDuration;
-    float pSingleTimeDuration = 0;
+    bool mIsDoubleMode;
+    float mDoubleAnimEndTime;
+    float mSingleAnimEndTime = 0;
 
     /// <summary>
     /// Chooses a new pose whenever the last clip's length has elapsed. Double mode plays the same
@@ -333,26 +331,26 @@ public class GamePhotoSceneManager : GameSceneManagerBase
 
         mBackgroundController.UpdateCameraBackgroundTextureDirection();
 
-        if(pIsDoubleMode)
+        if(mIsDoubleMode)
         {
-            if(pDoubleTimeDuration < Time.time)
+            if(mDoubleAnimEndTime < Time.time)
             {
-                var d = mData.GamePhotoSceneDoubleBrideAnimDatas();
-                pDoubleTimeDuration = Time.time + mCharacterTrans.GetComponent<Animation>()[d.TargetAnimName].length ;
-                mCharacterTrans.GetComponent<Animation>().Play(d.TargetAnimName);
-                mGroomTrans.GetComponent<Animation>().Play(d.TargetAnimName);
+                var doublePoseAnim = mData.GamePhotoSceneDoubleBrideAnimDatas();
+                mDoubleAnimEndTime = Time.time + mCharacterTrans.GetComponent<Animation>()[doublePoseAnim.TargetAnimName].length ;
+                mCharacterTrans.GetComponent<Animation>().Play(doublePoseAnim.TargetAnimName);
+                mGroomTrans.GetComponent<Animation>().Play(doublePoseAnim.TargetAnimName);
             }
         }
         else
         {
-            if(pSingleTimeDuration < Time.time)
+            if(mSingleAnimEndTime < Time.time)
             {
-                List<GameSceneSimpleAnimData> lian = mData.GameScenePlayerAnimDatas(GameCharacterAnimType.Photo_SinglePos);
+                List<GameSceneSimpleAnimData> singlePoseAnims = mData.GameScenePlayerAnimDatas(GameCharacterAnimType.Photo_SinglePos);
                 // Integer Random.Range excludes the upper bound, so the index is always within the
                 // list.
-                int index = UnityEngine.Random.Range(0, lian.Count);
-                pSingleTimeDuration = Time.time + mCharacterTrans.GetComponent<Animation>()[lian[index].TargetAnimName].length;
-                mCharacterTrans.GetComponent<Animation>().Play(lian[index].TargetAnimName);
+                int index = UnityEngine.Random.Range(0, singlePoseAnims.Count);
+                mSingleAnimEndTime = Time.time + mCharacterTrans.GetComponent<Animation>()[singlePoseAnims[index].TargetAnimName].length;
+                mCharacterTrans.GetComponent<Animation>().Play(singlePoseAnims[index].TargetAnimName);
             }
         }
     }
@@ -674,16 +672,16 @@ public class GamePhotoSceneManager : GameSceneManagerBase
                 }
                 else
                 {
-                    var v = mBackgroundRootTrans.InverseTransformPoint(TallenorGlobalDefs.GetWorldPos(mMainCamera, pDragGesture.Position, mBackgroundRootTrans.position.z));
-                    v.z = 0.0f;
+                    var dragPos = mBackgroundRootTrans.InverseTransformPoint(TallenorGlobalDefs.GetWorldPos(mMainCamera, pDragGesture.Position, mBackgroundRootTrans.position.z));
+                    dragPos.z = 0.0f;
                     // Background panning is horizontal only: y is pinned to the start point and z
                     // to the background plane, so each update passes just the x step to the
                     // controller.
-                    v.y = mHitPointPos.y;
+                    dragPos.y = mHitPointPos.y;
                     // mHitPointOffset is reused here as the per-update step, not the character
                     // offset it holds while dragging the character.
-                    mHitPointOffset = v - mHitPointPos;
-                    mHitPointPos = v;
+                    mHitPointOffset = dragPos - mHitPointPos;
+                    mHitPointPos = dragPos;
                     mBackgroundController.OnGestureDraging(mHitPointOffset);
                 }
                 break;
@@ -874,10 +872,10 @@ public class GamePhotoSceneManager : GameSceneManagerBase
                 {
                     break;
                 }
-                var screenshotCapturePerfab = Instantiate(Resources.Load(screenshotCaptureObjectPrefabName)) as GameObject;
-                if (screenshotCapturePerfab != null)
+                var screenshotCaptureObj = Instantiate(Resources.Load(screenshotCaptureObjectPrefabName)) as GameObject;
+                if (screenshotCaptureObj != null)
                 {
-                    mGameScreenshotCapture = screenshotCapturePerfab.GetComponent<GameScreenshotCapture>();
+                    mGameScreenshotCapture = screenshotCaptureObj.GetComponent<GameScreenshotCapture>();
                     mGameScreenshotCapture.onScreenshotProcessFinished += OnScreenshotProcessFinished;
                     // Set only when the prefab loaded, so a failed load never leaves touch
                     // blocked.
@@ -903,18 +901,18 @@ public class GamePhotoSceneManager : GameSceneManagerBase
                 // Entering double mode zeroes the double timer and leaving it zeroes the single
                 // timer, so PlayUpdate starts the new mode's first animation on the next frame
                 // instead of waiting out the old clip.
-                pDoubleTimeDuration = pIsDoubleMode ? 0 : pDoubleTimeDuration;
-                pSingleTimeDuration = pIsDoubleMode ? pSingleTimeDuration : 0;
-                pIsDoubleMode = !pIsDoubleMode;
+                mDoubleAnimEndTime = mIsDoubleMode ? 0 : mDoubleAnimEndTime;
+                mSingleAnimEndTime = mIsDoubleMode ? mSingleAnimEndTime : 0;
+                mIsDoubleMode = !mIsDoubleMode;
 
                 // The sprite shows the mode the next tap will switch to.
-                mSingleToDoubleSprite.spriteName = pIsDoubleMode ? "bride_photo_single" : "bride_photo_double";
+                mSingleToDoubleSprite.spriteName = mIsDoubleMode ? "bride_photo_single" : "bride_photo_double";
                 mSingleToDoubleSprite.MakePixelPerfect();
 
-                mGroomTrans.gameObject.SetActive(pIsDoubleMode);
+                mGroomTrans.gameObject.SetActive(mIsDoubleMode);
                 // The wider collider covers the groom standing beside the bride, so drags that
                 // start on either one pick the character.
-                mPlayerCapsuleCollider.radius = pIsDoubleMode ? 0.3f : 0.1f;
+                mPlayerCapsuleCollider.radius = mIsDoubleMode ? 0.3f : 0.1f;
                 break;
             default:
                 ret = false;

@@ -423,37 +423,35 @@ public class GameWeddingSceneManager : GameSceneManagerBase
 
         Dictionary<GameDressSubCategory, string> subUICategoryInfos = mData.DressUISubCategoryInfos(GameDressMainCategory.Dressup);
 
-        TallenorUIDressCategoryData pUiCategoryData = null;
+        TallenorUIDressCategoryData uiCategoryData = null;
         foreach (string uiCategory in subUICategoryInfos.Values)
         {
             // The ring category is found by comparing display names; when nothing matches, the
             // error is logged but the null still reaches the wait below.
             if (uiCategory == mData.GetCategoryName(GameDressSubCategory.Ring))
             {
-                pUiCategoryData = TallenorDressAssetManager.SharedManager.DressUICategoryData(uiCategory);
+                uiCategoryData = TallenorDressAssetManager.SharedManager.DressUICategoryData(uiCategory);
                 break;
             }
         }
 
-        if (pUiCategoryData == null)
+        if (uiCategoryData == null)
         {
             Debug.LogError("undefined");
         }
 
         // Icons cannot be shown until their atlases are loaded.
-        while (!mDressController.UiCategoryIconUiAtlasesIsReady(pUiCategoryData))
+        while (!mDressController.UiCategoryIconUiAtlasesIsReady(uiCategoryData))
         {
             yield return new WaitForEndOfFrame();
         }
 
-        List<TallenorDressCategoryItemPackData> categoryDatas = pUiCategoryData.CategoryItemPackDatas;
-        foreach (TallenorDressCategoryItemPackData categoryData in categoryDatas)
+        foreach (TallenorDressCategoryItemPackData categoryData in uiCategoryData.CategoryItemPackDatas)
         {
-            Dictionary<string, TallenorDressIconCategoryItemData> categoryItemDatas = categoryData.ItemDatas;
             // ringIndex counts every item, skipped ones included, so the first-item selection and
             // GPHelper's index follow the data order, not what is on screen.
             int ringIndex = 0;
-            foreach (TallenorDressIconCategoryItemData itemData in categoryItemDatas.Values)
+            foreach (TallenorDressIconCategoryItemData itemData in categoryData.ItemDatas.Values)
             {    
                 ringIndex++;
                 
@@ -709,14 +707,12 @@ public class GameWeddingSceneManager : GameSceneManagerBase
         // match is left out, and a duplicate name adds several entries.
         Transform[] bones = mBrideRingAnim.transform.GetComponentsInChildren<Transform>();
 
-        Transform[] tBones = tRingPerfeb.bones;
-
         List<Transform> tTransforms = new List<Transform>();
-        foreach (var tItem in tBones)
+        foreach (var tBone in tRingPerfeb.bones)
         {
             foreach (var bone in bones)
             {
-                if (tItem == null || bone == null || tItem.name != bone.name) continue;
+                if (tBone == null || bone == null || tBone.name != bone.name) continue;
                 tTransforms.Add(bone);
             }
         }
